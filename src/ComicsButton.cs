@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ComicsButton : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+
+    void Update()
+    {
+    }
+}

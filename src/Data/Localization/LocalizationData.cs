@@ -1,0 +1,13 @@
+using System;
+
+namespace RenriLia.Data.Localization 
+{
+    [Serializable]
+    public class LocalizationData
+    {
+        /// <summary>
+        /// Shape of one localization JSON file.
+        /// </summary>
+        public LocalizationItem[] items = null;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace RenriLia.Debug
+{
+
+    public static class ScreenshotLogingSystem
+    {
+        public static void MakeScreenShot()
+        {
+        }
+
+    }
+
+}

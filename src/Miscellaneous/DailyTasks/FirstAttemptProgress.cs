@@ -1,0 +1,52 @@
+using System.IO;
+using UnityEngine;
+
+namespace RenriLia.Miscellaneous.DailyTasks
+{
+	[System.Serializable]
+	public class FirstAttemptProgress : DailyTaskProgress
+	{
+		public bool wasDone;
+
+		/// <summary>
+		/// A new record is dated today and starts not done, not rewarded and not seen.
+		/// </summary>
+		public FirstAttemptProgress()
+		{
+			isRewarded = false;
+			hasSeen = false;
+			dateDay = System.DateTime.Today.Day;
+		}
+		
+		public void SaveToJSON()
+		{
+			File.WriteAllText(Application.persistentDataPath + "/FirstAttemptDailyTaskProgress.json", JsonUtility.ToJson(this, true));
+		}
+
+		/// <summary>
+		/// A missing file is created with fresh progress at once, so the next read finds a record
+		/// for today.
+		/// </summary>
+		public static FirstAttemptProgress ReadProgressFromJSON()
+		{
+			string path = Application.persistentDataPath + "/FirstAttemptDailyTaskProgress.json";
+			string something = null;
+			if (File.Exists(path))
+			{
+				something = File.ReadAllText(path);
+			}
+
+			if (something != null)
+			{
+				FirstAttemptProgress jsonProgress = JsonUtility.FromJson<FirstAttemptProgress>(something);
+				return jsonProgress;
+			}
+			else
+			{
+				FirstAttemptProgress progress = new FirstAttemptProgress();
+				progress.SaveToJSON();
+				return progress;
+			}
+		}
+	}
+}

@@ -1,0 +1,63 @@
+namespace RenriLia.Sounds
+{
+    /// <summary>
+    /// No None member, so a default Sound is Swipe. Values are implicit; inserting or reordering
+    /// members renumbers all later ones, which changes any stored integers.
+    /// </summary>
+    public enum Sound
+    {
+        Swipe,
+        Fall,
+        Bomb,
+        Combo,
+        NotAllow,
+        ExtraCreate,
+        Click,
+        Victory,
+        Defeat,
+        ButtonClick,
+        IceCrash,
+        UseAngel,
+        UseBomb,
+        UsePaw,
+        UseExploder,
+        Mew,
+        FodderExplode,
+        FodderInflate,
+        BubbleExplode,
+        BubbleFlight,
+        PlatformMove,
+        PortalMove,
+        CakeConnect,
+        CakeTake,
+        HoneySpread,
+        YogurtSpread,
+        TimerIncrement,
+        WaffleExplode,
+        LightBoxExplode,
+        BoxExplode,
+        ChainExplode,
+        CatPleasant,
+        CatJoy,
+        CatSad,
+        CatAppear,
+        RewardTake,
+        FridgeOpen,
+        DailyTaskComplete,
+        GoldfishIncrement,
+        SuperCatReadyToUse,
+        SuperCatUse,
+        TwoLinesSwipe,
+        TwoLinesExplode,
+        NewAchievement,
+        OpenLevel,
+        ExtraCombo,
+        CombinationSequence,
+        TableShuffle,
+        UseRenriLiaBonus,
+        UsePawBonus,
+        ItemBuy,
+        PanelAppear,
+        TimerStart
+    }
+}
