@@ -1,5 +1,4 @@
 using UnityEngine;
-using RenriLia.Game.View.MapBubbles.Main;
 using RenriLia.Miscellaneous;
 using RenriLia.Miscellaneous.DailyReward;
 

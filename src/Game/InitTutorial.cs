@@ -1,7 +1,7 @@
 using RenriLia.Debug;
 using RenriLia.Interface;
 using RenriLia.Services;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;

@@ -5,12 +5,11 @@ using RenriLia.Game;
 using RenriLia.Game.Bonuses;
 using RenriLia.Game.Cats;
 using RenriLia.Game.Combinations;
-using RenriLia.Game.Helpers;
 using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Marks;
 using RenriLia.Graphics;
 using RenriLia.ScoreSystem;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using RenriLia.Sounds;
 using System;
 using System.Collections;
@@ -43,7 +42,7 @@ namespace RenriLia.InputSystem
         {
             if (DebugControlled.settings.enableLogEvents)
             {
-                FirebaseSystem.instance.LogEvent(byBonus ? AnalyticsEventType.ExtraBonusCombo : AnalyticsEventType.ExtraSwapCombo,
+                FirebaseSystem.instance.LogEvent(byBonus ? AnalyticsEventType.ExtraBonusCombo : AnalyticsEventType.ExtraCombo,
                     new CombineExtraParameter(
                         SerializeManager.levelIndex,
                         markAsSimple.extraType,
@@ -98,7 +97,7 @@ namespace RenriLia.InputSystem
                     {
                         // Every eligible mark of the neighbour's colour is turned into a copy of
                         // the neighbour's extra type and cleared at once.
-                        foreach (var mark in level.markCollection.AllMarksOfType(neighborAsSimple.type, mark => mark.isApplyForRenriLiaBonus))
+                        foreach (SimpleMark mark in level.markCollection.AllMarksOfType(neighborAsSimple.type, mark => mark.isApplyForRenriLiaBonus))
                         {
                             mark.SetExtraType(neighborAsSimple.extraType, true, false);
                             combination.Add(mark);
@@ -230,7 +229,7 @@ namespace RenriLia.InputSystem
                     {
                         var combination = new Combination();
                         neighborAsSimple.SetExtraType(ExtraMarkType.None, false, false);
-                        foreach (var mark in level.markCollection.AllMarksOfType(markAsSimple.type, mark => mark.isApplyForRenriLiaBonus))
+                        foreach (SimpleMark mark in level.markCollection.AllMarksOfType(markAsSimple.type, mark => mark.isApplyForRenriLiaBonus))
                         {
                             mark.SetExtraType(markAsSimple.extraType, true, false);
                             combination.Add(mark);
@@ -342,7 +341,7 @@ namespace RenriLia.InputSystem
                     {
                         var combination = new Combination();
                         neighborAsSimple.SetExtraType(ExtraMarkType.None, false, false);
-                        foreach (var mark in level.markCollection.AllMarksOfType(markAsSimple.type))
+                        foreach (SimpleMark mark in level.markCollection.AllMarksOfType(markAsSimple.type))
                         {
                             mark.SetExtraType(markAsSimple.extraType, true, false);
                             combination.Add(mark);
@@ -447,7 +446,7 @@ namespace RenriLia.InputSystem
                     {
                         var combination = new Combination();
                         neighborAsSimple.SetExtraType(ExtraMarkType.None, false, false);
-                        foreach (var mark in level.markCollection.AllMarksOfType(markAsSimple.type))
+                        foreach (SimpleMark mark in level.markCollection.AllMarksOfType(markAsSimple.type))
                         {
                             mark.SetExtraType(markAsSimple.extraType, true, false);
                             combination.Add(mark);

@@ -1,4 +1,4 @@
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using RenriLia.Debug;
 using RenriLia.Game;
 using RenriLia.Services;

@@ -5,7 +5,7 @@ using RenriLia.Game.Bonuses;
 using RenriLia.Services;
 using RenriLia.Debug;
 using RenriLia.Game;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using Firebase.Analytics;
 
 namespace RenriLia.Interface

@@ -7,9 +7,8 @@ namespace RenriLia.Interface
     using RenriLia.Game.Levels;
     using RenriLia.Miscellaneous;
     using RenriLia.Services;
-    using RenriLia.Services.AnalyticsParameters;
+    using static RenriLia.Services.AnalyticsParameters;
     using Firebase.Analytics;
-    using Language;
     using UnityEngine;
     using UnityEngine.Events;
 

@@ -7,7 +7,7 @@ namespace RenriLia.Interface
     using RenriLia.Game.LevelGeneration;
     using RenriLia.ScoreSystem;
     using RenriLia.Services;
-    using RenriLia.Services.AnalyticsParameters;
+    using static RenriLia.Services.AnalyticsParameters;
     using UnityEngine;
     using UnityEngine.SceneManagement;
     using static RenriLia.Game.LevelGeneration.Level;

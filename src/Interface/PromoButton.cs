@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Random = UnityEngine.Random;
-using RenriLia.GlobalManagers;
 using RenriLia.Data;
 using RenriLia.Miscellaneous.SuperCats;
 using RenriLia.Services;
@@ -101,6 +100,7 @@ namespace RenriLia.Interface
             ChooseImageExample(settings.ShortContentString);
 
             expireTimer.StartCount(timeSpan, settings);
+            expireTimer.OnTimeEnds += OnTimeEnds;
         }
 
         private void ChooseImageExample(string shortContentString)

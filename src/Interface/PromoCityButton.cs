@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using RenriLia.Data;
-using RenriLia.GlobalManagers;
 using RenriLia.Services;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RenriLia.CommonTypes;
 using RenriLia.Data;
 using RenriLia.Miscellaneous.DailyReward;
 using RenriLia.Services;

@@ -35,7 +35,7 @@ namespace RenriLia.Miscellaneous
                 {
                     // When the header is missing, this logs once per data row and returns an empty
                     // list.
-                    Debug.LogError("There is no such column!");
+                    UnityEngine.Debug.LogError("There is no such column!");
                     continue;
                 }
                 // Short rows are skipped, so list positions need not match row numbers.
@@ -71,7 +71,7 @@ namespace RenriLia.Miscellaneous
                 }
                 else if (columnNumber == -1)
                 {
-                    Debug.LogError("There is no such column!");
+                    UnityEngine.Debug.LogError("There is no such column!");
                     continue;
                 }
                 if (line.Length > columnNumber)

@@ -11,7 +11,7 @@ namespace RenriLia.Data.Promo
     /// </summary>
     public static class PromoExtensions
     {
-        static public List<DailyReward> GetContentFromShortDescription(string shortContentString)
+        static public List<DailyReward> GetContentFromShortDescription(this string shortContentString)
         {
             List<DailyReward> content = new List<DailyReward>();
             // Tokens are split on '+'. Each token is matched by substring in the order below, so
@@ -73,7 +73,7 @@ namespace RenriLia.Data.Promo
         /// bundle gets 8 to 16, one without goldfish gets 1 to 7 or 15, lives and super cats get 17
         /// to 19, and no match gives -1.
         /// </summary>
-        static public int GetExampleImageIndex(string shortContentString)
+        static public int GetExampleImageIndex(this string shortContentString)
         {
             bool gCoins = shortContentString.Contains("gf");
             bool fridge = shortContentString.Contains("fr");

@@ -1,4 +1,3 @@
-using RenriLia.Static;
 using System;
 using System.Linq;
 using UnityEngine;

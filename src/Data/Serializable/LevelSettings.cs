@@ -286,10 +286,10 @@ namespace RenriLia.Data.Serializable
             switch (levelMechanicType)
             {
                 case LevelMechanicType.Waffle:
-                    mechanicIsPresentInLevel = this.ScanCustomMarks(e => e.Type == (int) SubMarkType.Waffle);
+                    mechanicIsPresentInLevel = this.ScanCustomMarks(e => e.Type == (int) SimpleMarkType.Waffle);
                     break;
                 case LevelMechanicType.Honey:
-                    mechanicIsPresentInLevel = this.ScanCustomMarks(e => e.Type == (int) SubMarkType.Honey);
+                    mechanicIsPresentInLevel = this.ScanCustomMarks(e => e.Type == (int) SimpleMarkType.Honey);
                     break;
 
                 case LevelMechanicType.Yogurt:
@@ -343,8 +343,8 @@ namespace RenriLia.Data.Serializable
 
                 case LevelMechanicType.WoodBox:
                     mechanicIsPresentInLevel = 
-                        this.ScanCustomMarks(e => e.Type == (int) SimpleMarkType.WoodBox) || 
-                        this.ScanUsingMarks(e => e.type == (int) SimpleMarkType.WoodBox);
+                        this.ScanCustomMarks(e => e.Type == (int) SimpleMarkType.Box) || 
+                        this.ScanUsingMarks(e => e.type == (int) SimpleMarkType.Box);
                     break;
 
                 case LevelMechanicType.Chain:

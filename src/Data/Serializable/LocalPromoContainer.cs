@@ -1,7 +1,6 @@
 using System;
 using RenriLia.Game.Bonuses;
 using RenriLia.Miscellaneous.DailyReward;
-using RenriLia.Modules.Progress;
 using UnityEngine;
 
 namespace RenriLia.Data.Serializable

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RenriLia.Game;
-using RenriLia.Game.View;
 
 namespace RenriLia.Data.Serializable
 {

@@ -6,7 +6,7 @@ using RenriLia.InputSystem;
 using RenriLia.Sounds;
 using System;
 using RenriLia.Services;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using UnityEngine;
 
 namespace RenriLia.Game.Bonuses

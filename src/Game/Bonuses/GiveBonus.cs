@@ -1,6 +1,5 @@
 using UnityEngine;
 using RenriLia.Services;
-using RenriLia.Masks.Views;
 
 namespace RenriLia.Game.Bonuses
 {
@@ -24,7 +23,7 @@ namespace RenriLia.Game.Bonuses
             if(onlyFirstTime)
                 if(!PlayerPrefs.HasKey(this.playerPrefsParamName))
                 {
-                    RenriLia.Game.BonusManager.Add(this.type, this.count);
+                    RenriLia.Game.Bonuses.BonusManager.Add(this.type, this.count);
                     BonusManager.RefreshCountersGameSceneStatic();
 
                     if (this.onlyFirstTime)

@@ -346,7 +346,7 @@ namespace RenriLia.Game.Combinations
                 marks.Add(mark);
         }
 
-        public void Add(SimpleMark[] markArray)
+        public void Add(params SimpleMark[] markArray)
         {
             for (int i = 0; i < markArray.Length; i++)
                 Add(markArray[i]);

@@ -1,4 +1,3 @@
-using RenriLia.Universal;
 using UnityEngine;
 using RenriLia.Game.Marks;
 using RenriLia.Game.Cats;

@@ -12,7 +12,7 @@ using RenriLia.Services;
 using RenriLia.Game.Bonuses;
 using RenriLia.Debug;
 using RenriLia.Data.Serializable;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections;

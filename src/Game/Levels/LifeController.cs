@@ -5,10 +5,9 @@ using RenriLia.Data.Serializable;
 using RenriLia.Debug;
 using RenriLia.Interface;
 using RenriLia.Services;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using RenriLia.Sounds;
 using Firebase.Analytics;
-using Service_Objects;
 using UnityEngine;
 
 namespace RenriLia.Game.Levels

@@ -11,7 +11,7 @@ using RenriLia.Interface;
 using UnityEngine.UI;
 using RenriLia.Miscellaneous.Attributes;
 using RenriLia.Services;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using RenriLia.Sounds;
 
 namespace RenriLia.Game.Levels

@@ -1,6 +1,5 @@
 using System;
 using RenriLia.Data;
-using RenriLia.Data.Levels;
 using RenriLia.Data.Serializable;
 using RenriLia.Debug;
 using RenriLia.Game.Levels;

@@ -57,8 +57,8 @@ namespace RenriLia.Miscellaneous.DailyReward
             // click.
             if (DebugControlled.settings.enableLogEvents)
                 FirebaseSystem.instance.LogEvent(!selfButton.interactable
-                    ? AnalyticsEventType.DoubleRewardAdButtonNotClicked
-                    : AnalyticsEventType.DoubleRewardAdButtonClicked);
+                    ? AnalyticsEventType.DoubleRewardAdButtonPressNotActive
+                    : AnalyticsEventType.DoubleRewardAdButtonPressActive);
         }
     }
 }

@@ -2,18 +2,20 @@ using System;
 using RenriLia.Debug;
 using RenriLia.Game;
 using RenriLia.Services;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using RenriLia.Sounds;
 using UnityEngine.UI;
 using Object = System.Object;
 
 namespace RenriLia.Miscellaneous.DailyTasks
 {
-    public class DailyTask //базовый класс ежедневного задания
+    public abstract class DailyTask //базовый класс ежедневного задания
     {
         public int awardFishCountMin;
         public int awardFishCount;
         public int awardRandomBonusCount;
+
+        protected Miscellaneous.DailyReward.DailyReward[] receivedRewards;
         public Action OnCompleted;
         public Action<DailyTask> OnRewarded;
         
@@ -33,6 +35,7 @@ namespace RenriLia.Miscellaneous.DailyTasks
             }
         }
         
+        /// Маркер того, что все задания выполнены
         public virtual void Complete()
         {
             SoundSystem.instance.PlaySoundUnscaled(Sound.DailyTaskComplete);
@@ -42,16 +45,13 @@ namespace RenriLia.Miscellaneous.DailyTasks
             OnCompleted?.Invoke();
         }
 
-        public virtual bool isCompleted()
-        {
-            throw new NotImplementedException();
-        }
+        /// Метод, который вернет true, если задание считается выполненым. Можно будет вызывать если это задание действительно выполнено
+        public abstract bool isCompleted();
 
-        public virtual void SaveProgress()
-        {
-            throw new NotImplementedException();
-        }
+        /// Метод для записи прогресса в JSON
+        public abstract void SaveProgress();
 
+        /// Метод получения награды за задание, также маркирует задание как полученное
         public virtual Miscellaneous.DailyReward.DailyReward[]      GetRewards()
         {
             SoundSystem.instance.PlaySoundUnscaled(Sound.RewardTake);
@@ -64,20 +64,33 @@ namespace RenriLia.Miscellaneous.DailyTasks
 
             OnRewarded?.Invoke(this);
 
-            // The base returns null; subclasses build the array after calling it for its sound and
-            // events.
-            return null;
+            // Random.Range with ints excludes the upper bound, so the bonus is from 1 to
+            // awardRandomBonusCount. A count of 0 or less always gives 1. Subclasses call this
+            // for its sound, events and receivedRewards, then return their own array.
+            receivedRewards = new Miscellaneous.DailyReward.DailyReward[]
+            {
+                new Miscellaneous.DailyReward.DailyReward(awardFishCount, RewardType.Goldfish, BonusRewardType.None,
+                    SuperCatType.None),
+                new Miscellaneous.DailyReward.DailyReward(UnityEngine.Random.Range(1, awardRandomBonusCount + 1), RewardType.Bonus, Miscellaneous.DailyReward.DailyRewardGiver.GetRandomBonusType(),
+                    SuperCatType.None),
+            };
+
+            return receivedRewards;
         }
 
-        public virtual bool IsRewarded()
+        /// <summary>
+        /// Null until GetRewards has run on the base class.
+        /// </summary>
+        public Miscellaneous.DailyReward.DailyReward[] GetReceivedRewards()
         {
-            throw new NotImplementedException();
+            return receivedRewards;
         }
 
-        public virtual bool HasSeen()
-        {
-            throw new NotImplementedException();
-        }
+        /// Возвращает флаг того, что наградой забрались (отдельно от выполнения здания)
+        public abstract bool IsRewarded();
+
+        /// Возвращает флаг того, что задание было отображено
+        public abstract bool HasSeen();
 
         public void ClearTaskEvents()
         {
@@ -85,28 +98,19 @@ namespace RenriLia.Miscellaneous.DailyTasks
             OnCompleted = null;
         }
 
-        public virtual void SetHasSeen()
-        {
-            throw new NotImplementedException();
-        }
+        public abstract void SetHasSeen();
 
         /// <summary>
-        /// Просрочена ли награда
+        /// Просрочена ли награда. Expired tasks are expected to be replaced with new ones.
         /// </summary>
         /// <returns></returns>
-        public virtual bool IsExpired()
-        {
-            throw new NotImplementedException();
-        }
+        public abstract bool IsExpired();
 
         /// <summary>
-        /// Регистрация обновления прогресса
+        /// Регистрация обновления прогресса (это могут быть уже собранные звезды, это мог быть факт экстренного перехода в сингловый уровень из мультиплеера), после каждого добавления прогресса нужно проверять выполнение
         /// </summary>
         /// <param name="args">Аргументы</param>
-        public virtual void RegisterProgress(params object[] args)
-        {
-            throw new NotImplementedException();
-        }
+        public abstract void RegisterProgress(params object[] args);
 
         /// <summary>
         /// Иницилизация
@@ -130,9 +134,6 @@ namespace RenriLia.Miscellaneous.DailyTasks
                 FirebaseSystem.instance.LogEvent(AnalyticsEventType.LastDailyTaskWasntSeen);
         }
 
-        protected virtual void Recreate()
-        {
-            throw new NotImplementedException();
-        }
+        protected abstract void Recreate();
     }
 }

@@ -2,11 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using RenriLia.Game;
 using RenriLia.Miscellaneous.DailyReward;
-using RenriLia.Services.Databases.SavingData;
 using System;
 
 namespace RenriLia.Miscellaneous.Fridges
 {
+    using DailyReward = RenriLia.Miscellaneous.DailyReward.DailyReward;
+
     /// <summary>
     /// Fixed contents of one fridge; the values never change after construction.
     /// </summary>
@@ -58,11 +59,11 @@ namespace RenriLia.Miscellaneous.Fridges
                 rewards.Add(new DailyReward(1, RewardType.SuperCatCard, BonusRewardType.None, superCatType));
             rewards.Add(new DailyReward(fishCount, RewardType.Goldfish));
             if (pawCount > 0)
-                rewards.Add(new DailyReward(pawCount, RewardType.Bonus, bonusRewardType: BonusRewardType.Paw));
+                rewards.Add(new DailyReward(pawCount, RewardType.Bonus, bonusType: BonusRewardType.Paw));
             if (bombCount > 0)
-                rewards.Add(new DailyReward(bombCount, RewardType.Bonus, bonusRewardType: BonusRewardType.Bomb));
+                rewards.Add(new DailyReward(bombCount, RewardType.Bonus, bonusType: BonusRewardType.Bomb));
             if (renriLiaCount > 0)
-                rewards.Add(new DailyReward(renriLiaCount, RewardType.Bonus, bonusRewardType: BonusRewardType.RenriLia));
+                rewards.Add(new DailyReward(renriLiaCount, RewardType.Bonus, bonusType: BonusRewardType.RenriLia));
             return rewards.ToArray();
         }
     }

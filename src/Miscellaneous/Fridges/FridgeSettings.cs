@@ -1,11 +1,8 @@
 using UnityEngine;
 using System;
-using RenriLia.Utilities;
 using RenriLia.Game;
 using RenriLia.Miscellaneous.DailyReward;
-using RenriLia.UI.MainMenu;
 using NaughtyAttributes;
-using RenriLia.Services.Databases.SettingsFiles;
 
 namespace RenriLia.Miscellaneous.Fridges
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using NaughtyAttributes;
-using RenriLia.Utilities;
 using RenriLia.Game;
 namespace RenriLia.Miscellaneous.InteractiveTutorial
 {

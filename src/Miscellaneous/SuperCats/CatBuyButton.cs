@@ -5,7 +5,7 @@ using RenriLia.Debug;
 using RenriLia.Game;
 using RenriLia.Services;
 using Firebase.Analytics;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using RenriLia.Game.LevelGeneration;
 
 namespace RenriLia.Miscellaneous.SuperCats

@@ -7,7 +7,7 @@ using RenriLia.Game.Marks;
 using RenriLia.InputSystem;
 using RenriLia.ScoreSystem;
 using RenriLia.Services;
-using RenriLia.Services.AnalyticsParameters;
+using static RenriLia.Services.AnalyticsParameters;
 using RenriLia.Sounds;
 using System.Collections;
 using System.Collections.Generic;

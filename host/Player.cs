@@ -1,0 +1,116 @@
+// The Unity player's part: engine settings (data folder, layers, collision matrix), the scene builders,
+// the frames, and the commands a person gives through the screen (tap, swipe) or the console (frames, show).
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace RenriLia.Host
+{
+    public static class Player
+    {
+        public const string FirstScene = "Authorization";
+
+        /// <summary>The project's layers, by number, as the game's code and LayerMasks.cs expect them.</summary>
+        static readonly string[] layers =
+        {
+            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "Marks", "Ground", "SubMarks", "Wall", "SpawnPoint", "SlidePoint", "Portal", "", "Platform"
+        };
+
+        /// <summary>Engine settings and scene builders; the data folder comes from UNITY_PERSISTENT_DATA_PATH.</summary>
+        public static void Setup()
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")))
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), ".data"));
+            for (int i = 0; i < layers.Length; i++)
+                if (layers[i] != "")
+                    LayerMask.SetLayerName(i, layers[i]);
+            Scenes.Register();
+        }
+
+        /// <summary>Loads the first scene and runs frames until the game waits for the player.</summary>
+        public static void Boot()
+        {
+            if (Scenes.Has(FirstScene))
+                SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+            Settle();
+        }
+
+        /// <summary>Runs frames until no scene is loading and the game has had time to settle.</summary>
+        public static void Settle()
+        {
+            Engine.Frames(300);
+        }
+
+        public static void Quit()
+        {
+            Engine.Quit();
+        }
+
+        /// <summary>Runs one command line; false on quit.</summary>
+        public static bool Execute(string line, TextWriter output)
+        {
+            string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return true;
+            switch (words[0])
+            {
+                case "quit":
+                    return false;
+                case "frames":
+                    Engine.Frames(int.Parse(words[1]));
+                    break;
+                case "tap":
+                    output.WriteLine(Tap(string.Join(" ", words.Skip(1))) ? "ok" : "no such button: " + string.Join(" ", words.Skip(1)));
+                    break;
+                case "show":
+                    output.Write(Show());
+                    break;
+                default:
+                    output.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+            return true;
+        }
+
+        /// <summary>Presses the active, interactable button on the object named name, as a finger does.</summary>
+        public static bool Tap(string name)
+        {
+            Button button = UnityEngine.Object.FindObjectsOfType<Button>()
+                .FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable);
+            if (button == null)
+                return false;
+            button.Press();
+            Engine.Frame();
+            return true;
+        }
+
+        /// <summary>What the screen shows: the active objects of the loaded scenes with their texts.</summary>
+        public static string Show()
+        {
+            var text = new StringBuilder();
+            foreach (string scene in SceneManager.LoadedSceneNames)
+                text.AppendLine("scene " + scene);
+            foreach (GameObject root in GameObject.FindObjectsOfType<Transform>().Select(t => t.root.gameObject).Distinct())
+                ShowObject(root.transform, 0, text);
+            return text.ToString();
+        }
+
+        static void ShowObject(Transform t, int depth, StringBuilder text)
+        {
+            if (!t.gameObject.activeInHierarchy)
+                return;
+            Text label = t.GetComponent<Text>();
+            text.Append(new string(' ', depth * 2)).Append(t.name);
+            if (label != null && !string.IsNullOrEmpty(label.text))
+                text.Append(": ").Append(label.text);
+            text.AppendLine();
+            for (int i = 0; i < t.childCount; i++)
+                ShowObject(t.GetChild(i), depth + 1, text);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// The scene builders: what each scene and its prefabs would hold, one file a scene.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace RenriLia.Host
+{
+    public static class Scenes
+    {
+        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+
+        public static void Register()
+        {
+            foreach (var pair in builders)
+                SceneManager.Register(pair.Key, pair.Value);
+        }
+
+        public static bool Has(string name)
+        {
+            return builders.ContainsKey(name);
+        }
+    }
+}

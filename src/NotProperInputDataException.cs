@@ -1,0 +1,11 @@
+using System;
+
+namespace RenriLia
+{
+    public class NotProperInputDataException : Exception
+    {
+        public NotProperInputDataException(string message) : base(message)
+        {
+        }
+    }
+}
