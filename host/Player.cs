@@ -29,7 +29,18 @@ namespace RenriLia.Host
             for (int i = 0; i < layers.Length; i++)
                 if (layers[i] != "")
                     LayerMask.SetLayerName(i, layers[i]);
+            Physics2D.autoSimulation = true;
             Scenes.Register();
+        }
+
+        /// <summary>Runs frames; what a finger or a key gave lasts one frame.</summary>
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Engine.Frame();
+                Input.ClearFrame();
+            }
         }
 
         /// <summary>Loads the first scene and runs frames until the game waits for the player.</summary>
@@ -43,7 +54,7 @@ namespace RenriLia.Host
         /// <summary>Runs frames until no scene is loading and the game has had time to settle.</summary>
         public static void Settle()
         {
-            Engine.Frames(300);
+            Frames(300);
         }
 
         public static void Quit()
@@ -62,7 +73,7 @@ namespace RenriLia.Host
                 case "quit":
                     return false;
                 case "frames":
-                    Engine.Frames(int.Parse(words[1]));
+                    Frames(int.Parse(words[1]));
                     break;
                 case "tap":
                     output.WriteLine(Tap(string.Join(" ", words.Skip(1))) ? "ok" : "no such button: " + string.Join(" ", words.Skip(1)));
@@ -85,7 +96,7 @@ namespace RenriLia.Host
             if (button == null)
                 return false;
             button.Press();
-            Engine.Frame();
+            Frames(1);
             return true;
         }
 

@@ -5,7 +5,6 @@ using RenriLia.Data.Serializable;
 using RenriLia.Graphics;
 using RenriLia.Miscellaneous;
 using RenriLia.Miscellaneous.DailyReward;
-using RenriLia.Miscellaneous.BookReward;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -148,7 +147,7 @@ namespace RenriLia.Interface
             }
             // The reward is added after the completion action, so on click it is given after that
             // action runs.
-            if (currentTutorial.reward.rewardType != BookReward.BookRewardType.Nothing)
+            if (currentTutorial.reward.rewardType != Game.RewardType.None)
             {
                 okButton.onClick.AddListener(delegate 
                 {

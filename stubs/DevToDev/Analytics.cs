@@ -12,6 +12,17 @@ namespace DevToDev
     {
         internal const string LogFileName = "devtodev.log";
 
+        public static void CustomEvent(string eventName, CustomEventParams eventParams)
+        {
+            var parameters = new Dictionary<string, object>();
+            if (eventParams != null)
+            {
+                foreach (KeyValuePair<string, string> pair in eventParams.parameters)
+                    parameters[pair.Key ?? ""] = pair.Value;
+            }
+            Write(eventName, parameters);
+        }
+
         public static void SocialNetworkConnect(SocialNetwork socialNetwork)
         {
             Write("SocialNetworkConnect", new Dictionary<string, object> { { "socialNetwork", socialNetwork.ToString() } });

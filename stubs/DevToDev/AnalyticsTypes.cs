@@ -20,6 +20,16 @@ namespace DevToDev
         public const int Finish = -2;
     }
 
+    public class CustomEventParams
+    {
+        internal readonly List<KeyValuePair<string, string>> parameters = new List<KeyValuePair<string, string>>();
+
+        public void AddParam(string name, string value)
+        {
+            parameters.Add(new KeyValuePair<string, string>(name, value));
+        }
+    }
+
     public class LocationEventParams
     {
         internal string source;

@@ -111,6 +111,7 @@ namespace UnityEngine
         internal float progressRaw;
         internal bool done;
         bool allow = true;
+        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         public bool isDone

@@ -81,7 +81,7 @@ namespace RenriLia.Game.Cats
         {
             // Renderers are found by child object name, so renaming "VisitorSprite", "MarkSprite"
             // or "Paws" in the prefab leaves these fields null.
-            SpriteRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SpriteRenderer>(true);
+            SpriteRenderer[] componentsInChildren = this.gameObject.GetComponentsInChildren<SpriteRenderer>(true);
             for (int i = 0; i < componentsInChildren.Length; i++)
             {
                 string name = componentsInChildren[i].gameObject.name;

@@ -40,9 +40,10 @@ namespace RenriLia.Miscellaneous.SuperCats
         public void Initialize(SuperCatType catType, System.Action onBuyAction = null)
         {
             gameObject.SetActive(true);
-            // Awake runs only once the object is active in the hierarchy. Calling it directly
-            // ensures the IAP button is cached even while a parent is inactive.
-            Awake();
+            // Awake runs only once the object is active in the hierarchy, so the IAP button is
+            // cached here too, even while a parent is inactive. Calling Awake itself would add the
+            // click listener again on every Initialize.
+            thisIAPButton = GetComponent<IAPButton>();
             this.catType = catType;
             this.onBuyAction = onBuyAction;
 

@@ -24,7 +24,7 @@ namespace Firebase.Database
 
         public string GetRawJsonValue()
         {
-            return node == null ? null : node.ToJsonString();
+            return DatabaseStore.ToText(node);
         }
 
         public DataSnapshot Child(string path)

@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace Firebase.Database
@@ -11,6 +13,8 @@ namespace Firebase.Database
     internal static class DatabaseStore
     {
         static readonly object gate = new object();
+
+        static readonly JsonSerializerOptions textOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         static string FilePath
         {
@@ -47,8 +51,14 @@ namespace Firebase.Database
         static void Save(string file, JsonNode root)
         {
             string temporary = file + ".tmp";
-            File.WriteAllText(temporary, root == null ? "null" : root.ToJsonString());
+            File.WriteAllText(temporary, ToText(root) ?? "null");
             File.Move(temporary, file, true);
+        }
+
+        /// <summary>Compact JSON text of a node (non-ASCII kept as is), or null for no node.</summary>
+        internal static string ToText(JsonNode node)
+        {
+            return node == null ? null : node.ToJsonString(textOptions);
         }
 
         /// <summary>The node at the path (detached copy), or null when nothing is stored there.</summary>
@@ -159,7 +169,7 @@ namespace Firebase.Database
                 return whole;
             if (value.TryGetValue(out number))
                 return number;
-            return node.ToJsonString();
+            return ToText(node);
         }
     }
 }

@@ -2,10 +2,9 @@
 // The "server" is the JSON object in remote-config.json under Application.persistentDataPath (a missing
 // file is an empty config). FetchAsync reads it, ActivateFetched makes what was fetched active, and
 // before any activation the active values are those the file held when first read (the config that an
-// earlier run activated). Keys not in the active values fall back to SetDefaults, then to "".
+// earlier run activated). A key that is not there reads as "".
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -16,7 +15,6 @@ namespace Firebase.RemoteConfig
     {
         internal const string FileName = "remote-config.json";
 
-        static readonly Dictionary<string, string> defaults = new Dictionary<string, string>();
         static Dictionary<string, string> active;
         static string activeSource;
         static Dictionary<string, string> fetched;
@@ -24,18 +22,6 @@ namespace Firebase.RemoteConfig
         static string ConfigPath
         {
             get { return Path.Combine(UnityEngine.Application.persistentDataPath, FileName); }
-        }
-
-        public static void SetDefaults(IDictionary<string, object> values)
-        {
-            defaults.Clear();
-            if (values == null)
-                return;
-            foreach (KeyValuePair<string, object> pair in values)
-            {
-                if (pair.Value != null)
-                    defaults[pair.Key] = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
-            }
         }
 
         public static ConfigValue GetValue(string key)
@@ -49,14 +35,7 @@ namespace Firebase.RemoteConfig
             string text;
             if (key != null && active.TryGetValue(key, out text))
                 return new ConfigValue(text);
-            if (key != null && defaults.TryGetValue(key, out text))
-                return new ConfigValue(text);
             return new ConfigValue("");
-        }
-
-        public static Task FetchAsync()
-        {
-            return FetchAsync(TimeSpan.Zero);
         }
 
         public static Task FetchAsync(TimeSpan cacheExpiration)
