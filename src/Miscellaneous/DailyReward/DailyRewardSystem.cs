@@ -129,7 +129,7 @@ namespace RenriLia.Miscellaneous.DailyReward
 
         private bool NewDayHasCome(DailyRewardHistory history)
         {
-            return true;
+            return history.lastId < 0 || GetLastRewardDate(history) < DateTime.Today;
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] curveKeys;
+        [SerializeField] private Keyframe[] curveKeys;
 
         public AnimationCurve()
         {

@@ -8,6 +8,9 @@ namespace UnityEngine
     {
         public bool isTrigger;
 
+        /// <summary>A number given at creation, so contact pairs have a stable key.</summary>
+        internal int id;
+
         public Collider2D()
         {
             Physics2D.Register(this);

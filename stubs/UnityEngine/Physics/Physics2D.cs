@@ -1,17 +1,19 @@
 // Stand-in for the Unity engine: Physics2D settings, the layer collision matrix and the Overlap queries,
 // written from the game's calls. Queries are answered from the colliders' current transforms on every call.
+// The bodies' simulation (Step) is in Physics2DStep.cs.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public static class Physics2D
+    public static partial class Physics2D
     {
         /// <summary>How far outside a shape a point or shape may lie and still count as touching it.</summary>
         const float Epsilon = 1e-4f;
 
         static readonly List<Collider2D> colliders = new List<Collider2D>();
         static readonly bool[,] ignoredLayerCollisions = new bool[32, 32];
+        static int lastColliderId;
 
         /// <summary>When true, Step runs once each frame after FixedUpdate; when false the bodies stand still.</summary>
         public static bool autoSimulation = true;
@@ -30,14 +32,6 @@ namespace UnityEngine
         {
             if (autoSimulation)
                 Step(Time.fixedDeltaTime);
-        }
-
-        /// <summary>
-        /// One physics step of dt seconds. The engine calls it after FixedUpdate each frame while
-        /// autoSimulation is on. Bodies keep their state only for now: no simulation happens here yet.
-        /// </summary>
-        public static void Step(float dt)
-        {
         }
 
         // ---- the layer collision matrix (project settings) ----
@@ -152,6 +146,7 @@ namespace UnityEngine
 
         internal static void Register(Collider2D collider)
         {
+            collider.id = ++lastColliderId;
             colliders.Add(collider);
         }
 
@@ -185,6 +180,24 @@ namespace UnityEngine
             bool IsCircle
             {
                 get { return points == null; }
+            }
+
+            /// <summary>The axis-aligned bounding box: lower-left and upper-right corners.</summary>
+            public void Bounds(out Vector2 min, out Vector2 max)
+            {
+                if (IsCircle)
+                {
+                    min = new Vector2(center.x - radius, center.y - radius);
+                    max = new Vector2(center.x + radius, center.y + radius);
+                    return;
+                }
+                min = new Vector2(float.PositiveInfinity, float.PositiveInfinity);
+                max = new Vector2(float.NegativeInfinity, float.NegativeInfinity);
+                foreach (Vector2 p in points)
+                {
+                    min = new Vector2(Math.Min(min.x, p.x), Math.Min(min.y, p.y));
+                    max = new Vector2(Math.Max(max.x, p.x), Math.Max(max.y, p.y));
+                }
             }
 
             public bool Contains(Vector2 p)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Rigidbody2D, written from the game's calls. It keeps its state;
-// the physics step (Physics2D.Step) is where bodies will be moved.
+// the physics step (Physics2D.Step) moves the bodies.
 namespace UnityEngine
 {
     public enum RigidbodyType2D
@@ -17,8 +17,13 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1f;
 
-        /// <summary>Whether the body takes part in the step; the simulation clears it when a body comes to rest, WakeUp sets it.</summary>
+        /// <summary>False while the body rests on a support; the step still checks the support each time and sets it again when the body moves.</summary>
         internal bool awake = true;
+
+        public Rigidbody2D()
+        {
+            Physics2D.Register(this);
+        }
 
         public RigidbodyType2D bodyType
         {
