@@ -13,11 +13,13 @@ namespace UnityEngine
         static HashSet<long> contacts = new HashSet<long>();
         static HashSet<long> triggerOverlaps = new HashSet<long>();
 
-        /// <summary>A live collider's bounds during one step, and the body on its object (or null).</summary>
+        /// <summary>A live collider's bounds during one step, with its body (or null), layer and trigger flag read once.</summary>
         sealed class Bounds2D
         {
             public Collider2D collider;
             public Rigidbody2D body;
+            public int layer;
+            public bool trigger;
             public float x0, y0, x1, y1;
         }
 
@@ -35,6 +37,7 @@ namespace UnityEngine
         {
             bodies.RemoveAll(b => b.destroyed || b.gameObject == null || b.gameObject.destroyed);
             var boxes = new List<Bounds2D>();
+            var owned = new Dictionary<Rigidbody2D, List<Bounds2D>>();
             foreach (Collider2D c in Candidates(~0, float.NegativeInfinity, float.PositiveInfinity))
             {
                 Shape shape = c.WorldShape();
@@ -42,8 +45,18 @@ namespace UnityEngine
                     continue;
                 Vector2 min, max;
                 shape.Bounds(out min, out max);
-                Rigidbody2D body = c.gameObject.GetComponent<Rigidbody2D>();
-                boxes.Add(new Bounds2D { collider = c, body = body, x0 = min.x, y0 = min.y, x1 = max.x, y1 = max.y });
+                var box = new Bounds2D { collider = c, body = c.gameObject.GetComponent<Rigidbody2D>(), layer = c.gameObject.layer, trigger = c.isTrigger };
+                box.x0 = min.x;
+                box.y0 = min.y;
+                box.x1 = max.x;
+                box.y1 = max.y;
+                boxes.Add(box);
+                if (box.body == null)
+                    continue;
+                List<Bounds2D> list;
+                if (!owned.TryGetValue(box.body, out list))
+                    owned[box.body] = list = new List<Bounds2D>();
+                list.Add(box);
             }
 
             var moving = new List<KeyValuePair<float, Rigidbody2D>>();
@@ -51,7 +64,7 @@ namespace UnityEngine
             {
                 GameObject go = b.gameObject;
                 if (b.bodyType != RigidbodyType2D.Static && !go.isAsset && go.activeInHierarchy)
-                    moving.Add(new KeyValuePair<float, Rigidbody2D>(b.transform.position.y - Height(b, boxes), b));
+                    moving.Add(new KeyValuePair<float, Rigidbody2D>(Bottom(b, owned), b));
             }
             // Bottom-up; bodies at the same height keep their creation order (a stable sort).
             var order = new List<int>();
@@ -59,22 +72,27 @@ namespace UnityEngine
                 order.Add(i);
             order.Sort((i, j) => moving[i].Key != moving[j].Key ? moving[i].Key.CompareTo(moving[j].Key) : i.CompareTo(j));
             foreach (int i in order)
-                Move(moving[i].Value, boxes, dt);
+            {
+                List<Bounds2D> own;
+                Move(moving[i].Value, owned.TryGetValue(moving[i].Value, out own) ? own : new List<Bounds2D>(), boxes, dt);
+            }
 
             SendMessages(boxes);
         }
 
-        /// <summary>How far the body's solid colliders reach below its position (0 without any), for the bottom-up order.</summary>
-        static float Height(Rigidbody2D body, List<Bounds2D> boxes)
+        /// <summary>The lowest point of the body's solid colliders (its position without any), for the bottom-up order.</summary>
+        static float Bottom(Rigidbody2D body, Dictionary<Rigidbody2D, List<Bounds2D>> owned)
         {
             float bottom = float.PositiveInfinity;
-            foreach (Bounds2D box in boxes)
-                if (box.body == body && !box.collider.isTrigger)
-                    bottom = Math.Min(bottom, box.y0);
-            return float.IsPositiveInfinity(bottom) ? 0f : body.transform.position.y - bottom;
+            List<Bounds2D> own;
+            if (owned.TryGetValue(body, out own))
+                foreach (Bounds2D box in own)
+                    if (!box.trigger)
+                        bottom = Math.Min(bottom, box.y0);
+            return float.IsPositiveInfinity(bottom) ? body.transform.position.y : bottom;
         }
 
-        static void Move(Rigidbody2D body, List<Bounds2D> boxes, float dt)
+        static void Move(Rigidbody2D body, List<Bounds2D> own, List<Bounds2D> boxes, float dt)
         {
             Vector2 v = body.velocity;
             if (body.bodyType == RigidbodyType2D.Dynamic)
@@ -82,17 +100,13 @@ namespace UnityEngine
             float dx = v.x * dt, dy = v.y * dt;
 
             // The body's own solid colliders, moved sideways first: sideways motion is never stopped.
-            var own = new List<Bounds2D>();
             float x0 = float.PositiveInfinity, x1 = float.NegativeInfinity;
             float y0 = float.PositiveInfinity, y1 = float.NegativeInfinity;
-            foreach (Bounds2D box in boxes)
+            foreach (Bounds2D box in own)
             {
-                if (box.body != body)
-                    continue;
-                own.Add(box);
                 box.x0 += dx;
                 box.x1 += dx;
-                if (box.collider.isTrigger)
+                if (box.trigger)
                     continue;
                 x0 = Math.Min(x0, box.x0);
                 x1 = Math.Max(x1, box.x1);
@@ -110,11 +124,9 @@ namespace UnityEngine
                 int layer = body.gameObject.layer;
                 foreach (Bounds2D other in boxes)
                 {
-                    if (other.body == body || other.collider.isTrigger || GetIgnoreLayerCollision(layer, other.collider.gameObject.layer))
+                    if (other.x0 >= x1 - Epsilon || other.x1 <= x0 + Epsilon || other.y1 > middle || other.y1 < y0 + dy - Epsilon)
                         continue;
-                    if (other.x0 >= x1 - Epsilon || other.x1 <= x0 + Epsilon)
-                        continue;
-                    if (other.y1 > middle || other.y1 < y0 + dy - Epsilon)
+                    if (other.body == body || other.trigger || ignoredLayerCollisions[layer, other.layer])
                         continue;
                     if (support == null || other.y1 > support.y1)
                         support = other;
@@ -157,16 +169,16 @@ namespace UnityEngine
                     continue;
                 foreach (Bounds2D b in boxes)
                 {
-                    if (b == a || b.body == a.body || (b.body != null && b.collider.id < a.collider.id))
-                        continue;
-                    if (GetIgnoreLayerCollision(a.collider.gameObject.layer, b.collider.gameObject.layer))
-                        continue;
                     // Sideways touching is no contact: only shapes that share some width can touch.
                     if (Math.Min(a.x1, b.x1) - Math.Max(a.x0, b.x0) <= Epsilon)
                         continue;
                     float overlapY = Math.Min(a.y1, b.y1) - Math.Max(a.y0, b.y0);
+                    if (overlapY < -Epsilon || b == a || b.body == a.body || (b.body != null && b.collider.id < a.collider.id))
+                        continue;
+                    if (ignoredLayerCollisions[a.layer, b.layer])
+                        continue;
                     long key = ((long)Math.Min(a.collider.id, b.collider.id) << 32) | (long)(uint)Math.Max(a.collider.id, b.collider.id);
-                    bool trigger = a.collider.isTrigger || b.collider.isTrigger;
+                    bool trigger = a.trigger || b.trigger;
                     bool dynamic = a.body.bodyType == RigidbodyType2D.Dynamic
                         || (b.body != null && b.body.bodyType == RigidbodyType2D.Dynamic);
                     bool moving = a.body.bodyType != RigidbodyType2D.Static
@@ -189,7 +201,7 @@ namespace UnityEngine
             foreach (KeyValuePair<Bounds2D, Bounds2D> pair in entered)
             {
                 Collider2D a = pair.Key.collider, b = pair.Value.collider;
-                if (a.isTrigger || b.isTrigger)
+                if (pair.Key.trigger || pair.Value.trigger)
                 {
                     Tell(a, "OnTriggerEnter2D", b);
                     Tell(b, "OnTriggerEnter2D", a);
