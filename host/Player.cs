@@ -21,6 +21,12 @@ namespace RenriLia.Host
             "Marks", "Ground", "SubMarks", "Wall", "SpawnPoint", "SlidePoint", "Portal", "", "Platform"
         };
 
+        /// <summary>
+        /// The collision matrix: falling marks (layer 8) stop on marks, the ground and walls, pass through
+        /// cells, sub-marks, spawn points, portals and platforms, and enter the slide points' triggers.
+        /// </summary>
+        static readonly int[] marksPassThrough = { 0, 1, 2, 4, 5, 10, 12, 14, 16 };
+
         /// <summary>Engine settings and scene builders; the data folder comes from UNITY_PERSISTENT_DATA_PATH.</summary>
         public static void Setup()
         {
@@ -29,6 +35,8 @@ namespace RenriLia.Host
             for (int i = 0; i < layers.Length; i++)
                 if (layers[i] != "")
                     LayerMask.SetLayerName(i, layers[i]);
+            foreach (int layer in marksPassThrough)
+                Physics2D.IgnoreLayerCollision(8, layer, true);
             Physics2D.autoSimulation = true;
             Scenes.Register();
         }

@@ -100,6 +100,7 @@ namespace RenriLia.Interface
             ChooseImageExample(settings.ShortContentString);
 
             expireTimer.StartCount(timeSpan, settings);
+            expireTimer.OnTimeEnds += OnTimeEnds;
         }
 
         private void ChooseImageExample(string shortContentString)
