@@ -25,10 +25,7 @@ namespace RenriLia.Tests
     {
         public AdsAndTutorialsTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
-                Path.Combine(Path.GetTempPath(), "renrilia-ads-tutorials-" + Guid.NewGuid().ToString("N")));
-            Directory.CreateDirectory(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH"));
-            Engine.Reset();
+            TestWorld.FreshDevice();
             AdsSystem.instance = null;
             TutorCatSystem.instance = null;
             SoundSystem.instance = null;
@@ -36,19 +33,6 @@ namespace RenriLia.Tests
 
             DebugControlled.settings = ScriptableObject.CreateInstance<DebugSettings>();
             new GameObject("SoundSystem").AddComponent<SoundSystem>().SoundOn = false;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .SetValue(target, value);
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
 
         [Fact]
@@ -60,12 +44,12 @@ namespace RenriLia.Tests
             var visualization = new GameObject("RewardVisualizationSystem");
             var flyingReward = new GameObject("FlyingReward");
             flyingReward.AddComponent<FlyUI>();
-            Child(flyingReward, "Icon").AddComponent<Image>();
-            Child(flyingReward, "Count").AddComponent<Text>();
+            TestWorld.Child(flyingReward, "Icon").AddComponent<Image>();
+            TestWorld.Child(flyingReward, "Count").AddComponent<Text>();
             Engine.Prefab(flyingReward);
             var system = visualization.AddComponent<RewardVisualizationSystem>();
-            Set(system, "flyingRewardPrefab", flyingReward.GetComponent<FlyUI>());
-            Set(system, "visualizationPanel", Child(visualization, "Panel"));
+            TestWorld.SetField(system, "flyingRewardPrefab", flyingReward.GetComponent<FlyUI>());
+            TestWorld.SetField(system, "visualizationPanel", TestWorld.Child(visualization, "Panel"));
             Player.Frames(1);
 
             int opened = 0, closed = 0;
@@ -116,22 +100,22 @@ namespace RenriLia.Tests
             };
 
             var tutorCat = new GameObject("TutorCatSystem");
-            var panelObject = Child(tutorCat, "TutorCatPanel");
+            var panelObject = TestWorld.Child(tutorCat, "TutorCatPanel");
             panelObject.SetActive(false);
             var panel = panelObject.AddComponent<TutorCatPanel>();
-            var text = Child(panelObject, "Text");
+            var text = TestWorld.Child(panelObject, "Text");
             text.AddComponent<Text>();
-            Set(panel, "tutorText", text.AddComponent<LocalizedText>());
-            Set(panel, "titleTextes", new LocalizedText[0]);
-            Set(panel, "okButton", Child(panelObject, "OkButton").AddComponent<Button>());
-            Set(panel, "nextButton", Child(panelObject, "NextButton").AddComponent<Button>());
-            Set(panel, "placeToAdditionPrefab", Child(panelObject, "Addition").transform);
-            Set(panel, "catImage", Child(panelObject, "Cat").AddComponent<Image>());
+            TestWorld.SetField(panel, "tutorText", text.AddComponent<LocalizedText>());
+            TestWorld.SetField(panel, "titleTextes", new LocalizedText[0]);
+            TestWorld.SetField(panel, "okButton", TestWorld.Child(panelObject, "OkButton").AddComponent<Button>());
+            TestWorld.SetField(panel, "nextButton", TestWorld.Child(panelObject, "NextButton").AddComponent<Button>());
+            TestWorld.SetField(panel, "placeToAdditionPrefab", TestWorld.Child(panelObject, "Addition").transform);
+            TestWorld.SetField(panel, "catImage", TestWorld.Child(panelObject, "Cat").AddComponent<Image>());
 
             var system = tutorCat.AddComponent<TutorCatSystem>();
-            Set(system, "settings", settings);
-            Set(system, "tutorCatPanel", panel);
-            Set(system, "tutorCatsByCity", new Sprite[Enum.GetValues(typeof(City)).Length]);
+            TestWorld.SetField(system, "settings", settings);
+            TestWorld.SetField(system, "tutorCatPanel", panel);
+            TestWorld.SetField(system, "tutorCatsByCity", new Sprite[Enum.GetValues(typeof(City)).Length]);
             Player.Frames(1);
 
             int fish = CoinsManager.CoinsCount;

@@ -19,25 +19,8 @@ namespace RenriLia.Tests
     {
         public PromoAndMapTests()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "PromoAndMapTests_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-            Engine.Reset();
+            TestWorld.FreshDevice();
             MainMenu.instance = null;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
 
         private static void RunSeconds(float seconds)
@@ -65,11 +48,11 @@ namespace RenriLia.Tests
             var buttonObject = new GameObject("PromoButton");
             buttonObject.AddComponent<Button>();
             var timer = buttonObject.AddComponent<ExpireTimer>();
-            Set(timer, "expireTimeText", new GameObject("ExpireTimeText").AddComponent<Text>());
+            TestWorld.SetField(timer, "expireTimeText", new GameObject("ExpireTimeText").AddComponent<Text>());
             var button = buttonObject.AddComponent<PromoButton>();
-            Set(button, "promoPanel", panel);
-            Set(button, "expireTimer", timer);
-            Set(button, "imageExamples", new GameObject[0]);
+            TestWorld.SetField(button, "promoPanel", panel);
+            TestWorld.SetField(button, "expireTimer", timer);
+            TestWorld.SetField(button, "imageExamples", new GameObject[0]);
 
             button.Initialize(settings);
 

@@ -28,10 +28,7 @@ namespace RenriLia.Tests
     {
         public RewardsTests()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "RewardsTests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-            Engine.Reset();
+            TestWorld.FreshDevice();
             DailyRewardSystem.instance = null;
             DailyTasksManager.instance = null;
             FridgeSystem.instance = null;
@@ -106,7 +103,7 @@ namespace RenriLia.Tests
                 CreateSoundAndVisualization();
                 new GameObject("SerializeManager").AddComponent<SerializeManager>();
                 manager = new GameObject("DailyTasksManager").AddComponent<DailyTasksManager>();
-                SetField(manager, "settings", settings);
+                TestWorld.SetField(manager, "settings", settings);
             });
             StarCollectDailyTask task = manager.currentTasks.OfType<StarCollectDailyTask>().Single();
             int completions = 0;
@@ -148,24 +145,24 @@ namespace RenriLia.Tests
             {
                 CreateSoundAndVisualization();
                 new GameObject("SerializeManager").AddComponent<SerializeManager>();
-                SetField(new GameObject("DailyTasksManager").AddComponent<DailyTasksManager>(), "settings", settings);
+                TestWorld.SetField(new GameObject("DailyTasksManager").AddComponent<DailyTasksManager>(), "settings", settings);
 
                 GameObject panelObject = new GameObject("DailyTasksPanel");
                 panelObject.SetActive(false);
                 panel = panelObject.AddComponent<DailyTasksPanel>();
                 GameObject row = Engine.Prefab(TaskRow());
-                SetField(panel, "taskPrefabs", new[] { row, row, row });
-                SetField(panel, "placeToTask", Child(panelObject, "Tasks").AddComponent<RectTransform>());
+                TestWorld.SetField(panel, "taskPrefabs", new[] { row, row, row });
+                TestWorld.SetField(panel, "placeToTask", TestWorld.Child(panelObject, "Tasks").AddComponent<RectTransform>());
                 bigPrizePanel = new GameObject("BigPrizePanel");
                 bigPrizePanel.SetActive(false);
-                SetField(panel, "bigPrizePanel", bigPrizePanel);
-                SetField(panel, "prizeElement", ImageCount(bigPrizePanel.transform));
+                TestWorld.SetField(panel, "bigPrizePanel", bigPrizePanel);
+                TestWorld.SetField(panel, "prizeElement", ImageCount(bigPrizePanel.transform));
                 Button bigPrizeButton = new GameObject("BigPrizeButton").AddComponent<Button>();
                 bigPrizeButton.transform.SetParent(bigPrizePanel.transform, false);
-                SetField(panel, "bigPrizeButton", bigPrizeButton);
+                TestWorld.SetField(panel, "bigPrizeButton", bigPrizeButton);
                 NotificationPointsManager points = new GameObject("NotificationPoints").AddComponent<NotificationPointsManager>();
-                SetField(points, "notificationPoints", new GameObject[0]);
-                SetField(panel, "notificationPointsManager", points);
+                TestWorld.SetField(points, "notificationPoints", new GameObject[0]);
+                TestWorld.SetField(panel, "notificationPointsManager", points);
             });
             DailyTasksManager manager = DailyTasksManager.instance;
             manager.RegisterStars(1, 1);
@@ -215,7 +212,7 @@ namespace RenriLia.Tests
             {
                 visualizationPanel = CreateSoundAndVisualization();
                 FridgeSystem fridges = new GameObject("FridgeSystem").AddComponent<FridgeSystem>();
-                SetField(fridges, "settings", settings);
+                TestWorld.SetField(fridges, "settings", settings);
 
                 GameObject panelObject = new GameObject("FridgeRewardPanel");
                 panelObject.transform.SetParent(fridges.transform, false);
@@ -223,23 +220,23 @@ namespace RenriLia.Tests
                 panel = panelObject.AddComponent<FridgeRewardPanel>();
                 GameObject image = new GameObject("FridgeRewardImage");
                 FridgeRewardImage rewardImage = image.AddComponent<FridgeRewardImage>();
-                SetField(rewardImage, "image", image.AddComponent<Image>());
+                TestWorld.SetField(rewardImage, "image", image.AddComponent<Image>());
                 GameObject count = new GameObject("Count");
                 count.transform.SetParent(image.transform, false);
-                SetField(rewardImage, "textCount", count.AddComponent<Text>());
-                SetField(panel, "rewardImagePrefab", Engine.Prefab(image));
+                TestWorld.SetField(rewardImage, "textCount", count.AddComponent<Text>());
+                TestWorld.SetField(panel, "rewardImagePrefab", Engine.Prefab(image));
                 placeForRewards = new GameObject("Rewards").transform;
                 placeForRewards.SetParent(panelObject.transform, false);
-                SetField(panel, "placeForRewards", placeForRewards);
+                TestWorld.SetField(panel, "placeForRewards", placeForRewards);
                 GameObject fridge = new GameObject("Fridge");
                 fridge.transform.SetParent(panelObject.transform, false);
                 fridge.SetActive(false);
-                SetField(panel, "fridge", fridge);
+                TestWorld.SetField(panel, "fridge", fridge);
                 takeButton = new GameObject("TakeButton");
                 takeButton.transform.SetParent(panelObject.transform, false);
                 takeButton.AddComponent<Button>().onClick.AddListener(() => panel.OnTakeButton());
-                SetField(panel, "takeButton", takeButton);
-                SetField(fridges, "fridgeRewardPanel", panel);
+                TestWorld.SetField(panel, "takeButton", takeButton);
+                TestWorld.SetField(fridges, "fridgeRewardPanel", panel);
             });
             int coins = CoinsManager.CoinsCount;
             int paws = BonusManager.GetBonusCount(BonusType.Paw);
@@ -278,14 +275,14 @@ namespace RenriLia.Tests
 
             RewardVisualizationSystem visualization = new GameObject("RewardVisualizationSystem").AddComponent<RewardVisualizationSystem>();
             GameObject flying = new GameObject("FlyingReward");
-            SetField(flying.AddComponent<FlyUI>(), "animationTime", 0.5f);
+            TestWorld.SetField(flying.AddComponent<FlyUI>(), "animationTime", 0.5f);
             flying.AddComponent<Image>();
             new GameObject("Count").AddComponent<Text>().transform.SetParent(flying.transform, false);
-            SetField(visualization, "flyingRewardPrefab", Engine.Prefab(flying).GetComponent<FlyUI>());
+            TestWorld.SetField(visualization, "flyingRewardPrefab", Engine.Prefab(flying).GetComponent<FlyUI>());
             GameObject panel = new GameObject("RewardVisualizationPanel");
             panel.transform.SetParent(visualization.transform, false);
             panel.SetActive(false);
-            SetField(visualization, "visualizationPanel", panel);
+            TestWorld.SetField(visualization, "visualizationPanel", panel);
             return panel;
         }
 
@@ -303,42 +300,21 @@ namespace RenriLia.Tests
         {
             GameObject row = new GameObject("TaskRow");
             DailyTaskElementPrefab element = row.AddComponent<DailyTaskElementPrefab>();
-            element.activeView = Child(row, "Active");
-            element.completedView = Child(row, "Completed");
-            element.rewardedView = Child(row, "Rewarded");
-            element.takeButton = Child(element.completedView, "TakeButton").AddComponent<Button>();
+            element.activeView = TestWorld.Child(row, "Active");
+            element.completedView = TestWorld.Child(row, "Completed");
+            element.rewardedView = TestWorld.Child(row, "Rewarded");
+            element.takeButton = TestWorld.Child(element.completedView, "TakeButton").AddComponent<Button>();
             return row;
         }
 
         private static ImageCountElement ImageCount(Transform parent)
         {
-            GameObject go = Child(parent.gameObject, "Prize");
+            GameObject go = TestWorld.Child(parent.gameObject, "Prize");
             ImageCountElement element = go.AddComponent<ImageCountElement>();
-            SetField(element, "image", go.AddComponent<Image>());
-            SetField(element, "countText", Child(go, "Count").AddComponent<Text>());
+            TestWorld.SetField(element, "image", go.AddComponent<Image>());
+            TestWorld.SetField(element, "countText", TestWorld.Child(go, "Count").AddComponent<Text>());
             return element;
         }
 
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
-        }
-
-        /// <summary>Sets an inspector field, private ones too, as the scene file would.</summary>
-        private static void SetField(object target, string name, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
     }
 }

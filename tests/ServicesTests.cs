@@ -40,8 +40,7 @@ namespace RenriLia.Tests
         /// <summary>A fresh data folder and engine, and the services as a scene would make them.</summary>
         private static DebugSettings StartDevice()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", NewFolder());
-            Engine.Reset();
+            TestWorld.FreshDevice();
             FirebaseSystem.instance = null;
             ProgressSystem.instance = null;
             AchievementsSystem.instance = null;

@@ -15,16 +15,9 @@ namespace RenriLia.Tests
     {
         private static void FreshDevice()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
-                Path.Combine(Path.GetTempPath(), "renrilia-sound-" + Guid.NewGuid().ToString("N")));
-            Engine.Reset();
+            TestWorld.FreshDevice();
             SoundSystem.instance = null;
             FeatureManager.instance = null;
-        }
-
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         [Fact]
@@ -36,8 +29,8 @@ namespace RenriLia.Tests
             var sounds = go.AddComponent<SoundSystem>();
             var source = go.AddComponent<AudioSource>();
             foreach (var field in new[] { "soundSource", "unscaledSoundSource", "musicSource", "ambientSource" })
-                SetField(sounds, field, source);
-            SetField(sounds, "soundClips", new[] { Placeholder.Create<AudioClip>("Swipe") });
+                TestWorld.SetField(sounds, field, source);
+            TestWorld.SetField(sounds, "soundClips", new[] { Placeholder.Create<AudioClip>("Swipe") });
 
             sounds.PlaySound(Sound.Swipe);
             sounds.PlaySoundUnscaled(Sound.Swipe);
@@ -56,7 +49,7 @@ namespace RenriLia.Tests
             var settings = ScriptableObject.CreateInstance<FeauturesSettings>();
             settings.levelIdBonusesOpened = 3;
             var features = new GameObject("FeatureManager").AddComponent<FeatureManager>();
-            SetField(features, "settings", settings);
+            TestWorld.SetField(features, "settings", settings);
 
             new RenriLia.Data.Serializable.ProgressFile(new int[1], 1, 2).SaveToJSON();
             Assert.False(features.BonusesAreOpened());

@@ -26,27 +26,10 @@ namespace RenriLia.Tests
     {
         private const int CardCost = 300;
 
-        private static T SetField<T>(T target, string name, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
         /// <summary>A fresh data folder and engine with the given goldfish, and the persistent systems a scene holds.</summary>
         private static SuperCatSystem StartDevice(int goldfish)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "renrilia-supercats-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-            Engine.Reset();
+            TestWorld.FreshDevice();
             SuperCatSystem.instance = null;
             SoundSystem.instance = null;
             GoToShopPanel.instance = null;
@@ -61,7 +44,7 @@ namespace RenriLia.Tests
             Engine.Build(() =>
             {
                 new GameObject("SoundSystem").AddComponent<SoundSystem>();
-                SetField(new GameObject("CoinsManager").AddComponent<CoinsManager>(), "rewardOnAdRewarded", false);
+                TestWorld.SetField(new GameObject("CoinsManager").AddComponent<CoinsManager>(), "rewardOnAdRewarded", false);
                 system = new GameObject("SuperCatSystem").AddComponent<SuperCatSystem>();
                 system.settings = NewSettings();
             });
@@ -98,8 +81,8 @@ namespace RenriLia.Tests
                 go.AddComponent<Button>();
                 go.AddComponent<IAPButton>();
                 buyButton = go.AddComponent<CatBuyButton>();
-                SetField(buyButton, "inGameContent", new GameObject("InGameContent"));
-                SetField(buyButton, "storeContent", new GameObject("StoreContent"));
+                TestWorld.SetField(buyButton, "inGameContent", new GameObject("InGameContent"));
+                TestWorld.SetField(buyButton, "storeContent", new GameObject("StoreContent"));
             });
             buyButton.Initialize(SuperCatType.Frank);
             return buyButton.GetComponent<Button>();
@@ -200,7 +183,7 @@ namespace RenriLia.Tests
                 var count = new GameObject("Count").AddComponent<Text>();
                 image.transform.SetParent(element.transform, false);
                 count.transform.SetParent(element.transform, false);
-                SetField(SetField(element.AddComponent<ImageCountElement>(), "image", image), "countText", count);
+                TestWorld.SetField(TestWorld.SetField(element.AddComponent<ImageCountElement>(), "image", image), "countText", count);
 
                 var go = new GameObject("ShopPack");
                 var title = new GameObject("Title");
@@ -212,12 +195,12 @@ namespace RenriLia.Tests
                 description.transform.SetParent(go.transform, false);
                 place.transform.SetParent(go.transform, false);
                 shopPack = go.AddComponent<ShopPackPrefab>();
-                SetField(shopPack, "titleText", title.AddComponent<LocalizedText>());
-                SetField(shopPack, "descriptionText", description.AddComponent<LocalizedText>());
-                SetField(shopPack, "illustrationImage", go.AddComponent<Image>());
-                SetField(shopPack, "imageCountElementPrefab", Engine.Prefab(element));
-                SetField(shopPack, "placeForImageCountElements", place.transform);
-                SetField(shopPack, "iapButton", go.AddComponent<IAPButton>());
+                TestWorld.SetField(shopPack, "titleText", title.AddComponent<LocalizedText>());
+                TestWorld.SetField(shopPack, "descriptionText", description.AddComponent<LocalizedText>());
+                TestWorld.SetField(shopPack, "illustrationImage", go.AddComponent<Image>());
+                TestWorld.SetField(shopPack, "imageCountElementPrefab", Engine.Prefab(element));
+                TestWorld.SetField(shopPack, "placeForImageCountElements", place.transform);
+                TestWorld.SetField(shopPack, "iapButton", go.AddComponent<IAPButton>());
             });
             shopPack.Initialize(pack);
 
