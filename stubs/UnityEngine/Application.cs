@@ -11,8 +11,6 @@ namespace UnityEngine
         /// <summary>Every address OpenURL was asked to open, in order.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
 
-        public static bool QuitRequested { get; private set; }
-
         public static string persistentDataPath
         {
             get
@@ -23,11 +21,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(path);
                 return path;
             }
-        }
-
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
         }
 
         public static string streamingAssetsPath
@@ -59,7 +52,6 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            QuitRequested = true;
         }
     }
 
@@ -74,12 +66,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool Quiet { get; set; }
-
         static void Write(string level, object message)
         {
-            if (!Quiet)
-                Console.Error.WriteLine(level + message);
+            Console.Error.WriteLine(level + message);
         }
 
         public static void Log(object message)

@@ -35,11 +35,6 @@ namespace UnityEngine
         {
             get { return content; }
         }
-
-        public byte[] bytes
-        {
-            get { return System.Text.Encoding.UTF8.GetBytes(content); }
-        }
     }
 
     public static class Resources

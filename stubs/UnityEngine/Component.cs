@@ -86,17 +86,6 @@ namespace UnityEngine
                 Collect(child, includeInactive, found);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.GetComponent<T>();
-                if (c != null && !(c is Object && (Object)(object)c == null))
-                    return c;
-            }
-            return default(T);
-        }
-
         public void SendMessage(string methodName)
         {
             owner.SendMessage(methodName);
@@ -137,17 +126,9 @@ namespace UnityEngine
             Engine.Register(this);
         }
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Engine.StartCoroutine(this, routine);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Engine.FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -183,16 +164,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

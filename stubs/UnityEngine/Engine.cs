@@ -220,11 +220,10 @@ namespace UnityEngine
                 if (b.started && b.isActiveAndEnabled)
                     Call(b, "Update");
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             foreach (MonoBehaviour b in Live())
                 if (b.started && b.isActiveAndEnabled)
                     Call(b, "LateUpdate");
-            RunCoroutines(true);
             RunDestroys();
         }
 
@@ -325,7 +324,7 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (Coroutine c in coroutines.ToList())
             {
@@ -336,8 +335,6 @@ namespace UnityEngine
                     Stop(c);
                     continue;
                 }
-                if ((c.waiting is WaitForEndOfFrame) != endOfFrame)
-                    continue;
                 if (Ready(c))
                     Advance(c);
             }
@@ -346,7 +343,7 @@ namespace UnityEngine
         static bool Ready(Coroutine c)
         {
             object w = c.waiting;
-            if (w == null || w is WaitForEndOfFrame || w is WaitForFixedUpdate)
+            if (w == null)
                 return true;
             if (w is WaitForSeconds)
                 return Time.time >= c.waitUntil;
@@ -408,11 +405,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
             invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Any(i => i.target == target && i.method == method);
         }
 
         static void RunInvokes()

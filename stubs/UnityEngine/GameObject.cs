@@ -154,11 +154,6 @@ namespace UnityEngine
             return transform.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return transform.GetComponentInParent<T>();
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in All)
@@ -177,16 +172,6 @@ namespace UnityEngine
             for (Transform p = go.transform.parent; p != null; p = p.parent)
                 full = p.name + "/" + full;
             return full == path.TrimStart('/') || full.EndsWith("/" + path);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return All.FirstOrDefault(go => go.activeInHierarchy && !go.isAsset && go.tag == tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return All.Where(go => go.activeInHierarchy && !go.isAsset && go.tag == tag).ToArray();
         }
 
         public void SendMessage(string methodName)

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get; internal set; }
         public static float fixedDeltaTime { get; set; }
         public static int frameCount { get; private set; }
 
@@ -33,7 +32,6 @@ namespace UnityEngine
             realtimeSinceStartup += step;
             deltaTime = step * scale;
             time += deltaTime;
-            timeSinceLevelLoad += deltaTime;
         }
 
         internal static void ResetClock()

@@ -101,12 +101,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 right
         {
             get { return rotation * new Vector3(1f, 0f, 0f); }
@@ -211,11 +205,6 @@ namespace UnityEngine
                 p.children.Add(this);
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentRaw == null ? 0 : parentRaw.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentRaw == null)
@@ -227,17 +216,6 @@ namespace UnityEngine
         public void SetAsFirstSibling()
         {
             SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in new List<Transform>(children))
-                c.SetParent(null, true);
         }
     }
 

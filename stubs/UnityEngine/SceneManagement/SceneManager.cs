@@ -38,12 +38,6 @@ namespace UnityEngine.SceneManagement
         {
             return isLoaded;
         }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return GameObject.All.Where(g => g.sceneHandle == h && g.transform.parent == null).ToArray();
-        }
     }
 
     public static class SceneManager
@@ -160,7 +154,6 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (int h in names.Keys.ToList())
                     Unload(h);
-                Time.timeSinceLevelLoad = 0f;
             }
             int handle = nextHandle++;
             names[handle] = sceneName;
