@@ -4,6 +4,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using RenriLia.Data;
+using RenriLia.Game;
+using RenriLia.Game.LevelGeneration;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -86,6 +89,9 @@ namespace RenriLia.Host
                 case "tap":
                     output.WriteLine(Tap(string.Join(" ", words.Skip(1))) ? "ok" : "no such button: " + string.Join(" ", words.Skip(1)));
                     break;
+                case "swipe":
+                    output.WriteLine(Swipe(int.Parse(words[1]), int.Parse(words[2]), words[3]) ? "ok" : "no board");
+                    break;
                 case "show":
                     output.Write(Show());
                     break;
@@ -106,6 +112,34 @@ namespace RenriLia.Host
             button.Press();
             Frames(1);
             return true;
+        }
+
+        /// <summary>
+        /// A finger that begins on the board cell in column x of row y (rows counted from the top, as the
+        /// level file lists them) and moves one cell up, down, left or right: Began, Moved, Ended over frames.
+        /// </summary>
+        public static bool Swipe(int x, int y, string direction)
+        {
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            if (table == null || Level.level == null || Camera.main == null)
+                return false;
+            int index = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount.Take(y).Sum() + x;
+            Vector3 cell = table[index].transform.position;
+            Vector3 step = ((Direction)Enum.Parse(typeof(Direction), direction, true)).ToVector() * DataManager.instance.rowSize;
+            Vector2 from = ToScreen(cell), to = ToScreen(cell + step);
+            Input.SetTouches(new Touch(from, Vector2.zero, TouchPhase.Began));
+            Frames(1);
+            Input.SetTouches(new Touch(to, to - from, TouchPhase.Moved));
+            Frames(1);
+            Input.SetTouches(new Touch(to, Vector2.zero, TouchPhase.Ended));
+            Frames(1);
+            return true;
+        }
+
+        static Vector2 ToScreen(Vector3 world)
+        {
+            Vector3 viewport = Camera.main.WorldToViewportPoint(world);
+            return new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
         }
 
         /// <summary>What the screen shows: the active objects of the loaded scenes with their texts.</summary>
