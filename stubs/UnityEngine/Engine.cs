@@ -251,13 +251,6 @@ namespace UnityEngine
             return behaviours.Where(b => b.gameObject != null && !b.gameObject.isAsset).ToList();
         }
 
-        public static void SendApplicationPause(bool paused)
-        {
-            foreach (MonoBehaviour b in Live())
-                if (b.isActiveAndEnabled)
-                    Call(b, "OnApplicationPause", paused);
-        }
-
         public static void Quit()
         {
             foreach (MonoBehaviour b in Live())
