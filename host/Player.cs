@@ -7,6 +7,8 @@ using System.Text;
 using RenriLia.Data;
 using RenriLia.Game;
 using RenriLia.Game.LevelGeneration;
+using RenriLia.Game.Marks;
+using RenriLia.ScoreSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -150,7 +152,30 @@ namespace RenriLia.Host
                 text.AppendLine("scene " + scene);
             foreach (GameObject root in GameObject.FindObjectsOfType<Transform>().Select(t => t.root.gameObject).Distinct())
                 ShowObject(root.transform, 0, text);
+            if (Level.level != null && Level.level.markCollection != null)
+                ShowBoard(text);
             return text.ToString();
+        }
+
+        /// <summary>The board row by row, each cell the number of its mark's type (with its extra after a slash), "." when empty.</summary>
+        static void ShowBoard(StringBuilder text)
+        {
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
+            text.AppendLine("board");
+            for (int y = 0, index = 0; y < rows.Length; y++)
+            {
+                var cells = new string[rows[y]];
+                for (int x = 0; x < rows[y]; x++, index++)
+                {
+                    Collider2D found = index < table.Count ? Physics2D.OverlapPoint(table[index].transform.position, LayerMasks.markLayer) : null;
+                    SimpleMark mark = found == null ? null : found.GetComponent<SimpleMark>();
+                    cells[x] = mark == null ? "." : (int)mark.type + (mark.extraType == ExtraMarkType.None ? "" : "/" + mark.extraType);
+                }
+                text.AppendLine(string.Join(" ", cells));
+            }
+            text.AppendLine("score " + Level.level.scoreManager.GetScoreCount());
+            text.AppendLine(Level.isTimeMode ? "seconds left " + StepManager.numStepsOrSeconds : "steps left " + StepManager.numSteps);
         }
 
         static void ShowObject(Transform t, int depth, StringBuilder text)

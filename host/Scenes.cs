@@ -7,7 +7,11 @@ namespace RenriLia.Host
 {
     public static class Scenes
     {
-        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
+        {
+            { "LevelLoading", LoadingScenes.BuildLevelLoading },
+            { LevelScene.Name, LevelScene.Build }
+        };
 
         public static void Register()
         {

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RenriLia.Data;
+using RenriLia.Game;
+using RenriLia.Game.LevelGeneration;
+using RenriLia.Game.Marks;
+using RenriLia.Host;
+using RenriLia.Interface;
+using RenriLia.ScoreSystem;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace RenriLia.Tests
+{
+    /// <summary>The level: opened as the map opens it, through LevelLoading, and played with swipes.</summary>
+    [Collection("Engine")]
+    public class LevelTests
+    {
+        public LevelTests()
+        {
+            TestWorld.FreshDevice();
+            Player.Setup();
+            UnityEngine.Random.InitState(7);
+        }
+
+        static Level Open(int levelIndex)
+        {
+            Engine.Build(() => new GameObject("MainMenu").AddComponent<MainMenu>());
+            MainMenu.instance.SetLevelIndexes(levelIndex, new[] { levelIndex + 1 }, false, false);
+            SceneManager.LoadNow("LevelLoading", LoadSceneMode.Single);
+            Assert.True(Engine.RunUntil(() => Level.level != null, 200));
+            Settle();
+            return Level.level;
+        }
+
+        /// <summary>Runs frames until the board is still and takes input again.</summary>
+        static void Settle()
+        {
+            Assert.True(Engine.RunUntil(() => Level.level.swipeControl.isPlayable && !Level.level.checkIsRunning
+                && !Level.level.markCollection.hasMovingMarks(), 3000), "the board never gave input back");
+            Player.Frames(5);
+        }
+
+        /// <summary>The column and row of the cell a mark stands on.</summary>
+        static (int x, int y) CellOf(SimpleMark mark)
+        {
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - mark.thisTransform.position).sqrMagnitude < 0.01f);
+            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
+            int y = 0;
+            while (index >= rows[y])
+                index -= rows[y++];
+            return (index, y);
+        }
+
+        static void Swipe(SimpleMark mark, Direction direction)
+        {
+            var cell = CellOf(mark);
+            Assert.True(Player.Swipe(cell.x, cell.y, direction.ToString()));
+        }
+
+        static List<string> Board()
+        {
+            return Player.Show().Split('\n').SkipWhile(l => l.Trim() != "board").Skip(1).TakeWhile(l => !l.StartsWith("score")).ToList();
+        }
+
+        [Fact]
+        public void LevelOneGeneratesWithNoReadyMatchAndAMoveToMake()
+        {
+            Level level = Open(1);
+
+            Assert.Equal(64, level.markCollection.Count);
+            Assert.False(level.CheckCombinations());
+            Assert.True(level.combinationFinder.CheckPreCombinations(level.markCollection));
+            Assert.All(Board(), row => Assert.DoesNotContain(".", row));
+            Assert.Equal(30, StepManager.numSteps);
+        }
+
+        [Fact]
+        public void ASwipeThatMakesALineScoresUsesAStepAndRefills()
+        {
+            Level level = Open(1);
+            Direction direction = Direction.None;
+            var move = level.GetPreCombination(ref direction, false);
+
+            Swipe(move[2], direction);
+            Settle();
+
+            Assert.True(level.scoreManager.GetScoreCount() > 0);
+            Assert.Equal(29, StepManager.numSteps);
+            Assert.All(Board(), row => Assert.DoesNotContain(".", row));
+            Assert.False(level.CheckCombinations());
+        }
+
+        [Fact]
+        public void ASwipeThatMakesNoLineSwapsBackAndUsesNoStep()
+        {
+            Level level = Open(1);
+            List<string> before = Board();
+            SimpleMark mark = null;
+            Direction direction = Direction.None;
+            foreach (SimpleMark candidate in level.markCollection.AllMarks())
+            {
+                SimpleMark other = candidate.neighbors.FromDirection(Direction.Right);
+                if (other != null && other.type != candidate.type && !MakesLine(level, candidate, other))
+                {
+                    mark = candidate;
+                    direction = Direction.Right;
+                    break;
+                }
+            }
+
+            Swipe(mark, direction);
+            Settle();
+
+            Assert.Equal(before, Board());
+            Assert.Equal(30, StepManager.numSteps);
+            Assert.Equal(0, level.scoreManager.GetScoreCount());
+        }
+
+        /// <summary>Whether swapping the two marks' types would line three up.</summary>
+        static bool MakesLine(Level level, SimpleMark a, SimpleMark b)
+        {
+            SimpleMarkType typeA = a.type, typeB = b.type;
+            a.type = typeB;
+            b.type = typeA;
+            level.SetAllNeighbors();
+            bool found = level.CheckCombinations();
+            a.type = typeA;
+            b.type = typeB;
+            level.SetAllNeighbors();
+            return found;
+        }
+    }
+}
