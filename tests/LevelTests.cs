@@ -25,24 +25,6 @@ namespace RenriLia.Tests
             UnityEngine.Random.InitState(7);
         }
 
-        static Level Open(int levelIndex)
-        {
-            Engine.Build(() => new GameObject("MainMenu").AddComponent<MainMenu>());
-            MainMenu.instance.SetLevelIndexes(levelIndex, new[] { levelIndex + 1 }, false, false);
-            SceneManager.LoadNow("LevelLoading", LoadSceneMode.Single);
-            Assert.True(Engine.RunUntil(() => Level.level != null, 200));
-            Settle();
-            return Level.level;
-        }
-
-        /// <summary>Runs frames until the board is still and takes input again.</summary>
-        static void Settle()
-        {
-            Assert.True(Engine.RunUntil(() => Level.level.swipeControl.isPlayable && !Level.level.checkIsRunning
-                && !Level.level.markCollection.hasMovingMarks(), 3000), "the board never gave input back");
-            Player.Frames(5);
-        }
-
         /// <summary>The column and row of the cell a mark stands on.</summary>
         static (int x, int y) CellOf(SimpleMark mark)
         {
@@ -69,7 +51,7 @@ namespace RenriLia.Tests
         [Fact]
         public void LevelOneGeneratesWithNoReadyMatchAndAMoveToMake()
         {
-            Level level = Open(1);
+            Level level = TestWorld.OpenLevel(1);
 
             Assert.Equal(64, level.markCollection.Count);
             Assert.False(level.CheckCombinations());
@@ -81,12 +63,12 @@ namespace RenriLia.Tests
         [Fact]
         public void ASwipeThatMakesALineScoresUsesAStepAndRefills()
         {
-            Level level = Open(1);
+            Level level = TestWorld.OpenLevel(1);
             Direction direction = Direction.None;
             var move = level.GetPreCombination(ref direction, false);
 
             Swipe(move[2], direction);
-            Settle();
+            TestWorld.SettleLevel();
 
             Assert.True(level.scoreManager.GetScoreCount() > 0);
             Assert.Equal(29, StepManager.numSteps);
@@ -97,7 +79,7 @@ namespace RenriLia.Tests
         [Fact]
         public void ASwipeThatMakesNoLineSwapsBackAndUsesNoStep()
         {
-            Level level = Open(1);
+            Level level = TestWorld.OpenLevel(1);
             List<string> before = Board();
             SimpleMark mark = null;
             Direction direction = Direction.None;
@@ -113,7 +95,7 @@ namespace RenriLia.Tests
             }
 
             Swipe(mark, direction);
-            Settle();
+            TestWorld.SettleLevel();
 
             Assert.Equal(before, Board());
             Assert.Equal(30, StepManager.numSteps);

@@ -1,7 +1,12 @@
 using System;
 using System.IO;
 using System.Reflection;
+using RenriLia.Game.LevelGeneration;
+using RenriLia.Host;
+using RenriLia.Interface;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace RenriLia.Tests
 {
@@ -30,6 +35,25 @@ namespace RenriLia.Tests
                 }
             }
             throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        /// <summary>Opens a level as the map does: its indexes to SerializeManager, then LevelLoading; returns once the board takes input.</summary>
+        public static Level OpenLevel(int levelIndex)
+        {
+            Engine.Build(() => new GameObject("MainMenu").AddComponent<MainMenu>());
+            MainMenu.instance.SetLevelIndexes(levelIndex, new[] { levelIndex + 1 }, false, false);
+            SceneManager.LoadNow("LevelLoading", LoadSceneMode.Single);
+            Assert.True(Engine.RunUntil(() => Level.level != null, 200));
+            SettleLevel();
+            return Level.level;
+        }
+
+        /// <summary>Runs frames until the board is still and takes input again.</summary>
+        public static void SettleLevel()
+        {
+            Assert.True(Engine.RunUntil(() => Level.level.swipeControl.isPlayable && !Level.level.checkIsRunning
+                && !Level.level.markCollection.hasMovingMarks(), 3000), "the board never gave input back");
+            Player.Frames(5);
         }
 
         public static GameObject Child(GameObject parent, string name)
