@@ -92,6 +92,7 @@ namespace RenriLia.Host
                 .Set("PlaceHolders_twoTypes", placeHolders(2)).Set("PlaceHolder_oneType", placeHolders(1));
 
             GameObject panels = Inspector.Child(canvas, "Panels");
+            Inspector.Add<GoToShopPanel>(panels, "GoToShopPanel");
             var pauseMenu = levelObject.AddComponent<PauseMenu>();
             BuyProposalPanel buyProposal = BuyProposal(panels);
             GameObject menu = Inspector.Panel(panels, "PausePanel");
