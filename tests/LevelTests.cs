@@ -115,5 +115,99 @@ namespace RenriLia.Tests
             level.SetAllNeighbors();
             return found;
         }
+
+        /// <summary>
+        /// Lays types out on the board, rows from the top: a digit is a mark type; '.' keeps a
+        /// background of types 0 to 2 that lines nothing up (the mark at column x, row y gets (x + y) % 3).
+        /// Extras are cleared.
+        /// </summary>
+        static void Lay(Level level, params string[] rows)
+        {
+            for (int y = 0; y < 8; y++)
+                for (int x = 0; x < 8; x++)
+                {
+                    char c = y < rows.Length && x < rows[y].Length ? rows[y][x] : '.';
+                    MarkAt(x, y).SetExtraType(ExtraMarkType.None);
+                    MarkAt(x, y).ChangeType((SimpleMarkType)(c == '.' ? (x + y) % 3 : c - '0'), false, false);
+                }
+            level.SetAllNeighbors();
+            Assert.False(level.CheckCombinations());
+        }
+
+        static SimpleMark MarkAt(int x, int y)
+        {
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            return Physics2D.OverlapPoint(table[y * 8 + x].transform.position, LayerMasks.markLayer).GetComponent<SimpleMark>();
+        }
+
+        /// <summary>The cells whose marks die in the first round of deletion after the swipe.</summary>
+        static HashSet<(int x, int y)> FirstRoundAfter(SimpleMark mark, Direction direction)
+        {
+            var dying = new HashSet<(int x, int y)>();
+            Swipe(mark, direction);
+            Assert.True(Engine.RunUntil(() => Level.level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying), 200));
+            while (Level.level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying))
+            {
+                foreach (SimpleMark m in Level.level.markCollection.AllMarks())
+                    if (m.isDying && m.thisTransform.position.x < 100f)
+                        dying.Add(CellOf(m));
+                Player.Frames(1);
+            }
+            TestWorld.SettleLevel();
+            return dying;
+        }
+
+        static IEnumerable<SimpleMark> Extras(Level level, ExtraMarkType extra)
+        {
+            return level.markCollection.AllMarks().GetSimpleMarks().Where(m => m.extraType == extra);
+        }
+
+        [Fact]
+        public void ALineOfFourMakesAnExploderThatClearsItsColumn()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            Lay(level, "33.3", "..3");
+            FirstRoundAfter(MarkAt(2, 1), Direction.Up);
+            Assert.Equal(SimpleMarkType.Raspberry, Assert.Single(Extras(level, ExtraMarkType.VerticalExploder)).type);
+
+            Lay(level, "33", "..3");
+            MarkAt(0, 0).SetExtraType(ExtraMarkType.VerticalExploder);
+            var cleared = FirstRoundAfter(MarkAt(2, 1), Direction.Up);
+
+            var column = Enumerable.Range(0, 8).Select(y => (0, y));
+            Assert.Equal(column.Concat(new[] { (1, 0), (2, 0) }).OrderBy(c => c), cleared.OrderBy(c => c));
+        }
+
+        [Fact]
+        public void ALineOfFiveMakesTheAngelThatClearsEveryMarkOfTheTypeItIsSwappedWith()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            Lay(level, "33.33", "..3");
+            FirstRoundAfter(MarkAt(2, 1), Direction.Up);
+            Assert.Single(Extras(level, ExtraMarkType.RenriLia));
+
+            Lay(level, "34");
+            MarkAt(0, 0).SetExtraType(ExtraMarkType.RenriLia);
+            var fours = level.markCollection.AllMarksOfType(SimpleMarkType.Meat).Cast<SimpleMark>().Select(CellOf).ToList();
+            var cleared = FirstRoundAfter(MarkAt(0, 0), Direction.Right);
+
+            Assert.Equal(fours.Concat(new[] { (0, 0) }).OrderBy(c => c), cleared.OrderBy(c => c));
+        }
+
+        [Fact]
+        public void ASquareMakesABombThatClearsTheCellsAroundIt()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            Lay(level, "33", "3.3");
+            FirstRoundAfter(MarkAt(2, 1), Direction.Left);
+            Assert.Single(Extras(level, ExtraMarkType.Bomb));
+
+            Lay(level, "", "", ".33", "...3");
+            MarkAt(2, 2).SetExtraType(ExtraMarkType.Bomb);
+            var cleared = FirstRoundAfter(MarkAt(3, 3), Direction.Up);
+
+            var around = from x in Enumerable.Range(1, 3) from y in Enumerable.Range(1, 3) select (x, y);
+            Assert.Equal(around.OrderBy(c => c), cleared.OrderBy(c => c));
+        }
     }
 }
