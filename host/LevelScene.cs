@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using RenriLia.Data;
 using RenriLia.Data.Serializable;
+using RenriLia.Debug;
 using RenriLia.Game;
 using RenriLia.Game.Bonuses;
 using RenriLia.Game.Cats;
@@ -16,6 +17,7 @@ using RenriLia.Interface;
 using RenriLia.Miscellaneous.DailyReward;
 using RenriLia.ScoreSystem;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
@@ -40,6 +42,7 @@ namespace RenriLia.Host
             canvas.AddComponent<Canvas>();
             new GameObject("BarCanvas").AddComponent<Canvas>();
 
+            new GameObject("DebugControlled").AddComponent<DebugControlled>().Settings = Inspector.Settings<DebugSettings>("DebugSettings");
             var levelObject = new GameObject("Level");
             var generator = levelObject.AddComponent<LevelGenerator>();
             var swipeControl = levelObject.AddComponent<SwipeControl>();
@@ -104,8 +107,10 @@ namespace RenriLia.Host
             Inspector.Button(defeat, "Restart", pauseMenu.TryToRestartAfterDefeat);
             Inspector.Button(defeat, "Home", pauseMenu.DefeatGame);
             GameObject extraSteps = Inspector.Panel(panels, "BuyExtraStepsPanel");
+            extraSteps.AddComponent<Animator>();
             var extraStepsControler = extraSteps.AddComponent<PanelControler>();
             GameObject loseLife = Inspector.Panel(panels, "LoseLifePanel");
+            loseLife.AddComponent<Animator>();
             var loseLifePanel = loseLife.AddComponent<LoseLifePanel>()
                 .Set("pauseMenu", pauseMenu).Set("defeatPanel", defeatPanel).Set("buyExtraStepsPanelControler", extraStepsControler)
                 .Set("okButton", Inspector.Button(loseLife, "Ok")).Set("noButton", Inspector.Button(loseLife, "No"))
@@ -114,7 +119,7 @@ namespace RenriLia.Host
                 .Set("loseLifePanel", loseLifePanel).Set("buyProposalPanel", buyProposal);
             Button continueButton = Inspector.Button(extraSteps, "Continue");
             Inspector.Text(continueButton.gameObject, "TextCost", "9");
-            var continueBuy = continueButton.gameObject.AddComponent<BonusBuyButton>().Set("isContinueOption", true);
+            var continueBuy = continueButton.gameObject.AddComponent<BonusBuyButton>().Set("isContinueOption", true).Set("onBuyEvent", new UnityEvent());
             Inspector.Button(extraSteps, "GiveUp", loseLifePanel.InitializeForDefeat);
             var extraStepsPanel = extraSteps.AddComponent<BuyExtraStepsPanel>()
                 .Set("noStepsText", Inspector.Text(extraSteps, "NoSteps")).Set("noSecondsText", Inspector.Text(extraSteps, "NoSeconds"))
@@ -212,11 +217,11 @@ namespace RenriLia.Host
             Inspector.Text(bonus.gameObject, "TextCost");
             Button life = Inspector.Button(panel, "BuyLifes");
             Inspector.Text(life.gameObject, "TextCost");
-            var lifeBuy = life.gameObject.AddComponent<LifeBuyButton>();
+            var lifeBuy = life.gameObject.AddComponent<LifeBuyButton>().Set("onBuyEvent", new UnityEvent());
             lifeBuy.consumableItemSettings = Inspector.Settings<ConsumableItemSettings>("LifeRestoreItemSettings");
             Inspector.Button(panel, "Close", () => { panel.SetActive(false); PauseMenu.ResumeGameWithoutOpenMenuStatic(); });
             return panel.AddComponent<BuyProposalPanel>()
-                .Set("bonusBuyButton", bonus.gameObject.AddComponent<BonusBuyButton>()).Set("lifeBuyButton", lifeBuy)
+                .Set("bonusBuyButton", bonus.gameObject.AddComponent<BonusBuyButton>().Set("onBuyEvent", new UnityEvent())).Set("lifeBuyButton", lifeBuy)
                 .Set("pawItemSettings", Inspector.Settings<ConsumableItemSettings>("PawItemSettings"))
                 .Set("bombItemSettings", Inspector.Settings<ConsumableItemSettings>("BombItemSettings"))
                 .Set("renriLiaItemSettings", Inspector.Settings<ConsumableItemSettings>("RenriLiaItemSettings"))

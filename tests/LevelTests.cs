@@ -2,10 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RenriLia.Data;
+using RenriLia.Data.Serializable;
+using RenriLia.Debug;
 using RenriLia.Game;
+using RenriLia.Game.Bonuses;
+using RenriLia.Game.Cats;
+using RenriLia.Game.Levels;
+using RenriLia.Services;
 using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Marks;
 using RenriLia.Host;
+using RenriLia.InputSystem;
 using RenriLia.Interface;
 using RenriLia.ScoreSystem;
 using UnityEngine;
@@ -118,7 +125,7 @@ namespace RenriLia.Tests
 
         /// <summary>
         /// Lays types out on the board, rows from the top: a digit is a mark type; '.' keeps a
-        /// background of types 0 to 2 that lines nothing up (the mark at column x, row y gets (x + y) % 3).
+        /// background of types 1 to 3 that lines nothing up (the mark at column x, row y gets 1 + (x + y) % 3).
         /// Extras are cleared.
         /// </summary>
         static void Lay(Level level, params string[] rows)
@@ -128,7 +135,7 @@ namespace RenriLia.Tests
                 {
                     char c = y < rows.Length && x < rows[y].Length ? rows[y][x] : '.';
                     MarkAt(x, y).SetExtraType(ExtraMarkType.None);
-                    MarkAt(x, y).ChangeType((SimpleMarkType)(c == '.' ? (x + y) % 3 : c - '0'), false, false);
+                    MarkAt(x, y).ChangeType((SimpleMarkType)(c == '.' ? 1 + (x + y) % 3 : c - '0'), false, false);
                 }
             level.SetAllNeighbors();
             Assert.False(level.CheckCombinations());
@@ -166,11 +173,11 @@ namespace RenriLia.Tests
         public void ALineOfFourMakesAnExploderThatClearsItsColumn()
         {
             Level level = TestWorld.OpenLevel(1);
-            Lay(level, "33.3", "..3");
+            Lay(level, "44.4", "..4");
             FirstRoundAfter(MarkAt(2, 1), Direction.Up);
-            Assert.Equal(SimpleMarkType.Raspberry, Assert.Single(Extras(level, ExtraMarkType.VerticalExploder)).type);
+            Assert.Equal(SimpleMarkType.Meat, Assert.Single(Extras(level, ExtraMarkType.VerticalExploder)).type);
 
-            Lay(level, "33", "..3");
+            Lay(level, "44", "..4");
             MarkAt(0, 0).SetExtraType(ExtraMarkType.VerticalExploder);
             var cleared = FirstRoundAfter(MarkAt(2, 1), Direction.Up);
 
@@ -182,32 +189,152 @@ namespace RenriLia.Tests
         public void ALineOfFiveMakesTheAngelThatClearsEveryMarkOfTheTypeItIsSwappedWith()
         {
             Level level = TestWorld.OpenLevel(1);
-            Lay(level, "33.33", "..3");
+            Lay(level, "44.44", "..4");
             FirstRoundAfter(MarkAt(2, 1), Direction.Up);
             Assert.Single(Extras(level, ExtraMarkType.RenriLia));
 
-            Lay(level, "34");
+            Lay(level, "40", "...0", "", "0");
             MarkAt(0, 0).SetExtraType(ExtraMarkType.RenriLia);
-            var fours = level.markCollection.AllMarksOfType(SimpleMarkType.Meat).Cast<SimpleMark>().Select(CellOf).ToList();
             var cleared = FirstRoundAfter(MarkAt(0, 0), Direction.Right);
 
-            Assert.Equal(fours.Concat(new[] { (0, 0) }).OrderBy(c => c), cleared.OrderBy(c => c));
+            Assert.Equal(new[] { (0, 0), (0, 3), (1, 0), (3, 1) }, cleared.OrderBy(c => c));
         }
 
         [Fact]
         public void ASquareMakesABombThatClearsTheCellsAroundIt()
         {
             Level level = TestWorld.OpenLevel(1);
-            Lay(level, "33", "3.3");
+            Lay(level, "44", "4.4");
             FirstRoundAfter(MarkAt(2, 1), Direction.Left);
             Assert.Single(Extras(level, ExtraMarkType.Bomb));
 
-            Lay(level, "", "", ".33", "...3");
+            Lay(level, "", "", ".44", "...4");
             MarkAt(2, 2).SetExtraType(ExtraMarkType.Bomb);
             var cleared = FirstRoundAfter(MarkAt(3, 3), Direction.Up);
 
             var around = from x in Enumerable.Range(1, 3) from y in Enumerable.Range(1, 3) select (x, y);
             Assert.Equal(around.OrderBy(c => c), cleared.OrderBy(c => c));
+        }
+    
+        [Fact]
+        public void ABoardWithNoMoveLeftIsShuffled()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            Lay(level);
+            Assert.False(level.combinationFinder.CheckPreCombinations(level.markCollection));
+
+            level.StartMoveChecking();
+            TestWorld.SettleLevel();
+
+            Assert.True(level.combinationFinder.CheckPreCombinations(level.markCollection));
+            Assert.False(level.CheckCombinations());
+            Assert.True(level.markCollection.AllMarks().GetSimpleMarks().Select(m => m.type).Distinct().Count() > 2);
+        }
+
+        [Fact]
+        public void AnOrderIsFedByMatchingItsType()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            Visitor visitor = UnityEngine.Object.FindObjectsOfType<Visitor>().Single(v => v.order.GetFirstType() == SimpleMarkType.Brocolli);
+            int wanted = visitor.order.GetFirstValue();
+
+            Lay(level, "00", "..0");
+            Swipe(MarkAt(2, 1), Direction.Up);
+            TestWorld.SettleLevel();
+
+            Assert.True(visitor.order.GetFirstValue() <= wanted - 3);
+            Assert.Equal(visitor.order.GetFirstValue().ToString(), visitor.orderCounterText.text);
+        }
+
+        [Fact]
+        public void ReachingTheAimEndsInVictoryWithTheStarsSavedAndTheNextLevelOpen()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            for (int i = 0; i < 20 && !Level.isFinished; i++)
+            {
+                Visitor hungry = UnityEngine.Object.FindObjectsOfType<Visitor>().First(v => !v.isFed());
+                char type = (char)('0' + (int)hungry.order.GetFirstType());
+                Lay(level, new string(type, 2), ".." + type);
+                Swipe(MarkAt(2, 1), Direction.Up);
+                Assert.True(Engine.RunUntil(() => Level.isFinished || level.swipeControl.isPlayable && !level.checkIsRunning, 3000));
+            }
+            Assert.True(Engine.RunUntil(() => level.bar.isCompleted && UnityEngine.Object.FindObjectOfType<VictoryPanel>() != null, 5000));
+
+            ProgressFile progress = Configurations.GetProgressFile();
+            LevelHistory history = progress.GetLevelHistoryByIndex(1);
+            Assert.Equal(level.scoreManager.GetScoreCount(), history.score);
+            Assert.Equal(new[] { 500, 1000, 1500 }.Count(cost => history.score >= cost), history.stars);
+            Assert.Contains(2, progress.openLevelIndexes);
+        }
+
+        [Fact]
+        public void RunningOutOfStepsOffersStepsForGoldfishAndGivingUpCostsALife()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            StepManager.Decrement(StepManager.numSteps - 1);
+            Direction direction = Direction.None;
+            var move = level.GetPreCombination(ref direction, false);
+            Swipe(move[2], direction);
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null && !SwipeControl.isProcessing, 3000));
+            Assert.Equal(0, StepManager.numSteps);
+            Assert.False(level.swipeControl.isPlayable);
+
+            CoinsManager.Add(100, false);
+            int coins = CoinsManager.CoinsCount;
+            Assert.True(Player.Tap("Continue"));
+            TestWorld.SettleLevel();
+            Assert.Equal(5, StepManager.numSteps);
+            Assert.Equal(coins - 9, CoinsManager.CoinsCount);
+
+            StepManager.Decrement(StepManager.numSteps - 1);
+            move = level.GetPreCombination(ref direction, false);
+            Swipe(move[2], direction);
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null && !SwipeControl.isProcessing, 3000));
+            int lives = LifeController.LifesCount;
+            Assert.True(Player.Tap("GiveUp"));
+            Assert.True(Player.Tap("Ok"));
+            Assert.Equal(lives - 1, LifeController.LifesCount);
+            Assert.True(Player.Tap("Home"));
+            Assert.Equal(0, Configurations.GetProgressFile().GetLevelHistoryByIndex(1).stars);
+        }
+
+        [Fact]
+        public void ABonusUsedOnAMarkSpendsOneAndClearsAroundIt()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            BonusManager.Add(BonusType.Bomb, 1);
+            int bombs = BonusManager.GetBonusCount(BonusType.Bomb);
+            Assert.True(Player.Tap("BombBonus"));
+
+            Vector3 viewport = Camera.main.WorldToViewportPoint(MarkAt(3, 3).thisTransform.position);
+            var screen = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
+            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Began));
+            Player.Frames(1);
+            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Ended));
+            Player.Frames(1);
+            Assert.True(Engine.RunUntil(() => level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying), 200));
+            TestWorld.SettleLevel();
+
+            Assert.Equal(bombs - 1, BonusManager.GetBonusCount(BonusType.Bomb));
+            Assert.True(level.scoreManager.GetScoreCount() > 0);
+        }
+
+        [Fact]
+        public void TheAutoPlayerSwitchedOnFromTheDebugControlsPlaysTheLevelToItsEnd()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            UnityEngine.Object.FindObjectOfType<DebugControlled>().SwitchAutoPlayer();
+            try
+            {
+                level.TryToRequestAutoPlayStep();
+                Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<VictoryPanel>() != null
+                    || UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null, 60000));
+                Assert.True(StepManager.SpentSteps > 0);
+            }
+            finally
+            {
+                DebugControlled.settings.autoPlayMode = false;
+            }
         }
     }
 }
