@@ -10,7 +10,9 @@ namespace RenriLia.Host
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
         {
             { "LevelLoading", LoadingScenes.BuildLevelLoading },
-            { LevelScene.Name, LevelScene.Build }
+            { LevelScene.Name, LevelScene.Build },
+            { "Shop", ShopScenes.BuildShop },
+            { "SuperCatCatalog", ShopScenes.BuildSuperCatCatalog }
         };
 
         public static void Register()

@@ -111,6 +111,9 @@ namespace UnityEngine
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
+            // Unity's serializer never leaves a serialized UnityEvent null.
+            foreach (var f in AllFields(type).Where(f => IsSerializedField(f) && typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null))
+                f.SetValue(c, Activator.CreateInstance(f.FieldType));
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;

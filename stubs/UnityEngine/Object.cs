@@ -189,7 +189,7 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
-        static IEnumerable<FieldInfo> AllFields(Type t)
+        internal static IEnumerable<FieldInfo> AllFields(Type t)
         {
             for (; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -1,0 +1,138 @@
+using System;
+using System.Linq;
+using RenriLia.Data;
+using RenriLia.Game;
+using RenriLia.Game.LevelGeneration;
+using RenriLia.Game.Marks;
+using RenriLia.Host;
+using RenriLia.Miscellaneous;
+using RenriLia.Miscellaneous.SuperCats;
+using RenriLia.ScoreSystem;
+using RenriLia.Services;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace RenriLia.Tests
+{
+    /// <summary>The shop and the super cat catalog, built by the host's scene builders, and the texts in Russian.</summary>
+    [Collection("Engine")]
+    public class ShopTests
+    {
+        public ShopTests()
+        {
+            TestWorld.FreshDevice();
+            Player.Setup();
+            UnityEngine.Random.InitState(7);
+            // The persistent FeatureManager, as the first scene holds it, with bonuses open from level 1.
+            var features = ScriptableObject.CreateInstance<FeauturesSettings>();
+            features.levelIdBonusesOpened = 1;
+            Engine.Build(() => new GameObject("FeatureManager").AddComponent<FeatureManager>().Set("settings", features));
+            CoinsManager.Remove(CoinsManager.CoinsCount);
+        }
+
+        static Text TextOf(string name)
+        {
+            return GameObject.Find(name).GetComponent<Text>();
+        }
+
+        static Button Card(int index)
+        {
+            return GameObject.Find("Cards").transform.GetChild(index).GetComponent<Button>();
+        }
+
+        [Fact]
+        public void TooFewGoldfishToContinueOpensTheShopWhosePurchaseStaysUnpaid()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            StepManager.Decrement(StepManager.numSteps - 1);
+            Direction direction = Direction.None;
+            var move = level.GetPreCombination(ref direction, false);
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - move[2].thisTransform.position).sqrMagnitude < 0.01f);
+            int[] rows = Configurations.GetLevelSettings(1).rowsCount;
+            int y = 0;
+            while (index >= rows[y])
+                index -= rows[y++];
+            Assert.True(Player.Swipe(index, y, direction.ToString()));
+            Assert.True(Engine.RunUntil(() => GameObject.Find("BuyExtraStepsPanel") != null, 300));
+            int errors = Engine.Errors.Count;
+
+            Assert.True(Player.Tap("Continue"));
+            Player.Frames(3);
+            Assert.Contains("Shop", SceneManager.LoadedSceneNames);
+            Transform packs = GameObject.Find("Packs").transform;
+            Assert.Equal("Goldfish", packs.GetChild(0).Find("Title").GetComponent<Text>().text);
+            Assert.Equal("X100", packs.GetChild(0).Find("Content").GetChild(0).Find("Count").GetComponent<Text>().text);
+            Assert.Equal("Big pack", packs.GetChild(1).Find("Title").GetComponent<Text>().text);
+
+            Assert.True(packs.GetChild(0).Find("Buy").GetComponent<Button>().Press());
+            Player.Frames(1);
+            Assert.Equal(0, CoinsManager.CoinsCount);
+            Assert.Equal(0, StepManager.numSteps);
+
+            Assert.True(Player.Tap("Close"));
+            Assert.DoesNotContain("Shop", SceneManager.LoadedSceneNames);
+            Assert.NotNull(GameObject.Find("BuyExtraStepsPanel"));
+            Assert.Equal(errors, Engine.Errors.Count);
+        }
+
+        [Fact]
+        public void ACatCardBoughtForGoldfishUnlocksTheCatToChoose()
+        {
+            SceneManager.LoadNow("SuperCatCatalog", LoadSceneMode.Single);
+            Player.Frames(2);
+            Assert.NotNull(GameObject.Find("Tutor"));
+            Assert.Null(GameObject.Find("BuyCat"));
+
+            Card(0).Press();
+            Player.Frames(1);
+            Assert.Equal("Frank", TextOf("CatName").text);
+            Assert.Equal(SuperCatType.None, SuperCatSystem.instance.CurrentCatType);
+
+            // Too few goldfish: the shop opens over the catalog and nothing is bought.
+            Assert.True(Player.Tap("BuyCat"));
+            Player.Frames(3);
+            Assert.Contains("Shop", SceneManager.LoadedSceneNames);
+            Assert.False(SuperCatSystem.instance.CatIsUnlocked(SuperCatType.Frank));
+            Assert.True(Player.Tap("Close"));
+
+            CoinsManager.Add(500);
+            Assert.True(Player.Tap("BuyCat"));
+            Player.Frames(2);
+            Assert.True(SuperCatSystem.instance.CatIsUnlocked(SuperCatType.Frank));
+            Assert.Equal(200, CoinsManager.CoinsCount);
+            Assert.Null(GameObject.Find("BuyCat"));
+
+            Card(0).Press();
+            Player.Frames(1);
+            Assert.Equal(SuperCatType.Frank, SuperCatSystem.instance.CurrentCatType);
+            Assert.True(Card(0).transform.Find("Chosen").gameObject.activeSelf);
+            Assert.False(Card(1).transform.Find("Chosen").gameObject.activeSelf);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TextsComeOutInRussianWhenTheSystemLanguageIsRussian()
+        {
+            string before = Environment.GetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE");
+            Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "Russian");
+            try
+            {
+                SceneManager.LoadNow("SuperCatCatalog", LoadSceneMode.Single);
+                Player.Frames(2);
+                Card(0).Press();
+                Player.Frames(1);
+
+                Assert.Equal("Фрэнк", TextOf("CatName").text);
+                Assert.Equal("Меняет еду на поле", TextOf("AbilityDescription").text);
+                Assert.Empty(Engine.Errors);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", before);
+            }
+        }
+    }
+}
