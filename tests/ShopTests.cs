@@ -57,6 +57,7 @@ namespace RenriLia.Tests
                 index -= rows[y++];
             Assert.True(Player.Swipe(index, y, direction.ToString()));
             Assert.True(Engine.RunUntil(() => GameObject.Find("BuyExtraStepsPanel") != null, 300));
+            // A level opened without the map before it has already logged the map's missing city sprites.
             int errors = Engine.Errors.Count;
 
             Assert.True(Player.Tap("Continue"));
