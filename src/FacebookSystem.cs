@@ -108,16 +108,21 @@ public class FacebookSystem : MonoBehaviour
     public bool AuthenticationTrialEnded { get; private set; }
 
     /// <summary>
-    /// Always reports failure and ends the trial at once; no Firebase sign-in is attempted here.
+    /// Logs in to Facebook, then signs in to Firebase with its access token; the container is
+    /// false when either fails.
     /// </summary>
     public IEnumerator AutoAuthenticateWithFirebase(Container<bool> successContainer = null)
     {
         if (successContainer == null)
             successContainer = new Container<bool>();
 
-        successContainer.Value = false;
-        AuthenticationTrialEnded = true;
-        yield break;
+        Authenticate();
+        // Ends on the login callback or when CancelTrying sets the flag.
+        yield return new WaitUntil(() => AuthenticationTrialEnded);
+        if (isAuthorized)
+            yield return StartCoroutine(FirebaseSystem.instance.Authorize(AuthenticationToken, successContainer, FirebaseSystem.FirebaseAuthProvider.Facebook));
+        else
+            successContainer.Value = false;
     }
 
     public IEnumerator AuthenticateWithFirebaseOnlyIfAlreadyLoggedIn(Container<bool> successContainer = null)

@@ -227,12 +227,14 @@ namespace RenriLia.Services
         #region Authorization and database
 
         /// <summary>
-        /// Signs the player in to Firebase with a Google Play Games id token, then reads the
-        /// player's played time from the cloud.
+        /// Signs the player in to Firebase with a Google Play Games id token (or a Facebook access
+        /// token), then reads the player's played time from the cloud.
         /// </summary>
-        public IEnumerator Authorize(string idToken, Container<bool> successContainer)
+        public IEnumerator Authorize(string idToken, Container<bool> successContainer, FirebaseAuthProvider provider = FirebaseAuthProvider.Google)
         {
-            Credential credential = GoogleAuthProvider.GetCredential(idToken, null);
+            Credential credential = provider == FirebaseAuthProvider.Facebook
+                ? FacebookAuthProvider.GetCredential(idToken)
+                : GoogleAuthProvider.GetCredential(idToken, null);
             Task<FirebaseUser> signInTask = FirebaseAuth.DefaultInstance.SignInWithCredentialAsync(credential);
             yield return new WaitUntil(() => signInTask.IsCompleted);
 
@@ -243,7 +245,7 @@ namespace RenriLia.Services
                 yield break;
             }
 
-            authProvider = FirebaseAuthProvider.Google;
+            authProvider = provider;
             playedTime = -1;
             DebugControlled.Log("AuthMethods : signed in as " + signInTask.Result.UserId);
             successContainer.Value = true;

@@ -19,6 +19,9 @@ namespace GooglePlayGames
             localUser = new PlayGamesLocalUser(this);
         }
 
+        /// <summary>Set only by a test's own call: the sign-in is never answered, as with no network.</summary>
+        public static bool TestOnlyLeaveSignInUnanswered;
+
         public static bool DebugLogEnabled
         {
             get { return Logger.DebugLogEnabled; }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: WWW, a real HTTP request that a coroutine waits on.
 // The setting WWW_HOST_MAP ("name=127.0.0.1:port;...") points a host name at this machine, over plain HTTP.
+// Time here is simulated, so a coroutine waiting on it gets the answer (or the error) the next frame.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -45,7 +46,7 @@ namespace UnityEngine
 
         public override bool keepWaiting
         {
-            get { return !request.IsCompleted; }
+            get { return !((IAsyncResult)request).AsyncWaitHandle.WaitOne(); }
         }
 
         public string error

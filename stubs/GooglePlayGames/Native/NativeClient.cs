@@ -1,5 +1,5 @@
-// Stand-in for the Google Play Games plugin: the client behind PlayGamesPlatform. Signing in always
-// succeeds for the player of this machine; the ID token is given only when the configuration requested it.
+// Stand-in for the Google Play Games plugin: the client behind PlayGamesPlatform. Signing in succeeds for
+// the player of this machine (unless a test leaves it unanswered); the ID token is given only when the configuration requested it.
 using System;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.Native.Cwrapper;
@@ -24,6 +24,8 @@ namespace GooglePlayGames.Native
 
         internal void Authenticate(Action<bool> callback)
         {
+            if (PlayGamesPlatform.TestOnlyLeaveSignInUnanswered)
+                return;
             UserId = MachinePlayer.Id;
             UserName = MachinePlayer.Name;
             Authenticated = true;
