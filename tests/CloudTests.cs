@@ -243,6 +243,12 @@ namespace RenriLia.Tests
             Assert.Contains("ID:" + id, statusText.text);
             statusPanel.CopyText();
             Assert.Equal(statusText.text, UniClipboard.GetText());
+
+            VersionText version = null;
+            Engine.Build(() => version = Inspector.Text(null, "VersionText", "v{version} id {id}").gameObject.AddComponent<VersionText>()
+                .Set("versionKey", "{version}").Set("idKey", "{id}").Set("notAuthorizedText", "none"));
+            version.CopyText();
+            Assert.Equal("v" + Application.version + " id " + id, UniClipboard.GetText());
         }
 
         [Fact]
@@ -297,10 +303,10 @@ namespace RenriLia.Tests
         [Fact]
         public void BonusCityButtonShowsWhileTheEventRunsAndTheCityProgressResetsAtExpiry()
         {
-            // An event of one day that started a day ago, less three seconds.
+            // An event of one day that started a day ago, less half a minute.
             string format = "yyyy/MM/dd HH:mm:ss zzz";
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote-config.json"),
-                "{ \"bonusCity_start_dateTime\": \"" + DateTime.Now.AddDays(-1).AddSeconds(3).ToString(format, CultureInfo.InvariantCulture)
+                "{ \"bonusCity_start_dateTime\": \"" + DateTime.Now.AddDays(-1).AddSeconds(30).ToString(format, CultureInfo.InvariantCulture)
                 + "\", \"bonusCity_duration\": 1, \"bonusCity_periodicity\": 7, \"bonusCity_content\": \"100gf\", \"bonusCity_storyLineString\": \"1+2\" }");
             var progress = new ProgressFile(new[] { 0 }, 1, 1001, 1002);
             progress.AddHistory(new LevelHistory { index = 1001, score = 500, stars = 2 });
@@ -321,8 +327,9 @@ namespace RenriLia.Tests
             });
 
             Assert.True(Engine.RunUntil(() => button.gameObject.activeSelf, 5));
-            Assert.StartsWith("00:00:0", Field<Text>(button, "expireTimeText").text);
-            Assert.True(Engine.RunUntil(() => !button.gameObject.activeSelf, 300));
+            Assert.StartsWith("00:00:", Field<Text>(button, "expireTimeText").text);
+            Assert.Contains(1002, Configurations.GetProgressFile().openLevelIndexes);
+            Assert.True(Engine.RunUntil(() => !button.gameObject.activeSelf, 2000));
             ProgressFile after = Configurations.GetProgressFile();
             Assert.DoesNotContain(1002, after.openLevelIndexes);
             Assert.DoesNotContain(after.levelsHistory, h => h.index == 1001);
