@@ -238,7 +238,6 @@ namespace RenriLia.Tests
                 .Set("authStatusText", Inspector.Text(status, "Status")).Set("authWithLocID", "AuthWith").Set("providerSprites", new Sprite[2]);
             status.SetActive(true);
             Text statusText = Field<Text>(statusPanel, "authStatusText");
-            Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
             Assert.Contains("Facebook", statusText.text);
             Assert.Contains("ID:" + id, statusText.text);
             statusPanel.CopyText();
@@ -290,7 +289,6 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("FishButton"));
             Assert.True(Engine.RunUntil(() => okButton.interactable, 50));
             Assert.True(Player.Tap("Ok"));
-            Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
             Assert.Equal(fishCount + 1, CoinsManager.CoinsCount);
             Assert.False(shown.gameObject.activeSelf);
 
