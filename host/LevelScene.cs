@@ -17,7 +17,6 @@ using RenriLia.Interface;
 using RenriLia.Miscellaneous.DailyReward;
 using RenriLia.ScoreSystem;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
@@ -119,7 +118,7 @@ namespace RenriLia.Host
                 .Set("loseLifePanel", loseLifePanel).Set("buyProposalPanel", buyProposal);
             Button continueButton = Inspector.Button(extraSteps, "Continue");
             Inspector.Text(continueButton.gameObject, "TextCost", "9");
-            var continueBuy = continueButton.gameObject.AddComponent<BonusBuyButton>().Set("isContinueOption", true).Set("onBuyEvent", new UnityEvent());
+            var continueBuy = continueButton.gameObject.AddComponent<BonusBuyButton>().Set("isContinueOption", true);
             Inspector.Button(extraSteps, "GiveUp", loseLifePanel.InitializeForDefeat);
             var extraStepsPanel = extraSteps.AddComponent<BuyExtraStepsPanel>()
                 .Set("noStepsText", Inspector.Text(extraSteps, "NoSteps")).Set("noSecondsText", Inspector.Text(extraSteps, "NoSeconds"))
@@ -217,11 +216,11 @@ namespace RenriLia.Host
             Inspector.Text(bonus.gameObject, "TextCost");
             Button life = Inspector.Button(panel, "BuyLifes");
             Inspector.Text(life.gameObject, "TextCost");
-            var lifeBuy = life.gameObject.AddComponent<LifeBuyButton>().Set("onBuyEvent", new UnityEvent());
+            var lifeBuy = life.gameObject.AddComponent<LifeBuyButton>();
             lifeBuy.consumableItemSettings = Inspector.Settings<ConsumableItemSettings>("LifeRestoreItemSettings");
             Inspector.Button(panel, "Close", () => { panel.SetActive(false); PauseMenu.ResumeGameWithoutOpenMenuStatic(); });
             return panel.AddComponent<BuyProposalPanel>()
-                .Set("bonusBuyButton", bonus.gameObject.AddComponent<BonusBuyButton>().Set("onBuyEvent", new UnityEvent())).Set("lifeBuyButton", lifeBuy)
+                .Set("bonusBuyButton", bonus.gameObject.AddComponent<BonusBuyButton>()).Set("lifeBuyButton", lifeBuy)
                 .Set("pawItemSettings", Inspector.Settings<ConsumableItemSettings>("PawItemSettings"))
                 .Set("bombItemSettings", Inspector.Settings<ConsumableItemSettings>("BombItemSettings"))
                 .Set("renriLiaItemSettings", Inspector.Settings<ConsumableItemSettings>("RenriLiaItemSettings"))

@@ -44,6 +44,7 @@ namespace RenriLia.Host
                 Physics2D.IgnoreLayerCollision(8, layer, true);
             Physics2D.autoSimulation = true;
             Scenes.Register();
+            Server.Start();
         }
 
         /// <summary>Runs frames; what a finger or a key gave lasts one frame.</summary>
