@@ -140,12 +140,12 @@ namespace RenriLia.Host
             GameObject bonuses = Inspector.Child(canvas, "Bonuses");
             var bonusButtons = new[] { BonusType.Bomb, BonusType.RenriLia, BonusType.Paw }.Select(type => BonusButton(bonuses, type, buyProposal)).ToArray();
             bonuses.AddComponent<BonusManager>().Set("BonusButtons", bonusButtons).Set("SwipeControl", swipeControl);
-            Button ability = Inspector.Button(canvas, "SuperCatAbility");
-            ability.gameObject.AddComponent<Animator>();
-            ability.gameObject.AddComponent<ButtonLongPress>();
-            var abilityButton = ability.gameObject.AddComponent<SuperCatAbilityButton>()
-                .Set("emptyImage", Inspector.Add<Image>(ability.gameObject, "Empty")).Set("fillingImage", Inspector.Add<Image>(ability.gameObject, "Filling"))
-                .Set("ps_Ready", Inspector.Panel(ability.gameObject, "PS_Ready"));
+            GameObject ability = Inspector.Child(canvas, "SuperCatAbility");
+            ability.AddComponent<Animator>();
+            ability.AddComponent<ButtonLongPress>();
+            var abilityButton = ability.AddComponent<SuperCatAbilityButton>()
+                .Set("emptyImage", Inspector.Add<Image>(ability, "Empty")).Set("fillingImage", Inspector.Add<Image>(ability, "Filling"))
+                .Set("ps_Ready", Inspector.Panel(ability, "PS_Ready"));
 
             GameObject tiles = new GameObject("TileSystem");
             var tileSystem = tiles.AddComponent<TileSystem>().Set("tilemaps", new[] { TilemapLayer.Cells, TilemapLayer.Submarks, TilemapLayer.Walls }

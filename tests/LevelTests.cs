@@ -14,8 +14,10 @@ using RenriLia.Game.Marks;
 using RenriLia.Host;
 using RenriLia.InputSystem;
 using RenriLia.Interface;
+using RenriLia.Miscellaneous.SuperCats;
 using RenriLia.ScoreSystem;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -48,6 +50,17 @@ namespace RenriLia.Tests
         {
             var cell = CellOf(mark);
             Assert.True(Player.Swipe(cell.x, cell.y, direction.ToString()));
+        }
+
+        /// <summary>A finger that touches a mark and lifts without moving.</summary>
+        static void TouchCell(SimpleMark mark)
+        {
+            Vector3 viewport = Camera.main.WorldToViewportPoint(mark.thisTransform.position);
+            var screen = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
+            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Began));
+            Player.Frames(1);
+            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Ended));
+            Player.Frames(1);
         }
 
         static List<string> Board()
@@ -306,12 +319,7 @@ namespace RenriLia.Tests
             int bombs = BonusManager.GetBonusCount(BonusType.Bomb);
             Assert.True(Player.Tap("BombBonus"));
 
-            Vector3 viewport = Camera.main.WorldToViewportPoint(MarkAt(3, 3).thisTransform.position);
-            var screen = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
-            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Began));
-            Player.Frames(1);
-            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Ended));
-            Player.Frames(1);
+            TouchCell(MarkAt(3, 3));
             Assert.True(Engine.RunUntil(() => level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying), 200));
             TestWorld.SettleLevel();
 
@@ -335,6 +343,43 @@ namespace RenriLia.Tests
             {
                 DebugControlled.settings.autoPlayMode = false;
             }
+        }
+    
+        [Fact]
+        public void ThePrompterHintsAMoveAfterAWhileWithoutOne()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            SimpleMark hinted = null;
+            Assert.True(Engine.RunUntil(() => (hinted = level.markCollection.AllMarks().GetSimpleMarks().FirstOrDefault(m => m.isSwaping)) != null,
+                (DataManager.instance.commonSettings.timeToAdvice + 2) * 50));
+
+            Assert.True(Time.time >= DataManager.instance.commonSettings.timeToAdvice);
+            Assert.Contains(DirectionMethods.All(), d => hinted.neighbors.FromDirection(d) != null && MakesLine(level, hinted, hinted.neighbors.FromDirection(d)));
+        }
+
+        [Fact]
+        public void TheSuperCatsAbilityFillsWithScoreAndIsSpentWhenUsed()
+        {
+            Engine.Build(Persistent.Create);
+            SuperCatSystem.instance.AddSuperCatCard(SuperCatType.Hoshi, 1, false);
+            SuperCatSystem.instance.ChooseCatAsCurrent(SuperCatType.Hoshi);
+            Level level = TestWorld.OpenLevel(1);
+            var button = UnityEngine.Object.FindObjectOfType<SuperCatAbilityButton>();
+            var press = button.GetComponent<ButtonLongPress>();
+            Lay(level, "12", "21");
+            level.superCatAbilityManager.FillAbility(new ScoreContainer(SuperCatSystem.instance.GetCatAbilityCost(SuperCatType.Hoshi)));
+            Assert.True(press.interactableForQuickPress);
+
+            press.OnPointerDown(new PointerEventData(null));
+            press.OnPointerUp(new PointerEventData(null));
+            TouchCell(MarkAt(0, 0));
+            TouchCell(MarkAt(7, 7));
+            TestWorld.SettleLevel();
+
+            Assert.Equal(SimpleMarkType.Raspberry, MarkAt(0, 0).type);
+            Assert.Equal(SimpleMarkType.Cheese, MarkAt(7, 7).type);
+            Assert.False(press.interactableForQuickPress);
+            Assert.False(button.isActiveNow);
         }
     }
 }
