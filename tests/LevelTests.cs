@@ -11,6 +11,7 @@ using RenriLia.Game.Levels;
 using RenriLia.Services;
 using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Marks;
+using RenriLia.Game.TimeMode;
 using RenriLia.Host;
 using RenriLia.InputSystem;
 using RenriLia.Interface;
@@ -380,6 +381,23 @@ namespace RenriLia.Tests
             Assert.Equal(SimpleMarkType.Cheese, MarkAt(7, 7).type);
             Assert.False(press.interactableForQuickPress);
             Assert.False(button.isActiveNow);
+        }
+    
+        [Fact]
+        public void TimeModeEndsWhenTheTimeRunsOut()
+        {
+            Level level = TestWorld.OpenLevel(5);
+            Assert.True(Level.isTimeMode);
+            Assert.False(UnityEngine.Object.FindObjectOfType<LevelTimer>() == null);
+            int steps = StepManager.numSteps;
+
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null, 40 * 50));
+
+            Assert.True(Time.time >= 30f);
+            Assert.Equal(0, StepManager.numStepsOrSeconds);
+            Assert.Equal(steps, StepManager.numSteps);
+            Assert.Equal("00:00", GameObject.Find("Time").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(level.swipeControl.isPlayable);
         }
     }
 }
