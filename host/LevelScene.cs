@@ -205,7 +205,7 @@ namespace RenriLia.Host
             return bonusButton;
         }
 
-        static BuyProposalPanel BuyProposal(GameObject parent)
+        internal static BuyProposalPanel BuyProposal(GameObject parent)
         {
             GameObject panel = Inspector.Panel(parent, "BuyProposalPanel");
             Button bonus = Inspector.Button(panel, "BuyBonus");

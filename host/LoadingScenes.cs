@@ -1,5 +1,6 @@
-// The loading scenes: a slider while the next scene loads in the background.
+// The loading scenes: a slider and a hint while the next scene loads in the background.
 using RenriLia.Data;
+using RenriLia.LoadingSceneHints;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,10 +10,24 @@ namespace RenriLia.Host
     {
         public static void BuildLevelLoading()
         {
+            Build(LevelScene.Name);
+        }
+
+        public static void BuildMapLoading()
+        {
+            Build(MapScene.Name);
+        }
+
+        static void Build(string sceneName)
+        {
             Persistent.Create();
             var canvas = new GameObject("Canvas");
+            var hints = Inspector.Settings<LoadingSceneHintsSettings>("LoadingSceneHintsSettings");
+            Persistent.Localized(canvas, "Hint").gameObject.AddComponent<LoadingSceneHintObject>()
+                .Set("settings", hints).Set("placeForImage", Inspector.Child(canvas, "HintImage").transform);
             canvas.AddComponent<LevelLoading>()
-                .Set("sceneName", LevelScene.Name)
+                .Set("hintsSettings", hints)
+                .Set("sceneName", sceneName)
                 .Set("loadingSlider", Inspector.Add<Slider>(canvas, "LoadingSlider"));
         }
     }

@@ -7,11 +7,16 @@ using RenriLia.Debug;
 using RenriLia.Graphics;
 using RenriLia.Graphics.RewardVisualization;
 using RenriLia.Miscellaneous;
+using RenriLia.Miscellaneous.DailyReward;
 using RenriLia.Miscellaneous.DailyTasks;
+using RenriLia.Miscellaneous.Fridges;
+using RenriLia.Miscellaneous.InteractiveTutorial;
+using RenriLia.Interface;
 using RenriLia.Miscellaneous.SuperCats;
 using RenriLia.Services;
 using RenriLia.Sounds;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RenriLia.Host
 {
@@ -41,7 +46,7 @@ namespace RenriLia.Host
             new GameObject("PanelSystem").AddComponent<PanelSystem>();
             new GameObject("CoinsManager").AddComponent<CoinsManager>();
             GameObject rewards = new GameObject("RewardVisualizationSystem");
-            GameObject flying = Inspector.Prefab("FlyingReward", p => { p.AddComponent<FlyUI>(); p.AddComponent<UnityEngine.UI.Image>(); Inspector.Text(p, "Count"); });
+            GameObject flying = Inspector.Prefab("FlyingReward", p => { p.AddComponent<FlyUI>(); p.AddComponent<Image>(); Inspector.Text(p, "Count"); });
             rewards.AddComponent<RewardVisualizationSystem>()
                 .Set("rewardSprites", new Sprite[System.Enum.GetValues(typeof(RenriLia.Game.VisualRewardType)).Length])
                 .Set("flyingRewardPrefab", flying.GetComponent<FlyUI>()).Set("visualizationPanel", Inspector.Panel(rewards, "Panel"));
@@ -53,6 +58,57 @@ namespace RenriLia.Host
                 cityVisitors[i] = new LevelSceneBundleManager.CityVisitors { regularVisitors = new[] { Cat(), Cat(), Cat() }, boss = Cat() };
             new GameObject("LevelSceneBundleManager").AddComponent<LevelSceneBundleManager>()
                 .Set("cityVisitors", cityVisitors).Set("businessCat", Cat()).Set("honeyCat", Cat()).Set("birthdayCat", Cat());
+
+            new GameObject("FeatureManager").AddComponent<FeatureManager>().Set("settings", Inspector.Settings<FeauturesSettings>("FeauturesSettings"));
+            new GameObject("ABTestSystem").AddComponent<ABTestSystem>();
+            new GameObject("AdsSystem").AddComponent<AdsSystem>();
+            new GameObject("FacebookSystem").AddComponent<FacebookSystem>();
+            new GameObject("DailyRewardSystem").AddComponent<DailyRewardSystem>().settings = Inspector.Settings<DailyRewardSettings>("DailyRewardSettings");
+            GameObject fridges = new GameObject("FridgeSystem");
+            fridges.AddComponent<FridgeSystem>().Set("settings", Inspector.Settings<FridgeSettings>("FridgeSettings")).Set("fridgeRewardPanel", FridgeRewardPanel(fridges));
+            GameObject tutorCat = new GameObject("TutorCatSystem");
+            tutorCat.AddComponent<TutorCatSystem>().Set("settings", Inspector.Settings<TutorCatSettings>("TutorCatSettings"))
+                .Set("tutorCatPanel", TutorCatPanel(tutorCat)).Set("tutorCatsByCity", new Sprite[System.Enum.GetValues(typeof(RenriLia.Game.City)).Length]);
+            GameObject interactive = new GameObject("InteractiveTutorialSystem");
+            GameObject tutorialPanel = Inspector.Panel(interactive, "InteractiveTutorialPanel");
+            interactive.AddComponent<InteractiveTutorialSystem>()
+                .Set("settings", Inspector.Settings<InteractiveTutorialSettings>("InteractiveTutorialSettings")).Set("tutorialPanel", tutorialPanel)
+                .Set("invertMask", Inspector.Add<Image>(tutorialPanel, "InvertMask")).Set("wholeScreenBlock", Inspector.Child(tutorialPanel, "WholeScreenBlock"))
+                .Set("exceptMaskWindowBlock", Inspector.Child(tutorialPanel, "ExceptMaskWindowBlock"))
+                .Set("stepText", Localized(tutorialPanel, "StepText")).Set("okButton", Inspector.Button(tutorialPanel, "TutorialOk"));
+            GameObject miniHint = new GameObject("MiniHintSystem");
+            GameObject hint = Inspector.Panel(miniHint, "MiniHint");
+            miniHint.AddComponent<MiniHintSystem>().Set("miniHintRect", Inspector.Add<RectTransform>(hint, "Frame"))
+                .Set("miniHintObj", hint.AddComponent<RectTransform>()).Set("hintText", Localized(hint, "HintText"))
+                .Set("CanvasRect", miniHint.AddComponent<RectTransform>());
+        }
+
+        /// <summary>A text that takes its value from the localization by key.</summary>
+        public static LocalizedText Localized(GameObject parent, string name, string key = null)
+        {
+            Inspector.Text(parent, name);
+            return parent.transform.Find(name).gameObject.AddComponent<LocalizedText>().Set("key", key ?? "");
+        }
+
+        static FridgeRewardPanel FridgeRewardPanel(GameObject parent)
+        {
+            GameObject panelObject = Inspector.Panel(parent, "FridgeRewardPanel");
+            var panel = panelObject.AddComponent<FridgeRewardPanel>();
+            GameObject image = Inspector.Prefab("FridgeRewardImage", p => p.AddComponent<FridgeRewardImage>()
+                .Set("image", p.AddComponent<Image>()).Set("textCount", Inspector.Text(p, "Count")));
+            GameObject takeButton = Inspector.Button(panelObject, "FridgeTake", panel.OnTakeButton).gameObject;
+            return panel.Set("rewardImagePrefab", image).Set("placeForRewards", Inspector.Child(panelObject, "Rewards").transform)
+                .Set("fridge", Inspector.Panel(panelObject, "Fridge")).Set("takeButton", takeButton);
+        }
+
+        static TutorCatPanel TutorCatPanel(GameObject parent)
+        {
+            GameObject panelObject = Inspector.Panel(parent, "TutorCatPanel");
+            return panelObject.AddComponent<TutorCatPanel>().Set("tutorText", Localized(panelObject, "TutorText"))
+                .Set("titleTextes", new[] { Localized(panelObject, "TutorTitle") })
+                .Set("okButton", Inspector.Button(panelObject, "TutorOk")).Set("nextButton", Inspector.Button(panelObject, "TutorNext"))
+                .Set("placeToAdditionPrefab", Inspector.Child(panelObject, "Addition").transform)
+                .Set("catImage", Inspector.Add<Image>(panelObject, "Cat"));
         }
 
         /// <summary>A visitor's sprites: blank art.</summary>

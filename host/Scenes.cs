@@ -1,16 +1,23 @@
 // The scene builders: what each scene and its prefabs would hold, one file a scene.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SceneManagement;
 
 namespace RenriLia.Host
 {
     public static class Scenes
     {
-        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
+        /// <summary>In the order of the build settings: the map is scene 1, as CitySelecter.OnLevelWasLoaded expects.</summary>
+        static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>
         {
-            { "LevelLoading", LoadingScenes.BuildLevelLoading },
-            { LevelScene.Name, LevelScene.Build }
+            new KeyValuePair<string, Action>(Player.FirstScene, AuthorizationScene.Build),
+            new KeyValuePair<string, Action>(MapScene.Name, MapScene.Build),
+            new KeyValuePair<string, Action>("MainLoading", MainLoadingScene.Build),
+            new KeyValuePair<string, Action>("Ship", ShipScene.Build),
+            new KeyValuePair<string, Action>("MapLoading", LoadingScenes.BuildMapLoading),
+            new KeyValuePair<string, Action>("LevelLoading", LoadingScenes.BuildLevelLoading),
+            new KeyValuePair<string, Action>(LevelScene.Name, LevelScene.Build)
         };
 
         public static void Register()
@@ -21,7 +28,7 @@ namespace RenriLia.Host
 
         public static bool Has(string name)
         {
-            return builders.ContainsKey(name);
+            return builders.Any(pair => pair.Key == name);
         }
     }
 }

@@ -83,6 +83,14 @@ namespace UnityEngine
                 Call(b, name, args);
         }
 
+        /// <summary>Sends a message to every active behaviour, as Unity sends OnLevelWasLoaded.</summary>
+        internal static void Broadcast(string name, params object[] args)
+        {
+            foreach (MonoBehaviour b in Live())
+                if (b.isActiveAndEnabled && b.awoken)
+                    Call(b, name, args);
+        }
+
         internal static void Register(MonoBehaviour b)
         {
             behaviours.Add(b);

@@ -45,6 +45,7 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyScene = -1;
         internal static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static readonly List<string> buildOrder = new List<string>();
         static readonly List<KeyValuePair<string, AsyncOperation>> pending = new List<KeyValuePair<string, AsyncOperation>>();
         static readonly Dictionary<AsyncOperation, LoadSceneMode> modes = new Dictionary<AsyncOperation, LoadSceneMode>();
         static int nextHandle = 1;
@@ -58,10 +59,12 @@ namespace UnityEngine.SceneManagement
             Engine.FrameStart += ProcessPending;
         }
 
-        /// <summary>The host's part: what a scene holds, built when the scene loads.</summary>
+        /// <summary>The host's part: what a scene holds, built when the scene loads; the order of registering is the build index.</summary>
         public static void Register(string sceneName, Action build)
         {
             builders[sceneName] = build;
+            if (!buildOrder.Contains(sceneName))
+                buildOrder.Add(sceneName);
         }
 
         public static Scene GetActiveScene()
@@ -171,6 +174,7 @@ namespace UnityEngine.SceneManagement
             }
             if (sceneLoaded != null)
                 sceneLoaded(new Scene(handle), mode);
+            Engine.Broadcast("OnLevelWasLoaded", buildOrder.IndexOf(sceneName));
         }
 
         static void Unload(int handle)

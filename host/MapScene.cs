@@ -1,0 +1,186 @@
+// The map scene "MainMap": MainMenu, CitySelecter and the city prefabs (CitySprites), MapReferences,
+// the level buttons (MapLevelDummy spawns MapLevel), the pre-level panel and the map's menus. Art is blank.
+using System;
+using System.Linq;
+using RenriLia.Data;
+using RenriLia.Data.Localization;
+using RenriLia.Data.Serializable;
+using RenriLia.Game;
+using RenriLia.Game.Levels;
+using RenriLia.Graphics;
+using RenriLia.Interface;
+using RenriLia.Miscellaneous;
+using RenriLia.Miscellaneous.SuperCats;
+using RenriLia.Services;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RenriLia.Host
+{
+    public static class MapScene
+    {
+        public const string Name = "MainMap";
+
+        /// <summary>Levels on each city's map; the bonus city's levels count from 1001.</summary>
+        const int LevelsPerCity = 12, BonusCityLevels = 5;
+
+        public static void Build()
+        {
+            Persistent.Create();
+            new GameObject("GooglePlayServicesSystem").AddComponent<GooglePlayServicesSystem>();
+            new GameObject("MainMenu").AddComponent<MainMenu>();
+            new GameObject("CitySelecter").AddComponent<CitySelecter>();
+            new GameObject("SerializeManager").AddComponent<SerializeManager>();
+            var canvas = new GameObject("Canvas");
+            canvas.AddComponent<Canvas>();
+            RectTransform canvasRect = canvas.AddComponent<RectTransform>();
+            canvasRect.sizeDelta = new Vector2(1080f, 1920f);
+
+            GameObject scroll = Inspector.Child(canvas, "MapScroll");
+            RectTransform scaler = Inspector.Add<RectTransform>(scroll, "MapScaler");
+            RectTransform map = Inspector.Add<RectTransform>(scaler.gameObject, "Map");
+            map.sizeDelta = new Vector2(2048f, 2048f);
+            var pinchZoom = scroll.AddComponent<PinchZoom>()
+                .Set("mapScrollRect", scroll.AddComponent<ScrollRect>()).Set("minScale", 0.5f).Set("maxScale", 1.5f)
+                .Set("minExtraScale", 0.4f).Set("maxExtraScale", 1.6f)
+                .Set("scrollCorner1", Corner(scroll, "ScrollCorner1", -540f, 960f)).Set("scrollCorner2", Corner(scroll, "ScrollCorner2", 540f, -960f))
+                .Set("mapCorner1", Corner(map.gameObject, "MapCorner1", -1024f, 1024f)).Set("mapCorner2", Corner(map.gameObject, "MapCorner2", 1024f, -1024f));
+            pinchZoom.scaleSensitivity = 0.5f;
+
+            int cities = Enum.GetValues(typeof(City)).Length;
+            new GameObject("CitySprites").AddComponent<CitySprites>().Set("citiesMaps", Enumerable.Range(0, cities).Select(CityMap).ToArray())
+                .Set("citiesLevels", Enumerable.Range(0, cities).Select(CityLevels).ToArray())
+                .Set("citiesAdFishPositions", Enumerable.Range(0, cities).Select(AdFishPositions).ToArray());
+
+            GameObject panels = Inspector.Child(canvas, "Panels");
+            Inspector.Add<GoToShopPanel>(panels, "GoToShopPanel");
+            BuyProposalPanel buyProposal = LevelScene.BuyProposal(panels);
+            Button catButton = Inspector.Button(canvas, "MapCatButton", () => MainMenu.instance.LoadScene("SuperCatCatalog"));
+            var mapCat = catButton.gameObject.AddComponent<MapCatButton>().Set("catImage", Inspector.Add<Image>(catButton.gameObject, "Cat"))
+                .Set("hideableButton", catButton.gameObject.AddComponent<HideableButton>());
+            GameObject preLevel = Controlled(panels, "PreLevelPanel");
+            Button play = Inspector.Button(preLevel, "Play");
+            var references = new GameObject("MapReferences").AddComponent<MapReferences>();
+            references.preLevelPanel = preLevel;
+            references.preLevelPanelComponent = PreLevel(preLevel, buyProposal, mapCat);
+            references.playButton = play;
+            references.canvas = canvas;
+            references.map = map.gameObject;
+            references.MapScalerTransform = scaler;
+            references.mapRectTransform = map;
+            references.pinchZoom = pinchZoom;
+            references.mapLevelSizeCurve = AnimationCurve.Linear(0f, 0.8f, 1f, 1.2f);
+            references.buttonToControlNotOpened = new ButtonAnimationManager[0];
+            references.coinsManager = UnityEngine.Object.FindObjectOfType<CoinsManager>();
+            references.buyProposalPanel = buyProposal;
+            references.MapLevelIconSettings = Inspector.Settings<MapLevelIconSettings>("MapLevelIconSettings");
+            GameObject fish = Inspector.Panel(map.gameObject, "AdFish");
+            references.adFish = fish.AddComponent<AdFish>();
+            new GameObject("MapPositionHistory").AddComponent<MapPositionHistory>();
+        }
+
+        // ---- the cities' prefabs ----
+
+        static Transform Corner(GameObject parent, string name, float x, float y)
+        {
+            RectTransform corner = Inspector.Add<RectTransform>(parent, name);
+            corner.anchoredPosition = new Vector2(x, y);
+            return corner;
+        }
+
+        static GameObject CityMap(int city)
+        {
+            return Inspector.Prefab(((City)city) + "Map", p => p.AddComponent<Image>());
+        }
+
+        /// <summary>A city's level buttons: a MapLevelDummy each, in a row up the map, the last one final.</summary>
+        static GameObject CityLevels(int city)
+        {
+            bool bonus = city == (int)City.BonusCity;
+            int count = bonus ? BonusCityLevels : LevelsPerCity;
+            int first = bonus ? 1001 : city * LevelsPerCity + 1;
+            GameObject mapLevel = MapLevel();
+            return Inspector.Prefab(((City)city) + "Levels", p =>
+            {
+                p.AddComponent<RectTransform>();
+                for (int i = 0; i < count; i++)
+                {
+                    var dummy = Inspector.Add<MapLevelDummy>(p, "Level_" + (first + i))
+                        .Set("levelIndex", first + i).Set("MapLevelPrefab", mapLevel).Set("isFinal", i == count - 1).Set("mode", LevelModeType.Classic);
+                    dummy.nextLevels = new[] { first + i + 1 };
+                    dummy.IsBonusCityLevel = bonus;
+                    dummy.transform.localPosition = new Vector3((i % 2 == 0 ? -200f : 200f), -900f + 150f * i, 0f);
+                }
+            });
+        }
+
+        static GameObject MapLevel()
+        {
+            return Inspector.Prefab("MapLevel", p =>
+            {
+                p.AddComponent<RectTransform>();
+                p.AddComponent<Button>();
+                Inspector.Add<Image>(p, "SpriteLevel");
+                Inspector.Text(p, "LevelIndexText");
+                for (int i = 1; i <= 3; i++)
+                    Inspector.Add<Image>(p, "Star" + i);
+                p.AddComponent<MapLevel>();
+            });
+        }
+
+        static GameObject AdFishPositions(int city)
+        {
+            return Inspector.Prefab(((City)city) + "AdFishPositions", p =>
+            {
+                for (int i = 0; i < 3; i++)
+                    Inspector.Add<AdPositionPoint>(p, "AdPosition_" + i).transform.localPosition = new Vector3(-300f + 300f * i, 0f, 0f);
+            });
+        }
+
+        // ---- panels ----
+
+        /// <summary>A panel that opens and closes through its PanelControler, waiting closed.</summary>
+        public static GameObject Controlled(GameObject parent, string name)
+        {
+            GameObject panel = Inspector.Panel(parent, name);
+            panel.AddComponent<Animator>();
+            panel.AddComponent<PanelControler>();
+            return panel;
+        }
+
+        static PreLevelPanel PreLevel(GameObject panel, BuyProposalPanel buyProposal, MapCatButton mapCat)
+        {
+            var preLevel = panel.AddComponent<PreLevelPanel>();
+            Inspector.Button(panel, "Close", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            var bonuses = new[] { BonusType.Bomb, BonusType.RenriLia, BonusType.Paw }.Select(type =>
+            {
+                Button button = Inspector.Button(panel, "PreLevel" + type, () => preLevel.TryToBuyBonusIfThereIsNo((int)type));
+                return button.gameObject.AddComponent<HideableButton>();
+            }).ToArray();
+            return preLevel.Set("star1", Inspector.Add<Image>(panel, "Star1")).Set("star2", Inspector.Add<Image>(panel, "Star2"))
+                .Set("star3", Inspector.Add<Image>(panel, "Star3"))
+                .Set("levelText", Persistent.Localized(panel, "TextLevel", "level").text).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
+                .Set("modeText", Persistent.Localized(panel, "ModeText"))
+                .Set("modeLevelContentSettings", Inspector.Settings<ModeLevelContentSettings>("ModeLevelContentSettings"))
+                .Set("bonusButtons", bonuses).Set("mainPanel", panel.AddComponent<RectTransform>())
+                .Set("catPanel", CatPanel(panel, mapCat)).Set("buyProposalPanel", buyProposal);
+        }
+
+        /// <summary>The helper-cat choice: the chosen cat's card, its ability and the arrows that cycle the cats.</summary>
+        static SmallCatChoosePanel CatPanel(GameObject parent, MapCatButton mapCat)
+        {
+            GameObject panel = Inspector.Child(parent, "CatPanel");
+            GameObject card = Inspector.Child(panel, "CatCard");
+            card.AddComponent<Button>();
+            var cardObject = card.AddComponent<SuperCatCardObject>().Set("portraitBack", Inspector.Add<Image>(card, "PortraitBack"))
+                .Set("portraitCat", Inspector.Add<Image>(card, "PortraitCat")).Set("catNameTextes", new[] { Persistent.Localized(card, "CatName") })
+                .Set("chosenView", Inspector.Child(card, "Chosen")).Set("closedView", Inspector.Panel(card, "Closed"));
+            var catPanel = panel.AddComponent<SmallCatChoosePanel>();
+            return catPanel.Set("nextButton", Inspector.Button(panel, "NextCat", catPanel.MoveToNextCat).gameObject)
+                .Set("prevButton", Inspector.Button(panel, "PreviousCat", catPanel.MoveToPreviousCat).gameObject)
+                .Set("cardObject", cardObject).Set("abilityText", Persistent.Localized(panel, "AbilityText"))
+                .Set("abilityImage", Inspector.Add<Image>(panel, "AbilityImage")).Set("abilityCostText", Inspector.Text(panel, "AbilityCost"))
+                .Set("mapCatButton", mapCat);
+        }
+    }
+}
