@@ -5,6 +5,7 @@ using System.Linq;
 using RenriLia.Data;
 using RenriLia.Data.Localization;
 using RenriLia.Data.Serializable;
+using RenriLia.Debug;
 using RenriLia.Game;
 using RenriLia.Game.Levels;
 using RenriLia.Graphics;
@@ -30,7 +31,7 @@ namespace RenriLia.Host
             new GameObject("GooglePlayServicesSystem").AddComponent<GooglePlayServicesSystem>();
             new GameObject("MainMenu").AddComponent<MainMenu>();
             new GameObject("CitySelecter").AddComponent<CitySelecter>();
-            new GameObject("SerializeManager").AddComponent<SerializeManager>();
+            var progress = new GameObject("SerializeManager").AddComponent<SerializeManager>();
             var canvas = new GameObject("Canvas");
             canvas.AddComponent<Canvas>();
             RectTransform canvasRect = canvas.AddComponent<RectTransform>();
@@ -77,6 +78,17 @@ namespace RenriLia.Host
             GameObject fish = Inspector.Panel(map.gameObject, "AdFish");
             references.adFish = fish.AddComponent<AdFish>();
             new GameObject("MapPositionHistory").AddComponent<MapPositionHistory>();
+
+            references.debugUI = Inspector.Panel(canvas, "DebugUI");
+            var debug = references.debugUI.AddComponent<DebugControlled>();
+            debug.Settings = Inspector.Settings<DebugSettings>("DebugSettings");
+            Inspector.Button(references.debugUI, "AutoPlayer", debug.SwitchAutoPlayer);
+            Inspector.Button(references.debugUI, "UnlockAll", progress.UnlockAll);
+            Inspector.Button(references.debugUI, "OpenNextLevel", progress.OpenNextLevel);
+            Inspector.Button(references.debugUI, "ResetProgress", progress.ResetProgress);
+            Inspector.Button(references.debugUI, "ResetProgressFull", progress.ResetProgressFull);
+            Inspector.Button(references.debugUI, "CloseDebug", () => references.debugUI.SetActive(false));
+            Inspector.Button(canvas, "CheatButton").gameObject.AddComponent<CheatButton>();
         }
 
         // ---- the cities' prefabs ----
@@ -159,7 +171,7 @@ namespace RenriLia.Host
             }).ToArray();
             return preLevel.Set("star1", Inspector.Add<Image>(panel, "Star1")).Set("star2", Inspector.Add<Image>(panel, "Star2"))
                 .Set("star3", Inspector.Add<Image>(panel, "Star3"))
-                .Set("levelText", Persistent.Localized(panel, "TextLevel", "level").text).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
+                .Set("levelText", Persistent.Localized(panel, "TextLevel", "level").GetComponent<Text>()).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
                 .Set("modeText", Persistent.Localized(panel, "ModeText"))
                 .Set("modeLevelContentSettings", Inspector.Settings<ModeLevelContentSettings>("ModeLevelContentSettings"))
                 .Set("bonusButtons", bonuses).Set("mainPanel", panel.AddComponent<RectTransform>())

@@ -144,7 +144,7 @@ namespace RenriLia.Host
             return new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
         }
 
-        /// <summary>What the screen shows: the active objects of the loaded scenes with their texts.</summary>
+        /// <summary>What the screen shows: the active objects of the loaded scenes with their texts (a hidden image left out, a button that takes no press marked).</summary>
         public static string Show()
         {
             var text = new StringBuilder();
@@ -180,12 +180,16 @@ namespace RenriLia.Host
 
         static void ShowObject(Transform t, int depth, StringBuilder text)
         {
-            if (!t.gameObject.activeInHierarchy)
+            Image image = t.GetComponent<Image>();
+            if (!t.gameObject.activeInHierarchy || (image != null && !image.enabled && t.childCount == 0))
                 return;
             Text label = t.GetComponent<Text>();
+            Button button = t.GetComponent<Button>();
             text.Append(new string(' ', depth * 2)).Append(t.name);
             if (label != null && !string.IsNullOrEmpty(label.text))
                 text.Append(": ").Append(label.text);
+            if (button != null && !button.interactable)
+                text.Append(" (locked)");
             text.AppendLine();
             for (int i = 0; i < t.childCount; i++)
                 ShowObject(t.GetChild(i), depth + 1, text);
