@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using RenriLia.Data.Localization;
+using RenriLia.Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace RenriLia.Tests
+{
+    /// <summary>The start and the scene flow: Authorization, MainLoading, the Ship intro, the loading screens.</summary>
+    [Collection("Engine")]
+    public class FlowTests
+    {
+        public FlowTests()
+        {
+            TestWorld.FreshDevice();
+            Player.Setup();
+        }
+
+        internal static string ActiveScene
+        {
+            get { return SceneManager.GetActiveScene().name; }
+        }
+
+        /// <summary>Boots as the program does; a device that has run before goes straight to the map.</summary>
+        internal static void BootToMap()
+        {
+            PlayerPrefs.SetInt("notFirstStart", 1);
+            Player.Boot();
+            Assert.Equal(MapScene.Name, ActiveScene);
+        }
+
+        [Fact]
+        public void FirstRunGoesThroughTheShipToTheMapAndALaterRunStraightToIt()
+        {
+            var loaded = new List<string>();
+            Action<Scene, LoadSceneMode> record = (scene, mode) => loaded.Add(scene.name);
+            SceneManager.sceneLoaded += record;
+            try
+            {
+                Player.Boot();
+                Assert.Equal("Ship", ActiveScene);
+                Assert.True(Player.Tap("TutorOk"));
+                Assert.True(Engine.RunUntil(() => ActiveScene == MapScene.Name, 600));
+                Assert.Equal(new[] { "Authorization", "MainLoading", "Ship", "MainLoading", MapScene.Name }, loaded);
+
+                loaded.Clear();
+                Engine.Reset();
+                Player.Boot();
+                Assert.Equal(new[] { "Authorization", "MainLoading", MapScene.Name }, loaded);
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= record;
+            }
+        }
+
+        [Fact]
+        public void LoadingScreenShowsAHintAndThenActivatesItsScene()
+        {
+            BootToMap();
+            SceneManager.LoadNow("MapLoading", LoadSceneMode.Single);
+            Player.Frames(2);
+            LocalizedText hint = GameObject.Find("Hint").GetComponent<LocalizedText>();
+            Assert.False(string.IsNullOrEmpty(hint.text.text));
+            Assert.NotEqual("%NOTFOUND%", hint.text.text);
+
+            Player.Frames(20);
+            Assert.Equal("MapLoading", ActiveScene);
+            Assert.True(Engine.RunUntil(() => ActiveScene == MapScene.Name, 200));
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System.Linq;
+using RenriLia.Data;
+using RenriLia.Debug;
+using RenriLia.Game.LevelGeneration;
+using RenriLia.Game.Levels;
+using RenriLia.Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace RenriLia.Tests
+{
+    /// <summary>The map and its menus, through the MainMap builder and taps.</summary>
+    [Collection("Engine")]
+    public class MapTests
+    {
+        public MapTests()
+        {
+            TestWorld.FreshDevice();
+            Player.Setup();
+        }
+
+        static GameObject Find(string name)
+        {
+            return GameObject.Find(name);
+        }
+
+        static MapLevel MapLevel(int index)
+        {
+            return LevelObjects.GetMapLevel(index);
+        }
+
+        /// <summary>The cheat button's hidden count opens the debug controls.</summary>
+        static void OpenDebugControls()
+        {
+            for (int i = 0; i < 6; i++)
+                Assert.True(Player.Tap("CheatButton"));
+            Assert.True(Find("DebugUI").activeSelf);
+        }
+
+        [Fact]
+        public void LevelOneFromTheMapIsPlayedAndTheMapShowsLevelTwoOpenWithTheStarsWon()
+        {
+            FlowTests.BootToMap();
+            Assert.True(MapLevel(1).GetComponent<Button>().interactable);
+            Assert.False(MapLevel(2).GetComponent<Button>().interactable);
+            OpenDebugControls();
+            Assert.True(Player.Tap("AutoPlayer"));
+            try
+            {
+                Assert.True(Player.Tap("CloseDebug"));
+                Assert.True(Player.Tap("Level_1"));
+                Assert.True(Find("PreLevelPanel").activeSelf);
+                Assert.True(Player.Tap("Play"));
+                Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name, 300));
+                Assert.True(Engine.RunUntil(() => Find("VictoryPanel") != null && Find("VictoryPanel").activeInHierarchy, 5000));
+            }
+            finally
+            {
+                DebugControlled.settings.autoPlayMode = false;
+            }
+            int stars = SerializeManager.GetStarsCountFromHistory(1);
+            Assert.True(stars > 0);
+
+            Assert.True(Player.Tap("Map"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(MapLevel(2).GetComponent<Button>().interactable);
+            Assert.False(MapLevel(3).GetComponent<Button>().interactable);
+            Assert.Equal(stars, Enumerable.Range(1, 3).Count(i => MapLevel(1).transform.Find("Star" + i).GetComponent<Image>().enabled));
+        }
+    }
+}
