@@ -89,6 +89,31 @@ namespace RenriLia.Host
             Inspector.Button(references.debugUI, "ResetProgressFull", progress.ResetProgressFull);
             Inspector.Button(references.debugUI, "CloseDebug", () => references.debugUI.SetActive(false));
             Inspector.Button(canvas, "CheatButton").gameObject.AddComponent<CheatButton>();
+            Cities(canvas, canvasRect);
+        }
+
+        /// <summary>The city strip (a button a city, locked ones covered) and the arrows to the next and previous city.</summary>
+        static void Cities(GameObject canvas, RectTransform canvasRect)
+        {
+            GameObject cityPanel = Inspector.Child(canvas, "CityPanel");
+            RectTransform layout = Inspector.Add<RectTransform>(cityPanel, "CityLayout");
+            layout.sizeDelta = new Vector2(1800f, 200f);
+            cityPanel.AddComponent<CityPanel>().Set("CityLayout", layout).Set("parentCanvas", canvasRect);
+            for (int city = 0; city < 9; city++)
+            {
+                int index = city;
+                Button button = Inspector.Button(layout.gameObject, "City_" + (City)city, () => MainMenu.instance.LoadCity(index));
+                button.gameObject.AddComponent<Animator>();
+                button.gameObject.AddComponent<CityButton>().Set("indexCity", city).Set("blockImage", Inspector.Add<Image>(button.gameObject, "Block"));
+            }
+            foreach (var mode in new[] { ButtonChangeCity.CityChangeDirection.Next, ButtonChangeCity.CityChangeDirection.Previous })
+            {
+                Button button = Inspector.Button(canvas, mode + "City");
+                var change = button.gameObject.AddComponent<ButtonChangeCity>().Set("mode", mode)
+                    .Set("miniHintCaller", button.gameObject.AddComponent<MiniHintCaller>().Set("locID", "CityLockedHint"));
+                button.gameObject.AddComponent<RectTransform>();
+                button.onClick.AddListener(change.OnButtonClick);
+            }
         }
 
         // ---- the cities' prefabs ----

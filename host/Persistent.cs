@@ -78,7 +78,11 @@ namespace RenriLia.Host
                 .Set("stepText", Localized(tutorialPanel, "StepText")).Set("okButton", Inspector.Button(tutorialPanel, "TutorialOk"));
             GameObject miniHint = new GameObject("MiniHintSystem");
             GameObject hint = Inspector.Panel(miniHint, "MiniHint");
-            miniHint.AddComponent<MiniHintSystem>().Set("miniHintRect", Inspector.Add<RectTransform>(hint, "Frame"))
+            hint.AddComponent<Animator>();
+            hint.AddComponent<PanelControler>().Set("autoDisappear", true).Set("autoDisappearDelay", 2f).Set("ignorePanelSystem", true);
+            RectTransform frame = Inspector.Add<RectTransform>(hint, "Frame");
+            frame.gameObject.AddComponent<HorizontalLayoutGroup>();
+            miniHint.AddComponent<MiniHintSystem>().Set("miniHintRect", frame)
                 .Set("miniHintObj", hint.AddComponent<RectTransform>()).Set("hintText", Localized(hint, "HintText"))
                 .Set("CanvasRect", miniHint.AddComponent<RectTransform>());
         }

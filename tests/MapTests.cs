@@ -1,6 +1,7 @@
 using System.Linq;
 using RenriLia.Data;
 using RenriLia.Debug;
+using RenriLia.Game;
 using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Levels;
 using RenriLia.Host;
@@ -68,6 +69,38 @@ namespace RenriLia.Tests
             Assert.True(MapLevel(2).GetComponent<Button>().interactable);
             Assert.False(MapLevel(3).GetComponent<Button>().interactable);
             Assert.Equal(stars, Enumerable.Range(1, 3).Count(i => MapLevel(1).transform.Find("Star" + i).GetComponent<Image>().enabled));
+        }
+    
+        [Fact]
+        public void ALockedLevelOrCityDoesNotOpenAndALockedCityShowsItsHint()
+        {
+            FlowTests.BootToMap();
+            Assert.False(Player.Tap("Level_2"));
+            Assert.False(MapReferences.instance.preLevelPanel.activeSelf);
+            Assert.False(Player.Tap("City_London"));
+
+            Assert.True(Player.Tap("NextCity"));
+            Player.Frames(20);
+            Assert.Equal(MapScene.Name, FlowTests.ActiveScene);
+            Assert.Equal(City.Village, CitySelecter.instance.CurrentCity);
+            GameObject hint = Find("MiniHint");
+            Assert.True(hint != null && hint.activeInHierarchy);
+            Assert.StartsWith("Finish the last level", hint.GetComponentInChildren<Text>().text);
+        }
+
+        [Fact]
+        public void SwitchingToAnOpenCityLoadsItsMap()
+        {
+            FlowTests.BootToMap();
+            SerializeManager.UnlockNextCity();
+            Assert.True(Player.Tap("NextCity"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "MapLoading", 10));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.Equal(City.London, CitySelecter.instance.CurrentCity);
+            Assert.Null(MapLevel(1));
+            Assert.NotNull(MapLevel(13));
+            Assert.NotNull(Find("LondonMap(Clone)"));
         }
     }
 }
