@@ -7,10 +7,13 @@ using RenriLia.Data.Localization;
 using RenriLia.Data.Serializable;
 using RenriLia.Debug;
 using RenriLia.Game;
+using RenriLia.Game.Bonuses;
 using RenriLia.Game.Levels;
 using RenriLia.Graphics;
 using RenriLia.Interface;
 using RenriLia.Miscellaneous;
+using RenriLia.Miscellaneous.DailyReward;
+using RenriLia.Miscellaneous.DailyTasks;
 using RenriLia.Miscellaneous.SuperCats;
 using RenriLia.Services;
 using UnityEngine;
@@ -72,7 +75,6 @@ namespace RenriLia.Host
             references.pinchZoom = pinchZoom;
             references.mapLevelSizeCurve = AnimationCurve.Linear(0f, 0.8f, 1f, 1.2f);
             references.buttonToControlNotOpened = new ButtonAnimationManager[0];
-            references.coinsManager = UnityEngine.Object.FindObjectOfType<CoinsManager>();
             references.buyProposalPanel = buyProposal;
             references.MapLevelIconSettings = Inspector.Settings<MapLevelIconSettings>("MapLevelIconSettings");
             GameObject fish = Inspector.Panel(map.gameObject, "AdFish");
@@ -90,6 +92,182 @@ namespace RenriLia.Host
             Inspector.Button(references.debugUI, "CloseDebug", () => references.debugUI.SetActive(false));
             Inspector.Button(canvas, "CheatButton").gameObject.AddComponent<CheatButton>();
             Cities(canvas, canvasRect);
+
+            references.coinsManager = new GameObject("CoinsManager").AddComponent<CoinsManager>();
+            var shop = Shop(panels, references.coinsManager);
+            TopBar(canvas, shop);
+            Inspector.Button(canvas, "BonusShopButton", () => shop.Initialize(0));
+            Inspector.Button(canvas, "FridgeShopButton", () => shop.Initialize(1));
+            DailyRewards(canvas, panels);
+            DailyTasks(canvas, panels);
+            Settings(canvas, panels);
+            GameObject closeGame = Inspector.Panel(panels, "CloseGameDialog");
+            var closeGamePanel = canvas.AddComponent<CloseGamePanel>().Set("panel", closeGame);
+            Inspector.Button(closeGame, "Quit", closeGamePanel.CloseApplication);
+            Inspector.Button(closeGame, "Stay", () => closeGame.SetActive(false));
+        }
+
+        // ---- goldfish, lives and the shop of bonuses, fridges and lives ----
+
+        static Text Counter(GameObject parent, string name, CountUpdater.CountMode mode)
+        {
+            Text text = Inspector.Text(parent, name, "0");
+            text.gameObject.AddComponent<CountUpdater>().Set("countMode", mode);
+            return text;
+        }
+
+        /// <summary>Goldfish and lives with the time to the next life; the plus opens the lives shop.</summary>
+        static void TopBar(GameObject canvas, ShopBonusesPanel shop)
+        {
+            GameObject bar = Inspector.Child(canvas, "TopBar");
+            Counter(bar, "Coins", CountUpdater.CountMode.CoinsCount);
+            Text lives = Counter(bar, "Lives", CountUpdater.CountMode.LifesCount);
+            Image infinity = Inspector.Add<Image>(bar, "Infinity");
+            lives.gameObject.AddComponent<InfinityModeChecker>().Set("infText", Inspector.Text(bar, "LivesInfinite", "∞"));
+            var timer = Inspector.Text(bar, "LivesTimer").gameObject.AddComponent<DeltaTimeText>()
+                .Set("lifesCountText", lives).Set("infinityImage", infinity).Set("maxTextLocId", "LivesFull");
+            Inspector.Button(bar, "LivesShopButton", () => shop.Initialize(2));
+            new GameObject("LifeController").AddComponent<LifeController>().Set("TimerText", timer)
+                .lifeRestoreItem = Inspector.Settings<ConsumableItemSettings>("LifeRestoreItemSettings");
+        }
+
+        /// <summary>A buy button with its cost and count texts, filled from its item settings.</summary>
+        static T Buy<T>(GameObject parent, string name, string settings) where T : BuyButton
+        {
+            Button button = Inspector.Button(parent, name);
+            Inspector.Text(button.gameObject, "TextCost");
+            Inspector.Text(button.gameObject, "TextCountToBuy");
+            T buy = button.gameObject.AddComponent<T>();
+            buy.consumableItemSettings = Inspector.Settings<ConsumableItemSettings>(settings);
+            return buy;
+        }
+
+        /// <summary>The shop panel of the map: a folder each for bonuses, fridges and lives.</summary>
+        static ShopBonusesPanel Shop(GameObject panels, CoinsManager coins)
+        {
+            GameObject panel = Controlled(panels, "ShopBonusesPanel");
+            var shop = panel.AddComponent<ShopBonusesPanel>();
+            shop.coinsManager = coins;
+            Inspector.Button(panel, "CloseShop", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            GameObject bonuses = Inspector.Child(panel, "BonusesFolder"), fridges = Inspector.Child(panel, "FridgesFolder"), lives = Inspector.Child(panel, "LivesFolder");
+            var buttons = new[] { BonusType.Bomb, BonusType.RenriLia, BonusType.Paw }.Select(type =>
+            {
+                var buy = Buy<BonusBuyButton>(bonuses, "Buy" + type, (type == BonusType.RenriLia ? "RenriLia" : type.ToString()) + "ItemSettings");
+                buy.type = type;
+                return (BuyButton)buy;
+            }).ToList();
+            buttons.Add(Buy<FridgeBuyButton>(fridges, "BuyFridge", "FridgeItemSettings").Set("shopBonusesPanel", shop));
+            buttons.Add(Buy<LifeBuyButton>(lives, "BuyLives", "LifeRestoreItemSettings").Set("shopLifesPanel", shop).Set("type", LifeBuyType.SimpleLife));
+            buttons.Add(Buy<LifeBuyButton>(lives, "BuyInfiniteLives", "InfiniteLifeItemSettings").Set("shopLifesPanel", shop).Set("type", LifeBuyType.InfiniteLife));
+            var counters = new[] { CountUpdater.CountMode.BombCount, CountUpdater.CountMode.RenriLiaCount, CountUpdater.CountMode.PawCount }
+                .Select(mode => Counter(bonuses, mode.ToString(), mode).GetComponent<CountUpdater>()).ToArray();
+            return shop.Set("folders", new[] { bonuses, fridges, lives }).Set("buyButtons", buttons.ToArray()).Set("counters", counters);
+        }
+
+        // ---- the daily reward and the daily tasks ----
+
+        /// <summary>A day of the reward calendar: its reward's icon, the day and the count.</summary>
+        static DailyRewardButton RewardDay(GameObject parent, string name, int id)
+        {
+            Button button = Inspector.Button(parent, name);
+            button.gameObject.AddComponent<Animator>();
+            GameObject opened = Inspector.Child(button.gameObject, "Opened");
+            return button.gameObject.AddComponent<DailyRewardButton>().Set("id", id)
+                .Set("bonusImages", Enumerable.Range(0, 11).Select(i => Inspector.Panel(opened, "Reward_" + i)).ToArray())
+                .Set("dayTextes", new[] { Inspector.Text(button.gameObject, "Day", "Day {X}") })
+                .Set("countText", Inspector.Text(opened, "Count", "x{N}"))
+                .Set("openedView", opened).Set("closedView", Inspector.Panel(button.gameObject, "Closed"));
+        }
+
+        static void DailyRewards(GameObject canvas, GameObject panels)
+        {
+            GameObject calendar = Controlled(panels, "DailyRewardPanel");
+            Inspector.Button(canvas, "DailyRewardButton", () => calendar.SetActive(true));
+            Inspector.Button(calendar, "CloseDailyReward", calendar.GetComponent<PanelControler>().DisappearAndDisable);
+            GameObject take = Inspector.Panel(panels, "DailyRewardTakePanel");
+            var takePanel = take.AddComponent<DailyRewardTakePanel>();
+            var manager = take.AddComponent<DailyRewardManager>();
+            Button takeButton = Inspector.Button(take, "TakeReward", () => { manager.GetReward(); takePanel.Disable(); });
+            takePanel.Set("DailyRewardButtonPrefab", Inspector.Prefab("DailyRewardDay", p => RewardDay(p, "Day", 0)))
+                .Set("positionForButton", Inspector.Add<RectTransform>(take, "Place"))
+                .Set("takeButton", takeButton.gameObject.AddComponent<HideableButton>()).Set("dailyRewardManager", manager);
+            int days = Inspector.Settings<DailyRewardSettings>("DailyRewardSettings").dailyRewards.Length;
+            for (int i = 0; i < days; i++)
+            {
+                DailyRewardButton day = RewardDay(calendar, "Day_" + i, i);
+                day.GetComponent<Button>().onClick.AddListener(() => takePanel.Initialize(day));
+            }
+            canvas.AddComponent<DailyRewardGiver>();
+        }
+
+        static GameObject TaskRow<T>(string name) where T : DailyTaskElementPrefab
+        {
+            return Inspector.Prefab(name, p =>
+            {
+                T row = p.AddComponent<T>();
+                row.activeView = Inspector.Child(p, "Active");
+                row.completedView = Inspector.Child(p, "Completed");
+                row.rewardedView = Inspector.Child(p, "Rewarded");
+                row.takeButton = Inspector.Button(row.completedView, "TakeTaskReward");
+                Slider progress = Inspector.Add<Slider>(row.activeView, "Progress");
+                row.Set("aimTextes", new[] { Inspector.Text(p, "Aim", "{X}") }).Set("awardTextes", new[] { Inspector.Text(p, "Award", "x{X}") })
+                    .Set("progressBar", progress).Set("progressBarText", Inspector.Text(progress.gameObject, "ProgressText"))
+                    .Set("progressBarSlider", Inspector.Add<Image>(progress.gameObject, "Fill"));
+            });
+        }
+
+        /// <summary>The daily tasks panel, its button with the notification point, and the small cats to tap.</summary>
+        static void DailyTasks(GameObject canvas, GameObject panels)
+        {
+            GameObject panel = Inspector.Panel(panels, "DailyTasksPanel");
+            var tasks = panel.AddComponent<DailyTasksPanel>();
+            Button open = Inspector.Button(canvas, "DailyTasksButton", tasks.EnablePanel);
+            var points = open.gameObject.AddComponent<NotificationPointsManager>().Set("notificationPoints", new[] { Inspector.Child(open.gameObject, "NotificationPoint") });
+            Inspector.Button(panel, "CloseDailyTasks", () => panel.SetActive(false));
+            GameObject bigPrize = Inspector.Panel(panel, "BigPrizePanel");
+            GameObject prize = Inspector.Child(bigPrize, "Prize");
+            tasks.Set("taskPrefabs", new[] { TaskRow<CatTapDailyTaskPrefab>("CatTapTask"), TaskRow<StarCollectDailyTaskPrefab>("StarCollectTask"), TaskRow<FirstAttemptDailyTaskPrefab>("FirstAttemptTask") })
+                .Set("noTaskPrefab", Inspector.Prefab("NoTask", p => Inspector.Text(p, "Text")))
+                .Set("placeToTask", Inspector.Add<RectTransform>(panel, "Tasks")).Set("thisAnimator", panel.AddComponent<Animator>())
+                .Set("bigPrizePanel", bigPrize).Set("bigPrizeButton", Inspector.Button(bigPrize, "TakeBigPrize"))
+                .Set("prizeElement", prize.AddComponent<ImageCountElement>().Set("image", prize.AddComponent<Image>()).Set("countText", Inspector.Text(prize, "Count")))
+                .Set("notificationPointsManager", points);
+            for (int i = 0; i < 3; i++)
+            {
+                Button cat = Inspector.Button(canvas, "SmallCat_" + i);
+                cat.gameObject.AddComponent<Animator>();
+                var smallCat = cat.gameObject.AddComponent<SmallCat>();
+                smallCat.id = i;
+                cat.onClick.AddListener(smallCat.RegisterTap);
+                cat.onClick.AddListener(smallCat.PlayAnimation);
+            }
+        }
+
+        // ---- settings ----
+
+        static void Flag(GameObject parent, string name, string prefsName, bool defaultValue)
+        {
+            Button button = Inspector.Button(parent, name);
+            Inspector.Add<Image>(button.gameObject, "Sprite");
+            var flag = button.gameObject.AddComponent<FlagButton>().Set("SpriteOn", Placeholder.Create<Sprite>("On")).Set("SpriteOff", Placeholder.Create<Sprite>("Off"))
+                .Set("writeInPrefs", true).Set("readFromPrefs", true).Set("PrefsName", prefsName).Set("defaultValue", defaultValue);
+            button.onClick.AddListener(flag.ChangeState);
+        }
+
+        /// <summary>The settings panel: sound, music and auto-sync flags, and the offer to rate the game.</summary>
+        static void Settings(GameObject canvas, GameObject panels)
+        {
+            GameObject panel = Controlled(panels, "SettingsPanel");
+            Inspector.Button(canvas, "SettingsButton", () => panel.SetActive(true));
+            Inspector.Button(panel, "CloseSettings", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            Flag(panel, "SoundFlag", "SoundOn", true);
+            Flag(panel, "MusicFlag", "MusicOn", true);
+            Flag(panel, "AutoSyncFlag", "IsAutoSynchActive", false);
+            GameObject rate = Controlled(panels, "RateGamePanel");
+            Inspector.Button(panel, "RateGameButton", () => rate.SetActive(true));
+            var rateGame = rate.AddComponent<RateGamePanel>().Set("androidMarketLink", "market://details?id=com.renrilia.catcafe").Set("iosMarketLink", "");
+            Inspector.Button(rate, "Rate", rateGame.OpenMarketPage);
+            Inspector.Button(rate, "Later", rate.GetComponent<PanelControler>().DisappearAndDisable);
         }
 
         /// <summary>The city strip (a button a city, locked ones covered) and the arrows to the next and previous city.</summary>

@@ -144,7 +144,7 @@ namespace RenriLia.Host
             return new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
         }
 
-        /// <summary>What the screen shows: the active objects of the loaded scenes with their texts (a hidden image left out, a button that takes no press marked).</summary>
+        /// <summary>What the screen shows: the active objects of the loaded scenes with their texts (a hidden image or text left out, a button that takes no press marked).</summary>
         public static string Show()
         {
             var text = new StringBuilder();
@@ -180,8 +180,8 @@ namespace RenriLia.Host
 
         static void ShowObject(Transform t, int depth, StringBuilder text)
         {
-            Image image = t.GetComponent<Image>();
-            if (!t.gameObject.activeInHierarchy || (image != null && !image.enabled && t.childCount == 0))
+            Graphic graphic = t.GetComponent<Graphic>();
+            if (!t.gameObject.activeInHierarchy || (graphic != null && !graphic.enabled && t.childCount == 0))
                 return;
             Text label = t.GetComponent<Text>();
             Button button = t.GetComponent<Button>();

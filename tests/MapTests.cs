@@ -1,9 +1,13 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using RenriLia.Data;
 using RenriLia.Debug;
 using RenriLia.Game;
 using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Levels;
+using RenriLia.Game.Marks;
+using RenriLia.Services;
 using RenriLia.Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,6 +41,31 @@ namespace RenriLia.Tests
             for (int i = 0; i < 6; i++)
                 Assert.True(Player.Tap("CheatButton"));
             Assert.True(Find("DebugUI").activeSelf);
+        }
+
+        /// <summary>Taps a level on the map and plays it from the pre-level panel; returns once the board takes input.</summary>
+        internal static Level PlayFromMap(int index)
+        {
+            Assert.True(Player.Tap("Level_" + index));
+            Assert.True(Player.Tap("Play"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
+            TestWorld.SettleLevel();
+            return Level.level;
+        }
+
+        /// <summary>A swipe that makes a line, found as the hint prompter finds one.</summary>
+        internal static void MakeAMove(Level level)
+        {
+            Direction direction = Direction.None;
+            SimpleMark mark = level.GetPreCombination(ref direction, false)[2];
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - mark.thisTransform.position).sqrMagnitude < 0.01f);
+            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
+            int y = 0;
+            while (index >= rows[y])
+                index -= rows[y++];
+            Assert.True(Player.Swipe(index, y, direction.ToString()));
+            TestWorld.SettleLevel();
         }
 
         [Fact]
@@ -101,6 +130,31 @@ namespace RenriLia.Tests
             Assert.Null(MapLevel(1));
             Assert.NotNull(MapLevel(13));
             Assert.NotNull(Find("LondonMap(Clone)"));
+        }
+    
+        [Fact]
+        public void LivesRegenerateWithTimeADefeatCostsOneAndTheyAreBoughtForGoldfish()
+        {
+            PlayerPrefs.SetInt("LifesCount", 3);
+            PlayerPrefs.SetString("lastLifesUpdateTime", DateTime.Now.AddMinutes(-31).ToString(CultureInfo.InvariantCulture));
+            FlowTests.BootToMap();
+            Assert.Equal("4", Find("Lives").GetComponent<Text>().text);
+
+            MakeAMove(PlayFromMap(1));
+            Assert.True(Player.Tap("Pause"));
+            Assert.True(Player.Tap("Home"));
+            Assert.True(Player.Tap("Ok"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 600));
+            Player.Frames(2);
+            Assert.Equal(3, LifeController.LifesCount);
+            Assert.Equal("3", Find("Lives").GetComponent<Text>().text);
+
+            CoinsManager.Add(30);
+            int coins = CoinsManager.CoinsCount;
+            Assert.True(Player.Tap("LivesShopButton"));
+            Assert.True(Player.Tap("BuyLives"));
+            Assert.Equal(LifeController.lifesMaximum, LifeController.LifesCount);
+            Assert.Equal(coins - 20, CoinsManager.CoinsCount);
         }
     }
 }
