@@ -167,10 +167,11 @@ namespace RenriLia.Host
         // ---- the daily reward and the daily tasks ----
 
         /// <summary>A day of the reward calendar: its reward's icon, the day and the count.</summary>
-        static DailyRewardButton RewardDay(GameObject parent, string name, int id)
+        static DailyRewardButton RewardDay(GameObject day, int id)
         {
-            Button button = Inspector.Button(parent, name);
-            button.gameObject.AddComponent<Animator>();
+            Button button = day.AddComponent<Button>();
+            Inspector.Add<Image>(day, "Image");
+            day.AddComponent<Animator>();
             GameObject opened = Inspector.Child(button.gameObject, "Opened");
             return button.gameObject.AddComponent<DailyRewardButton>().Set("id", id)
                 .Set("bonusImages", Enumerable.Range(0, 11).Select(i => Inspector.Panel(opened, "Reward_" + i)).ToArray())
@@ -188,13 +189,13 @@ namespace RenriLia.Host
             var takePanel = take.AddComponent<DailyRewardTakePanel>();
             var manager = take.AddComponent<DailyRewardManager>();
             Button takeButton = Inspector.Button(take, "TakeReward", () => { manager.GetReward(); takePanel.Disable(); });
-            takePanel.Set("DailyRewardButtonPrefab", Inspector.Prefab("DailyRewardDay", p => RewardDay(p, "Day", 0)))
+            takePanel.Set("DailyRewardButtonPrefab", Inspector.Prefab("DailyRewardDay", p => RewardDay(p, 0)))
                 .Set("positionForButton", Inspector.Add<RectTransform>(take, "Place"))
                 .Set("takeButton", takeButton.gameObject.AddComponent<HideableButton>()).Set("dailyRewardManager", manager);
             int days = Inspector.Settings<DailyRewardSettings>("DailyRewardSettings").dailyRewards.Length;
             for (int i = 0; i < days; i++)
             {
-                DailyRewardButton day = RewardDay(calendar, "Day_" + i, i);
+                DailyRewardButton day = RewardDay(Inspector.Child(calendar, "Day_" + i), i);
                 day.GetComponent<Button>().onClick.AddListener(() => takePanel.Initialize(day));
             }
             canvas.AddComponent<DailyRewardGiver>();
@@ -232,7 +233,7 @@ namespace RenriLia.Host
                 .Set("bigPrizePanel", bigPrize).Set("bigPrizeButton", Inspector.Button(bigPrize, "TakeBigPrize"))
                 .Set("prizeElement", prize.AddComponent<ImageCountElement>().Set("image", prize.AddComponent<Image>()).Set("countText", Inspector.Text(prize, "Count")))
                 .Set("notificationPointsManager", points);
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 6; i++)
             {
                 Button cat = Inspector.Button(canvas, "SmallCat_" + i);
                 cat.gameObject.AddComponent<Animator>();

@@ -22,8 +22,8 @@ namespace RenriLia.Host
 
         public static void Register()
         {
-            foreach (var pair in builders)
-                SceneManager.Register(pair.Key, pair.Value);
+            for (int i = 0; i < builders.Count; i++)
+                SceneManager.Register(builders[i].Key, builders[i].Value, i);
         }
 
         public static bool Has(string name)

@@ -7,7 +7,11 @@ using RenriLia.Game;
 using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Levels;
 using RenriLia.Game.Marks;
+using RenriLia.Game.Bonuses;
+using RenriLia.Interface;
+using RenriLia.Miscellaneous.DailyTasks;
 using RenriLia.Services;
+using RenriLia.Sounds;
 using RenriLia.Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -155,6 +159,107 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("BuyLives"));
             Assert.Equal(LifeController.lifesMaximum, LifeController.LifesCount);
             Assert.Equal(coins - 20, CoinsManager.CoinsCount);
+        }
+    
+        [Fact]
+        public void TheDailyRewardIsTakenFromTheMap()
+        {
+            FlowTests.BootToMap();
+            int coins = CoinsManager.CoinsCount;
+            Assert.True(Player.Tap("DailyRewardButton"));
+            Assert.False(Player.Tap("Day_1"));
+            Assert.True(Player.Tap("Day_0"));
+            Assert.True(Player.Tap("TakeReward"));
+            Assert.Equal(coins + 20, CoinsManager.CoinsCount);
+            Assert.Equal(0, Configurations.GetDailyRewardHistory().lastId);
+            Assert.False(Player.Tap("Day_0"));
+        }
+
+        [Fact]
+        public void DailyTasksShowTheTasksASmallCatTapCountsAndTheBigPrizeIsGiven()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("DailyTasksButton"));
+            Player.Frames(10);
+            Transform tasks = Find("Tasks").transform;
+            Assert.Equal(DailyTasksManager.instance.currentTasks.Count, tasks.GetComponentsInChildren<DailyTaskElementPrefab>().Length);
+            Text catTap = tasks.GetComponentInChildren<CatTapDailyTaskPrefab>().transform.Find("Active/Progress/ProgressText").GetComponent<Text>();
+            Assert.Equal("0/5", catTap.text);
+
+            Assert.True(Player.Tap("SmallCat_0"));
+            Assert.True(Player.Tap("SmallCat_0"));
+            Assert.True(Player.Tap("SmallCat_1"));
+            var catTask = DailyTasksManager.instance.currentTasks.OfType<CatTapDailyTask>().Single();
+            Assert.Equal(2, catTask.GetCountOfTappedCats());
+
+            for (int i = 2; i < 5; i++)
+                Assert.True(Player.Tap("SmallCat_" + i));
+            Assert.Equal(DailyTaskState.Completed, catTask.State);
+            DailyTasksManager.instance.RegisterStars(1, 10);
+            DailyTasksManager.instance.RegisterFirstAttempt();
+            Assert.True(Player.Tap("CloseDailyTasks"));
+            Assert.True(Player.Tap("DailyTasksButton"));
+            Player.Frames(10);
+            while (Player.Tap("TakeTaskReward"))
+            {
+            }
+            Assert.True(Find("BigPrizePanel").activeSelf);
+            Assert.True(Player.Tap("TakeBigPrize"));
+            Assert.False(DailyTasksManager.instance.BigPrizeReadyToGive);
+        }
+
+        [Fact]
+        public void ABonusAndAFridgeAreBoughtForGoldfishAndTheFridgePaysOut()
+        {
+            PlayerPrefs.SetInt("CoinsCount", 500);
+            FlowTests.BootToMap();
+            int coins = CoinsManager.CoinsCount;
+            int bombs = BonusManager.GetBonusCount(BonusType.Bomb);
+            Assert.True(Player.Tap("BonusShopButton"));
+            Assert.True(Player.Tap("BuyBomb"));
+            Assert.Equal(bombs + 1, BonusManager.GetBonusCount(BonusType.Bomb));
+            Assert.Equal(coins - 40, CoinsManager.CoinsCount);
+
+            Assert.True(Player.Tap("FridgeShopButton"));
+            Assert.True(Player.Tap("BuyFridge"));
+            Assert.Equal(coins - 140, CoinsManager.CoinsCount);
+            Assert.True(Engine.RunUntil(() => Find("FridgeTake") != null, 300));
+            Transform rewards = Find("FridgeRewardPanel").transform.Find("Rewards");
+            Assert.True(rewards.childCount > 0);
+            int paid = coins - 140 + int.Parse(rewards.GetChild(0).GetComponentInChildren<Text>().text);
+            Assert.True(Player.Tap("FridgeTake"));
+            Assert.Equal(paid, CoinsManager.CoinsCount);
+        }
+
+        [Fact]
+        public void SoundAndMusicFlagsSwitchAndAreKept()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("SettingsButton"));
+            Assert.True(Player.Tap("SoundFlag"));
+            Assert.True(Player.Tap("MusicFlag"));
+            Assert.False(SoundSystem.instance.SoundOn);
+            Assert.False(SoundSystem.instance.MusicOn);
+
+            Engine.Reset();
+            Player.Boot();
+            Assert.Equal(0, PlayerPrefs.GetInt("SoundOn", 1));
+            Assert.False(SoundSystem.instance.SoundOn);
+            Assert.False(SoundSystem.instance.MusicOn);
+            Assert.True(Player.Tap("SettingsButton"));
+            Assert.True(Player.Tap("SoundFlag"));
+            Assert.True(SoundSystem.instance.SoundOn);
+        }
+
+        [Fact]
+        public void TheRateGamePanelOpensItsMarketLink()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("SettingsButton"));
+            Assert.True(Player.Tap("RateGameButton"));
+            Assert.True(Player.Tap("Rate"));
+            Assert.Equal("market://details?id=com.renrilia.catcafe", Application.OpenedUrls.Last());
+            Assert.Equal(1, PlayerPrefs.GetInt("hadRatedTheGame"));
         }
     }
 }

@@ -45,7 +45,7 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyScene = -1;
         internal static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        static readonly List<string> buildOrder = new List<string>();
+        static readonly Dictionary<string, int> buildIndexes = new Dictionary<string, int>();
         static readonly List<KeyValuePair<string, AsyncOperation>> pending = new List<KeyValuePair<string, AsyncOperation>>();
         static readonly Dictionary<AsyncOperation, LoadSceneMode> modes = new Dictionary<AsyncOperation, LoadSceneMode>();
         static int nextHandle = 1;
@@ -59,12 +59,17 @@ namespace UnityEngine.SceneManagement
             Engine.FrameStart += ProcessPending;
         }
 
-        /// <summary>The host's part: what a scene holds, built when the scene loads; the order of registering is the build index.</summary>
+        /// <summary>The host's part: what a scene holds, built when the scene loads.</summary>
         public static void Register(string sceneName, Action build)
         {
             builders[sceneName] = build;
-            if (!buildOrder.Contains(sceneName))
-                buildOrder.Add(sceneName);
+        }
+
+        /// <summary>A scene of the build settings, with its index there.</summary>
+        public static void Register(string sceneName, Action build, int buildIndex)
+        {
+            builders[sceneName] = build;
+            buildIndexes[sceneName] = buildIndex;
         }
 
         public static Scene GetActiveScene()
@@ -174,7 +179,8 @@ namespace UnityEngine.SceneManagement
             }
             if (sceneLoaded != null)
                 sceneLoaded(new Scene(handle), mode);
-            Engine.Broadcast("OnLevelWasLoaded", buildOrder.IndexOf(sceneName));
+            int buildIndex;
+            Engine.Broadcast("OnLevelWasLoaded", buildIndexes.TryGetValue(sceneName, out buildIndex) ? buildIndex : -1);
         }
 
         static void Unload(int handle)
