@@ -70,5 +70,17 @@ namespace RenriLia.Tests
             Assert.Equal("MapLoading", ActiveScene);
             Assert.True(Engine.RunUntil(() => ActiveScene == MapScene.Name, 200));
         }
+    
+        [Fact]
+        public void TheTutorCatsDialogShowsOnTheShipAndGivesItsReward()
+        {
+            int coins = RenriLia.Services.CoinsManager.CoinsCount;
+            Player.Boot();
+            Assert.Equal("Ship", ActiveScene);
+            Assert.Equal("Welcome aboard!", GameObject.Find("TutorTitle").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(Player.Tap("TutorOk"));
+            Assert.Equal(coins + 10, RenriLia.Services.CoinsManager.CoinsCount);
+            Assert.True(RenriLia.Data.Configurations.GetTutorCatHistory().TutorialHasSeen("36"));
+        }
     }
 }

@@ -10,6 +10,7 @@ using RenriLia.Game.Marks;
 using RenriLia.Game.Bonuses;
 using RenriLia.Interface;
 using RenriLia.Miscellaneous.DailyTasks;
+using RenriLia.ScoreSystem;
 using RenriLia.Services;
 using RenriLia.Sounds;
 using RenriLia.Host;
@@ -260,6 +261,59 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("Rate"));
             Assert.Equal("market://details?id=com.renrilia.catcafe", Application.OpenedUrls.Last());
             Assert.Equal(1, PlayerPrefs.GetInt("hadRatedTheGame"));
+        }
+    
+        [Fact]
+        public void ThePauseMenuResumesRestartsAndQuitsToTheMap()
+        {
+            FlowTests.BootToMap();
+            Level level = PlayFromMap(1);
+            Assert.True(Player.Tap("Pause"));
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Player.Tap("Resume"));
+            Assert.True(Time.timeScale > 0f);
+            Assert.False(Find("PausePanel") != null);
+
+            MakeAMove(level);
+            Assert.Equal(29, StepManager.numSteps);
+            int lives = LifeController.LifesCount;
+            Assert.True(Player.Tap("Pause"));
+            Assert.True(Player.Tap("Restart"));
+            Assert.True(Player.Tap("Ok"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "LevelLoading", 100));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
+            TestWorld.SettleLevel();
+            Assert.Equal(30, StepManager.numSteps);
+            Assert.Equal(lives - 1, LifeController.LifesCount);
+
+            Assert.True(Player.Tap("Pause"));
+            Assert.True(Player.Tap("Home"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Assert.Equal(lives - 1, LifeController.LifesCount);
+        }
+
+        [Fact]
+        public void TheCheatButtonsDebugControlsUnlockLevelsAndResetProgress()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("CheatButton"));
+            Assert.False(Find("DebugUI") != null);
+            OpenDebugControls();
+            Assert.True(Player.Tap("UnlockAll"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "MapLoading", 10));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(MapLevel(12).GetComponent<Button>().interactable);
+            Assert.True(Find("City_London").GetComponent<Button>().interactable);
+
+            OpenDebugControls();
+            Assert.True(Player.Tap("ResetProgress"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "MapLoading", 10));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(MapLevel(1).GetComponent<Button>().interactable);
+            Assert.False(MapLevel(2).GetComponent<Button>().interactable);
+            Assert.False(Find("City_London").GetComponent<Button>().interactable);
         }
     }
 }
