@@ -10,6 +10,7 @@ using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Marks;
 using RenriLia.ScoreSystem;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -104,14 +105,28 @@ namespace RenriLia.Host
             return true;
         }
 
-        /// <summary>Presses the active, interactable button on the object named name, as a finger does.</summary>
+        /// <summary>
+        /// What a finger does on the object named name: down and up on its pointer handlers (such as
+        /// ButtonLongPress), then a press of its button when that is active and interactable.
+        /// </summary>
         public static bool Tap(string name)
         {
             Button button = UnityEngine.Object.FindObjectsOfType<Button>()
                 .FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable);
-            if (button == null)
+            MonoBehaviour[] handlers = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+                .Where(b => b.name == name && b.isActiveAndEnabled && (b is IPointerDownHandler || b is IPointerUpHandler))
+                .Where(b => button == null || b.gameObject == button.gameObject).ToArray();
+            if (button == null && handlers.Length == 0)
                 return false;
-            button.Press();
+            var pointer = new PointerEventData(EventSystem.current);
+            foreach (IPointerDownHandler handler in handlers.OfType<IPointerDownHandler>())
+                handler.OnPointerDown(pointer);
+            if (handlers.Length > 0)
+                Frames(1);
+            foreach (IPointerUpHandler handler in handlers.OfType<IPointerUpHandler>())
+                handler.OnPointerUp(pointer);
+            if (button != null)
+                button.Press();
             Frames(1);
             return true;
         }
