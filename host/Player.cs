@@ -57,18 +57,16 @@ namespace RenriLia.Host
             }
         }
 
-        /// <summary>Loads the first scene and runs frames until the game waits for the player.</summary>
+        /// <summary>
+        /// Loads the first scene and runs frames until the game waits for the player: a button is there
+        /// to press (the map, the ship's dialog, the sign-in timeout prompt), and the scene has settled.
+        /// </summary>
         public static void Boot()
         {
             if (Scenes.Has(FirstScene))
                 SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
-            Settle();
-        }
-
-        /// <summary>Runs frames until no scene is loading and the game has had time to settle.</summary>
-        public static void Settle()
-        {
-            Frames(300);
+            Engine.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.isActiveAndEnabled && b.interactable), 3000);
+            Frames(50);
         }
 
         public static void Quit()
