@@ -17,6 +17,7 @@ using RenriLia.Miscellaneous.DailyTasks;
 using RenriLia.Miscellaneous.SuperCats;
 using RenriLia.Services;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 namespace RenriLia.Host
@@ -101,6 +102,7 @@ namespace RenriLia.Host
             DailyRewards(canvas, panels);
             DailyTasks(canvas, panels);
             Settings(canvas, panels);
+            Promo(canvas, panels);
             GameObject closeGame = Inspector.Panel(panels, "CloseGameDialog");
             var closeGamePanel = canvas.AddComponent<CloseGamePanel>().Set("panel", closeGame);
             Inspector.Button(closeGame, "Quit", closeGamePanel.CloseApplication);
@@ -244,6 +246,32 @@ namespace RenriLia.Host
             }
         }
 
+        // ---- promos ----
+
+        /// <summary>A promo offer's button with the time it has left, waiting hidden, and its panel with the kit and its price.</summary>
+        static void Promo(GameObject canvas, GameObject panels)
+        {
+            GameObject buttons = Inspector.Child(canvas, "PromoButtons");
+            GameObject buttonObject = Inspector.Panel(buttons, "PromoButton");
+            buttonObject.AddComponent<Button>();
+            Inspector.Add<Image>(buttonObject, "Image");
+            Text expireTime = Inspector.Text(buttonObject, "ExpireTime");
+            var button = buttonObject.AddComponent<PromoButton>();
+            GameObject panel = Inspector.Panel(panels, "PromoPanel");
+            var promoPanel = panel.AddComponent<PromoPanel>();
+            GameObject inGame = Inspector.Child(panel, "InGameContent");
+            Inspector.Button(inGame, "BuyPromo", promoPanel.Buy);
+            GameObject store = Inspector.Child(panel, "StoreContent");
+            Inspector.Button(panel, "ClosePromo", promoPanel.Close);
+            promoPanel.Set("titleText", Inspector.Text(panel, "Title"))
+                .Set("ImageCountElementPrefab", Inspector.Prefab("KitItem", p => p.AddComponent<ImageCountElement>().Set("image", p.AddComponent<Image>()).Set("countText", Inspector.Text(p, "Count"))))
+                .Set("placeForImageCountElements", Inspector.Child(panel, "Kit").transform).Set("imageExamples", new GameObject[0])
+                .Set("superCatCardObject", Card(panel)).Set("inGameContent", inGame).Set("costText", Inspector.Text(inGame, "Cost"))
+                .Set("storeContent", store).Set("storeButton", Inspector.Add<IAPButton>(store, "StoreBuy")).Set("promoButton", button);
+            button.Set("promoPanel", promoPanel).Set("expireTimeText", expireTime).Set("imageExamples", new GameObject[0])
+                .Set("superCatCardObject", Card(buttonObject)).Set("expireTimer", buttonObject.AddComponent<ExpireTimer>().Set("expireTimeText", expireTime));
+        }
+
         // ---- settings ----
 
         static void Flag(GameObject parent, string name, string prefsName, bool defaultValue)
@@ -382,15 +410,21 @@ namespace RenriLia.Host
                 .Set("catPanel", CatPanel(panel, mapCat)).Set("buyProposalPanel", buyProposal);
         }
 
+        /// <summary>A helper cat's card: portrait, name, and the chosen and closed views.</summary>
+        static SuperCatCardObject Card(GameObject parent)
+        {
+            GameObject card = Inspector.Child(parent, "CatCard");
+            card.AddComponent<Button>();
+            return card.AddComponent<SuperCatCardObject>().Set("portraitBack", Inspector.Add<Image>(card, "PortraitBack"))
+                .Set("portraitCat", Inspector.Add<Image>(card, "PortraitCat")).Set("catNameTextes", new[] { Persistent.Localized(card, "CatName") })
+                .Set("chosenView", Inspector.Child(card, "Chosen")).Set("closedView", Inspector.Panel(card, "Closed"));
+        }
+
         /// <summary>The helper-cat choice: the chosen cat's card, its ability and the arrows that cycle the cats.</summary>
         static SmallCatChoosePanel CatPanel(GameObject parent, MapCatButton mapCat)
         {
             GameObject panel = Inspector.Child(parent, "CatPanel");
-            GameObject card = Inspector.Child(panel, "CatCard");
-            card.AddComponent<Button>();
-            var cardObject = card.AddComponent<SuperCatCardObject>().Set("portraitBack", Inspector.Add<Image>(card, "PortraitBack"))
-                .Set("portraitCat", Inspector.Add<Image>(card, "PortraitCat")).Set("catNameTextes", new[] { Persistent.Localized(card, "CatName") })
-                .Set("chosenView", Inspector.Child(card, "Chosen")).Set("closedView", Inspector.Panel(card, "Closed"));
+            SuperCatCardObject cardObject = Card(panel);
             var catPanel = panel.AddComponent<SmallCatChoosePanel>();
             return catPanel.Set("nextButton", Inspector.Button(panel, "NextCat", catPanel.MoveToNextCat).gameObject)
                 .Set("prevButton", Inspector.Button(panel, "PreviousCat", catPanel.MoveToPreviousCat).gameObject)
