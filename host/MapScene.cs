@@ -78,8 +78,7 @@ namespace RenriLia.Host
             references.buttonToControlNotOpened = new ButtonAnimationManager[0];
             references.buyProposalPanel = buyProposal;
             references.MapLevelIconSettings = Inspector.Settings<MapLevelIconSettings>("MapLevelIconSettings");
-            GameObject fish = Inspector.Panel(map.gameObject, "AdFish");
-            references.adFish = fish.AddComponent<AdFish>();
+            references.adFish = AdFish(map.gameObject, panels);
             new GameObject("MapPositionHistory").AddComponent<MapPositionHistory>();
 
             references.debugUI = Inspector.Panel(canvas, "DebugUI");
@@ -272,6 +271,67 @@ namespace RenriLia.Host
                 .Set("superCatCardObject", Card(buttonObject)).Set("expireTimer", buttonObject.AddComponent<ExpireTimer>().Set("expireTimeText", expireTime));
         }
 
+        // ---- the ad fish ----
+
+        /// <summary>
+        /// The fish that swims on the map while a rewarded video can be had (AdsManager shows it when the
+        /// connection check passes), and the offer to watch the video.
+        /// </summary>
+        static AdFish AdFish(GameObject map, GameObject panels)
+        {
+            GameObject fishObject = Inspector.Panel(map, "AdFish");
+            var fish = fishObject.AddComponent<AdFish>();
+            GameObject offer = Controlled(panels, "AdOfferPanel");
+            Button watch = Inspector.Button(offer, "WatchAd");
+            watch.gameObject.AddComponent<HideableButton>();
+            Component ads = new GameObject("AdsManager").AddComponent(typeof(AdFish).Assembly.GetType("RenriLia.Services.AdsManager"));
+            ads.Set("adDependentElement", fish).Set("minutesToShowAd", 10).Set("isMainMapAd", true)
+                .Set("loadingObject", Inspector.Panel(offer, "AdLoading")).Set("buttonOk", watch);
+            watch.onClick.AddListener(() => ads.SendMessage("ShowRewardedAd"));
+            Inspector.Button(offer, "CloseAdOffer", () => { ads.SendMessage("LogCloseAdPanelEvent"); offer.SetActive(false); });
+            Button fishButton = fishObject.AddComponent<Button>();
+            fishButton.onClick.AddListener(fish.LogClickEvent);
+            fishButton.onClick.AddListener(() => offer.SetActive(true));
+            return fish;
+        }
+
+        // ---- the cloud save ----
+
+        /// <summary>The sync panel: sign-in, save and load of progress, their notices and warnings, the player's id.</summary>
+        static void Sync(GameObject settings, GameObject panels)
+        {
+            GameObject panel = Controlled(panels, "SyncPanel");
+            Inspector.Button(settings, "SyncButton", () => panel.SetActive(true));
+            var sync = panel.AddComponent<SyncPanel>();
+            Inspector.Button(panel, "CloseSync", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            GameObject authorized = Inspector.Child(panel, "AuthorizedPanel"), notAuthorized = Inspector.Panel(panel, "NonAuthorizedPanel");
+            Inspector.Button(authorized, "SyncSave", sync.TryToSave);
+            Inspector.Button(authorized, "SyncLoad", sync.TryToLoad);
+            GameObject status = Inspector.Child(authorized, "AuthStatus");
+            var authStatus = status.AddComponent<AuthStatusPanel>().Set("authProviderImage", status.AddComponent<Image>())
+                .Set("authStatusText", Inspector.Text(status, "AuthStatusText")).Set("authWithLocID", "AuthWith").Set("providerSprites", new Sprite[2]);
+            Inspector.Button(authorized, "CopyAuthStatus", authStatus.CopyText);
+            Inspector.Button(notAuthorized, "SyncFacebook", sync.TryToAuthFacebook);
+            GameObject notice = Controlled(panels, "SyncNoticePanel");
+            Button ok = Inspector.Button(notice, "SyncOk");
+            ok.onClick.AddListener(notice.GetComponent<PanelControler>().DisappearAndDisable);
+            var noticePanel = notice.AddComponent<SyncNoticePanel>().Set("errorText", Persistent.Localized(notice, "SyncErrorNoConnection", "SyncErrorNoConnection").GetComponent<Text>())
+                .Set("successSaveText", Persistent.Localized(notice, "SyncSuccessSave", "SyncSuccessSave").GetComponent<Text>())
+                .Set("successLoadText", Persistent.Localized(notice, "SyncSuccessLoad", "SyncSuccessLoad").GetComponent<Text>())
+                .Set("errorNoSaveText", Persistent.Localized(notice, "SyncErrorNoSave", "SyncErrorNoSave").GetComponent<Text>())
+                .Set("errorNoAuthorizationText", Persistent.Localized(notice, "SyncErrorNoAuthorization", "SyncErrorNoAuthorization").GetComponent<Text>())
+                .Set("okButton", ok);
+            GameObject warning = Controlled(panels, "SyncWarningPanel");
+            Inspector.Button(warning, "SyncNo", warning.GetComponent<PanelControler>().DisappearAndDisable);
+            var warningPanel = warning.AddComponent<SyncWarningPanel>().Set("warningSaveText", Persistent.Localized(warning, "SyncWarningSave", "SyncWarningSave").GetComponent<Text>())
+                .Set("warningLoadText", Persistent.Localized(warning, "SyncWarningLoad", "SyncWarningLoad").GetComponent<Text>())
+                .Set("syncPanel", sync).Set("yesButton", Inspector.Button(warning, "SyncYes"));
+            sync.Set("syncNoticePanel", noticePanel).Set("syncWarningPanel", warningPanel).Set("authorizedPanel", authorized)
+                .Set("nonAuthorizedPanel", notAuthorized).Set("loadngImage", Inspector.Panel(panel, "SyncLoading"));
+            Text version = Inspector.Text(settings, "Version", "v{version} ID: {id}");
+            version.gameObject.AddComponent<VersionText>().Set("versionKey", "{version}").Set("idKey", "{id}").Set("notAuthorizedText", "-");
+        }
+
         // ---- settings ----
 
         static void Flag(GameObject parent, string name, string prefsName, bool defaultValue)
@@ -292,6 +352,7 @@ namespace RenriLia.Host
             Flag(panel, "SoundFlag", "SoundOn", true);
             Flag(panel, "MusicFlag", "MusicOn", true);
             Flag(panel, "AutoSyncFlag", "IsAutoSynchActive", false);
+            Sync(panel, panels);
             GameObject rate = Controlled(panels, "RateGamePanel");
             Inspector.Button(panel, "RateGameButton", () => rate.SetActive(true));
             var rateGame = rate.AddComponent<RateGamePanel>().Set("androidMarketLink", "market://details?id=com.renrilia.catcafe").Set("iosMarketLink", "");
