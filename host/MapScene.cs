@@ -51,6 +51,8 @@ namespace RenriLia.Host
                 .Set("scrollCorner1", Corner(scroll, "ScrollCorner1", -540f, 960f)).Set("scrollCorner2", Corner(scroll, "ScrollCorner2", 540f, -960f))
                 .Set("mapCorner1", Corner(map.gameObject, "MapCorner1", -1024f, 1024f)).Set("mapCorner2", Corner(map.gameObject, "MapCorner2", 1024f, -1024f));
             pinchZoom.scaleSensitivity = 0.5f;
+            Inspector.Button(canvas, "ZoomIn", () => pinchZoom.MakeSmallZoom(true));
+            Inspector.Button(canvas, "ZoomOut", () => pinchZoom.MakeSmallZoom(false));
 
             int cities = Enum.GetValues(typeof(City)).Length;
             new GameObject("CitySprites").AddComponent<CitySprites>().Set("citiesMaps", Enumerable.Range(0, cities).Select(CityMap).ToArray())
@@ -99,9 +101,10 @@ namespace RenriLia.Host
             Inspector.Button(canvas, "BonusShopButton", () => shop.Initialize(0));
             Inspector.Button(canvas, "FridgeShopButton", () => shop.Initialize(1));
             DailyRewards(canvas, panels);
-            DailyTasks(canvas, panels);
+            DailyTasks(canvas, panels, references);
             Settings(canvas, panels);
             Promo(canvas, panels);
+            Help(canvas, panels);
             GameObject closeGame = Inspector.Panel(panels, "CloseGameDialog");
             var closeGamePanel = canvas.AddComponent<CloseGamePanel>().Set("panel", closeGame);
             Inspector.Button(closeGame, "Quit", closeGamePanel.CloseApplication);
@@ -219,7 +222,7 @@ namespace RenriLia.Host
         }
 
         /// <summary>The daily tasks panel, its button with the notification point, and the small cats to tap.</summary>
-        static void DailyTasks(GameObject canvas, GameObject panels)
+        static void DailyTasks(GameObject canvas, GameObject panels, MapReferences references)
         {
             GameObject panel = Inspector.Panel(panels, "DailyTasksPanel");
             var tasks = panel.AddComponent<DailyTasksPanel>();
@@ -234,6 +237,9 @@ namespace RenriLia.Host
                 .Set("bigPrizePanel", bigPrize).Set("bigPrizeButton", Inspector.Button(bigPrize, "TakeBigPrize"))
                 .Set("prizeElement", prize.AddComponent<ImageCountElement>().Set("image", prize.AddComponent<Image>()).Set("countText", Inspector.Text(prize, "Count")))
                 .Set("notificationPointsManager", points);
+            GameObject leftCat = Inspector.Child(canvas, "LeftCat");
+            leftCat.AddComponent<Animator>();
+            references.leftCat = leftCat.AddComponent<LeftCat>();
             for (int i = 0; i < 6; i++)
             {
                 Button cat = Inspector.Button(canvas, "SmallCat_" + i);
@@ -330,6 +336,29 @@ namespace RenriLia.Host
                 .Set("nonAuthorizedPanel", notAuthorized).Set("loadngImage", Inspector.Panel(panel, "SyncLoading"));
             Text version = Inspector.Text(settings, "Version", "v{version} ID: {id}");
             version.gameObject.AddComponent<VersionText>().Set("versionKey", "{version}").Set("idKey", "{id}").Set("notAuthorizedText", "-");
+        }
+
+        // ---- help ----
+
+        /// <summary>The help panel: a button for each tutorial of HelpPanelSettings (locked until its level opens) and the tutorial shown.</summary>
+        static void Help(GameObject canvas, GameObject panels)
+        {
+            GameObject panel = Controlled(panels, "HelpPanel");
+            Inspector.Button(canvas, "HelpButton", () => panel.SetActive(true));
+            Inspector.Button(panel, "CloseHelp", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            var settings = Inspector.Settings<HelpPanelSettings>("HelpPanelSettings");
+            foreach (HelpPanelButtonElement element in settings.elements)
+                element.tutorialPrefab = Inspector.Prefab("Tutorial_" + element.type, p => Inspector.Text(p, "Text", element.name));
+            GameObject button = Inspector.Prefab("HelpTopic", p =>
+            {
+                Image image = Inspector.Add<Image>(p, "Image");
+                image.gameObject.AddComponent<RectTransform>();
+                Image block = Inspector.Add<Image>(p, "Block");
+                block.enabled = false;
+                p.AddComponent<HelpPanelButton>().Set("image", image).Set("blockImage", block).thisButton = p.AddComponent<Button>();
+            });
+            panel.AddComponent<HelpPanel>().Set("settings", settings).Set("placeForTutorial", Inspector.Child(panel, "Tutorial").transform)
+                .Set("placeForButtons", Inspector.Child(panel, "Topics").transform).Set("buttonPrefab", button);
         }
 
         // ---- settings ----

@@ -208,6 +208,7 @@ namespace RenriLia.Tests
             Assert.True(Find("BigPrizePanel").activeSelf);
             Assert.True(Player.Tap("TakeBigPrize"));
             Assert.False(DailyTasksManager.instance.BigPrizeReadyToGive);
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
