@@ -105,6 +105,9 @@ namespace RenriLia.Host
             Settings(canvas, panels);
             Promo(canvas, panels);
             Help(canvas, panels);
+            var achievements = canvas.AddComponent<AchievementsManager>();
+            Inspector.Button(canvas, "AchievementsButton", achievements.OpenPlayServicesUI);
+            Inspector.Button(map.gameObject, "Cloud", achievements.RegisterCloudTap);
             GameObject closeGame = Inspector.Panel(panels, "CloseGameDialog");
             var closeGamePanel = canvas.AddComponent<CloseGamePanel>().Set("panel", closeGame);
             Inspector.Button(closeGame, "Quit", closeGamePanel.CloseApplication);
