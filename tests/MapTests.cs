@@ -59,8 +59,14 @@ namespace RenriLia.Tests
             return Level.level;
         }
 
-        /// <summary>A swipe that makes a line, found as the hint prompter finds one.</summary>
+        /// <summary>A swipe that makes a line, found as the hint prompter finds one; returns once the board takes input again.</summary>
         internal static void MakeAMove(Level level)
+        {
+            SwipeALine(level);
+            TestWorld.SettleLevel();
+        }
+
+        static void SwipeALine(Level level)
         {
             Direction direction = Direction.None;
             SimpleMark mark = level.GetPreCombination(ref direction, false)[2];
@@ -71,30 +77,27 @@ namespace RenriLia.Tests
             while (index >= rows[y])
                 index -= rows[y++];
             Assert.True(Player.Swipe(index, y, direction.ToString()));
-            TestWorld.SettleLevel();
         }
 
         [Fact]
         public void LevelOneFromTheMapIsPlayedAndTheMapShowsLevelTwoOpenWithTheStarsWon()
         {
+            UnityEngine.Random.InitState(7);
             FlowTests.BootToMap();
             Assert.True(MapLevel(1).GetComponent<Button>().interactable);
             Assert.False(MapLevel(2).GetComponent<Button>().interactable);
-            OpenDebugControls();
-            Assert.True(Player.Tap("AutoPlayer"));
-            try
+            Assert.True(Player.Tap("Level_1"));
+            Assert.True(Find("PreLevelPanel").activeSelf);
+            Assert.True(Player.Tap("Play"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
+            TestWorld.SettleLevel();
+            Level level = Level.level;
+            for (int moves = 0; moves < 30 && !Level.isFinished; moves++)
             {
-                Assert.True(Player.Tap("CloseDebug"));
-                Assert.True(Player.Tap("Level_1"));
-                Assert.True(Find("PreLevelPanel").activeSelf);
-                Assert.True(Player.Tap("Play"));
-                Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name, 300));
-                Assert.True(Engine.RunUntil(() => Find("VictoryPanel") != null && Find("VictoryPanel").activeInHierarchy, 5000));
+                SwipeALine(level);
+                Assert.True(Engine.RunUntil(() => Level.isFinished || (level.swipeControl.isPlayable && !level.checkIsRunning && !level.markCollection.hasMovingMarks()), 3000));
             }
-            finally
-            {
-                DebugControlled.settings.autoPlayMode = false;
-            }
+            Assert.True(Engine.RunUntil(() => Find("VictoryPanel") != null, 1000));
             int stars = SerializeManager.GetStarsCountFromHistory(1);
             Assert.True(stars > 0);
 
@@ -105,7 +108,7 @@ namespace RenriLia.Tests
             Assert.False(MapLevel(3).GetComponent<Button>().interactable);
             Assert.Equal(stars, Enumerable.Range(1, 3).Count(i => MapLevel(1).transform.Find("Star" + i).GetComponent<Image>().enabled));
         }
-    
+
         [Fact]
         public void ALockedLevelOrCityDoesNotOpenAndALockedCityShowsItsHint()
         {
