@@ -3,11 +3,9 @@
 using System;
 using System.Linq;
 using RenriLia.Data;
-using RenriLia.Data.Localization;
 using RenriLia.Data.Serializable;
 using RenriLia.Debug;
 using RenriLia.Game;
-using RenriLia.Game.Bonuses;
 using RenriLia.Game.Levels;
 using RenriLia.Graphics;
 using RenriLia.Interface;
