@@ -106,6 +106,7 @@ namespace RenriLia.Host
             GameObject extraSteps = Inspector.Panel(panels, "BuyExtraStepsPanel");
             var extraStepsControler = extraSteps.AddComponent<PanelControler>();
             GameObject loseLife = Inspector.Panel(panels, "LoseLifePanel");
+            loseLife.AddComponent<Animator>();
             var loseLifePanel = loseLife.AddComponent<LoseLifePanel>()
                 .Set("pauseMenu", pauseMenu).Set("defeatPanel", defeatPanel).Set("buyExtraStepsPanelControler", extraStepsControler)
                 .Set("okButton", Inspector.Button(loseLife, "Ok")).Set("noButton", Inspector.Button(loseLife, "No"))

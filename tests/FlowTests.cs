@@ -10,12 +10,18 @@ namespace RenriLia.Tests
 {
     /// <summary>The start and the scene flow: Authorization, MainLoading, the Ship intro, the loading screens.</summary>
     [Collection("Engine")]
-    public class FlowTests
+    public class FlowTests : IDisposable
     {
         public FlowTests()
         {
             TestWorld.FreshDevice();
             Player.Setup();
+        }
+
+        /// <summary>Nothing the scenes ran threw.</summary>
+        public void Dispose()
+        {
+            Assert.Empty(Engine.Errors);
         }
 
         internal static string ActiveScene

@@ -23,12 +23,18 @@ namespace RenriLia.Tests
 {
     /// <summary>The map and its menus, through the MainMap builder and taps.</summary>
     [Collection("Engine")]
-    public class MapTests
+    public class MapTests : IDisposable
     {
         public MapTests()
         {
             TestWorld.FreshDevice();
             Player.Setup();
+        }
+
+        /// <summary>Nothing the scenes ran threw.</summary>
+        public void Dispose()
+        {
+            Assert.Empty(Engine.Errors);
         }
 
         static GameObject Find(string name)
