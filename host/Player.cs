@@ -10,6 +10,7 @@ using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Marks;
 using RenriLia.ScoreSystem;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -57,18 +58,16 @@ namespace RenriLia.Host
             }
         }
 
-        /// <summary>Loads the first scene and runs frames until the game waits for the player.</summary>
+        /// <summary>
+        /// Loads the first scene and runs frames until the game waits for the player: a button is there
+        /// to press (the map, the ship's dialog, the sign-in timeout prompt), and the scene has settled.
+        /// </summary>
         public static void Boot()
         {
             if (Scenes.Has(FirstScene))
                 SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
-            Settle();
-        }
-
-        /// <summary>Runs frames until no scene is loading and the game has had time to settle.</summary>
-        public static void Settle()
-        {
-            Frames(300);
+            Engine.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.isActiveAndEnabled && b.interactable), 3000);
+            Frames(50);
         }
 
         public static void Quit()
@@ -105,14 +104,28 @@ namespace RenriLia.Host
             return true;
         }
 
-        /// <summary>Presses the active, interactable button on the object named name, as a finger does.</summary>
+        /// <summary>
+        /// What a finger does on the object named name: down and up on its pointer handlers (such as
+        /// ButtonLongPress), then a press of its button when that is active and interactable.
+        /// </summary>
         public static bool Tap(string name)
         {
             Button button = UnityEngine.Object.FindObjectsOfType<Button>()
                 .FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable);
-            if (button == null)
+            MonoBehaviour[] handlers = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+                .Where(b => b.name == name && b.isActiveAndEnabled && (b is IPointerDownHandler || b is IPointerUpHandler))
+                .Where(b => button == null || b.gameObject == button.gameObject).ToArray();
+            if (button == null && handlers.Length == 0)
                 return false;
-            button.Press();
+            var pointer = new PointerEventData(EventSystem.current);
+            foreach (IPointerDownHandler handler in handlers.OfType<IPointerDownHandler>())
+                handler.OnPointerDown(pointer);
+            if (handlers.Length > 0)
+                Frames(1);
+            foreach (IPointerUpHandler handler in handlers.OfType<IPointerUpHandler>())
+                handler.OnPointerUp(pointer);
+            if (button != null)
+                button.Press();
             Frames(1);
             return true;
         }
@@ -145,7 +158,7 @@ namespace RenriLia.Host
             return new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
         }
 
-        /// <summary>What the screen shows: the active objects of the loaded scenes with their texts.</summary>
+        /// <summary>What the screen shows: the active objects of the loaded scenes with their texts (a hidden image or text left out, a button that takes no press marked).</summary>
         public static string Show()
         {
             var text = new StringBuilder();
@@ -181,12 +194,16 @@ namespace RenriLia.Host
 
         static void ShowObject(Transform t, int depth, StringBuilder text)
         {
-            if (!t.gameObject.activeInHierarchy)
+            Graphic graphic = t.GetComponent<Graphic>();
+            if (!t.gameObject.activeInHierarchy || (graphic != null && !graphic.enabled && t.childCount == 0))
                 return;
             Text label = t.GetComponent<Text>();
+            Button button = t.GetComponent<Button>();
             text.Append(new string(' ', depth * 2)).Append(t.name);
             if (label != null && !string.IsNullOrEmpty(label.text))
                 text.Append(": ").Append(label.text);
+            if (button != null && !button.interactable)
+                text.Append(" (locked)");
             text.AppendLine();
             for (int i = 0; i < t.childCount; i++)
                 ShowObject(t.GetChild(i), depth + 1, text);

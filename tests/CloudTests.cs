@@ -65,7 +65,7 @@ namespace RenriLia.Tests
             timeout.AddComponent<PanelControler>();
             YesNoPanel timeoutPanel = timeout.AddComponent<YesNoPanel>().Set("onYes", new UnityEvent()).Set("onNo", new UnityEvent())
                 .Set("yesButton", Inspector.Button(timeout, "Yes")).Set("noButton", Inspector.Button(timeout, "No"));
-            scene.AddComponent<AuthorizationScene>().Set("loadingSlider", Inspector.Add<Slider>(scene, "LoadingSlider"))
+            scene.AddComponent<RenriLia.Miscellaneous.AuthorizationScene>().Set("loadingSlider", Inspector.Add<Slider>(scene, "LoadingSlider"))
                 .Set("connectionTimeoutInSec", 5f).Set("timeoutPanel", timeoutPanel);
         }
 
@@ -209,7 +209,7 @@ namespace RenriLia.Tests
         {
             PlayGamesPlatform.TestOnlyLeaveSignInUnanswered = true;
             SceneManager.LoadNow(Player.FirstScene, LoadSceneMode.Single);
-            YesNoPanel timeoutPanel = Field<YesNoPanel>(UnityEngine.Object.FindObjectOfType<AuthorizationScene>(), "timeoutPanel");
+            YesNoPanel timeoutPanel = Field<YesNoPanel>(UnityEngine.Object.FindObjectOfType<RenriLia.Miscellaneous.AuthorizationScene>(), "timeoutPanel");
 
             Assert.True(Engine.RunUntil(() => timeoutPanel.gameObject.activeSelf, 400));
             Assert.False(Loaded("MainLoading"));

@@ -45,6 +45,7 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyScene = -1;
         internal static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static readonly Dictionary<string, int> buildIndexes = new Dictionary<string, int>();
         static readonly List<KeyValuePair<string, AsyncOperation>> pending = new List<KeyValuePair<string, AsyncOperation>>();
         static readonly Dictionary<AsyncOperation, LoadSceneMode> modes = new Dictionary<AsyncOperation, LoadSceneMode>();
         static int nextHandle = 1;
@@ -62,6 +63,13 @@ namespace UnityEngine.SceneManagement
         public static void Register(string sceneName, Action build)
         {
             builders[sceneName] = build;
+        }
+
+        /// <summary>A scene of the build settings, with its index there.</summary>
+        public static void Register(string sceneName, Action build, int buildIndex)
+        {
+            builders[sceneName] = build;
+            buildIndexes[sceneName] = buildIndex;
         }
 
         public static Scene GetActiveScene()
@@ -171,6 +179,8 @@ namespace UnityEngine.SceneManagement
             }
             if (sceneLoaded != null)
                 sceneLoaded(new Scene(handle), mode);
+            int buildIndex;
+            Engine.Broadcast("OnLevelWasLoaded", buildIndexes.TryGetValue(sceneName, out buildIndex) ? buildIndex : -1);
         }
 
         static void Unload(int handle)

@@ -1,0 +1,527 @@
+// The map scene "MainMap": MainMenu, CitySelecter and the city prefabs (CitySprites), MapReferences,
+// the level buttons (MapLevelDummy spawns MapLevel), the pre-level panel and the map's menus. Art is blank.
+using System;
+using System.Linq;
+using RenriLia.Data;
+using RenriLia.Data.Serializable;
+using RenriLia.Debug;
+using RenriLia.Game;
+using RenriLia.Game.Levels;
+using RenriLia.Graphics;
+using RenriLia.Interface;
+using RenriLia.Miscellaneous;
+using RenriLia.Miscellaneous.DailyReward;
+using RenriLia.Miscellaneous.DailyTasks;
+using RenriLia.Miscellaneous.SuperCats;
+using RenriLia.Services;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+
+namespace RenriLia.Host
+{
+    public static class MapScene
+    {
+        public const string Name = "MainMap";
+
+        /// <summary>Levels on each city's map; the bonus city's levels count from 1001.</summary>
+        const int LevelsPerCity = 12, BonusCityLevels = 5;
+
+        public static void Build()
+        {
+            Persistent.Create();
+            new GameObject("GooglePlayServicesSystem").AddComponent<GooglePlayServicesSystem>();
+            new GameObject("MainMenu").AddComponent<MainMenu>();
+            new GameObject("CitySelecter").AddComponent<CitySelecter>();
+            var progress = new GameObject("SerializeManager").AddComponent<SerializeManager>();
+            var canvas = new GameObject("Canvas");
+            canvas.AddComponent<Canvas>();
+            RectTransform canvasRect = canvas.AddComponent<RectTransform>();
+            canvasRect.sizeDelta = new Vector2(1080f, 1920f);
+
+            GameObject scroll = Inspector.Child(canvas, "MapScroll");
+            RectTransform scaler = Inspector.Add<RectTransform>(scroll, "MapScaler");
+            RectTransform map = Inspector.Add<RectTransform>(scaler.gameObject, "Map");
+            map.sizeDelta = new Vector2(2048f, 2048f);
+            var pinchZoom = scroll.AddComponent<PinchZoom>()
+                .Set("mapScrollRect", scroll.AddComponent<ScrollRect>()).Set("minScale", 0.5f).Set("maxScale", 1.5f)
+                .Set("minExtraScale", 0.4f).Set("maxExtraScale", 1.6f)
+                .Set("scrollCorner1", Corner(scroll, "ScrollCorner1", -540f, 960f)).Set("scrollCorner2", Corner(scroll, "ScrollCorner2", 540f, -960f))
+                .Set("mapCorner1", Corner(map.gameObject, "MapCorner1", -1024f, 1024f)).Set("mapCorner2", Corner(map.gameObject, "MapCorner2", 1024f, -1024f));
+            pinchZoom.scaleSensitivity = 0.5f;
+            Inspector.Button(canvas, "ZoomIn", () => pinchZoom.MakeSmallZoom(true));
+            Inspector.Button(canvas, "ZoomOut", () => pinchZoom.MakeSmallZoom(false));
+
+            int cities = Enum.GetValues(typeof(City)).Length;
+            new GameObject("CitySprites").AddComponent<CitySprites>().Set("citiesMaps", Enumerable.Range(0, cities).Select(CityMap).ToArray())
+                .Set("citiesLevels", Enumerable.Range(0, cities).Select(CityLevels).ToArray())
+                .Set("citiesAdFishPositions", Enumerable.Range(0, cities).Select(AdFishPositions).ToArray());
+
+            GameObject panels = Inspector.Child(canvas, "Panels");
+            Inspector.Add<GoToShopPanel>(panels, "GoToShopPanel");
+            BuyProposalPanel buyProposal = LevelScene.BuyProposal(panels);
+            Button catButton = Inspector.Button(canvas, "MapCatButton", () => MainMenu.instance.LoadScene("SuperCatCatalog"));
+            var mapCat = catButton.gameObject.AddComponent<MapCatButton>().Set("catImage", Inspector.Add<Image>(catButton.gameObject, "Cat"))
+                .Set("hideableButton", catButton.gameObject.AddComponent<HideableButton>());
+            GameObject preLevel = Controlled(panels, "PreLevelPanel");
+            Button play = Inspector.Button(preLevel, "Play");
+            var references = new GameObject("MapReferences").AddComponent<MapReferences>();
+            references.preLevelPanel = preLevel;
+            references.preLevelPanelComponent = PreLevel(preLevel, buyProposal, mapCat);
+            references.playButton = play;
+            references.canvas = canvas;
+            references.map = map.gameObject;
+            references.MapScalerTransform = scaler;
+            references.mapRectTransform = map;
+            references.pinchZoom = pinchZoom;
+            references.mapLevelSizeCurve = AnimationCurve.Linear(0f, 0.8f, 1f, 1.2f);
+            references.buttonToControlNotOpened = new ButtonAnimationManager[0];
+            references.buyProposalPanel = buyProposal;
+            references.MapLevelIconSettings = Inspector.Settings<MapLevelIconSettings>("MapLevelIconSettings");
+            references.adFish = AdFish(map.gameObject, panels);
+            new GameObject("MapPositionHistory").AddComponent<MapPositionHistory>();
+
+            references.debugUI = Inspector.Panel(canvas, "DebugUI");
+            var debug = references.debugUI.AddComponent<DebugControlled>();
+            debug.Settings = Inspector.Settings<DebugSettings>("DebugSettings");
+            Inspector.Button(references.debugUI, "AutoPlayer", debug.SwitchAutoPlayer);
+            Inspector.Button(references.debugUI, "UnlockAll", progress.UnlockAll);
+            Inspector.Button(references.debugUI, "OpenNextLevel", progress.OpenNextLevel);
+            Inspector.Button(references.debugUI, "ResetProgress", progress.ResetProgress);
+            Inspector.Button(references.debugUI, "ResetProgressFull", progress.ResetProgressFull);
+            Inspector.Button(references.debugUI, "CloseDebug", () => references.debugUI.SetActive(false));
+            Inspector.Button(canvas, "CheatButton").gameObject.AddComponent<CheatButton>();
+            Cities(canvas, canvasRect);
+
+            references.coinsManager = new GameObject("CoinsManager").AddComponent<CoinsManager>();
+            var shop = Shop(panels, references.coinsManager);
+            TopBar(canvas, shop);
+            Inspector.Button(canvas, "BonusShopButton", () => shop.Initialize(0));
+            Inspector.Button(canvas, "FridgeShopButton", () => shop.Initialize(1));
+            DailyRewards(canvas, panels);
+            DailyTasks(canvas, panels, references);
+            Settings(canvas, panels);
+            Promo(canvas, panels);
+            Help(canvas, panels);
+            var achievements = canvas.AddComponent<AchievementsManager>();
+            Inspector.Button(canvas, "AchievementsButton", achievements.OpenPlayServicesUI);
+            Inspector.Button(map.gameObject, "Cloud", achievements.RegisterCloudTap);
+            GameObject closeGame = Inspector.Panel(panels, "CloseGameDialog");
+            var closeGamePanel = canvas.AddComponent<CloseGamePanel>().Set("panel", closeGame);
+            Inspector.Button(closeGame, "Quit", closeGamePanel.CloseApplication);
+            Inspector.Button(closeGame, "Stay", () => closeGame.SetActive(false));
+        }
+
+        // ---- goldfish, lives and the shop of bonuses, fridges and lives ----
+
+        static Text Counter(GameObject parent, string name, CountUpdater.CountMode mode)
+        {
+            Text text = Inspector.Text(parent, name, "0");
+            text.gameObject.AddComponent<CountUpdater>().Set("countMode", mode);
+            return text;
+        }
+
+        /// <summary>Goldfish and lives with the time to the next life; the plus opens the lives shop.</summary>
+        static void TopBar(GameObject canvas, ShopBonusesPanel shop)
+        {
+            GameObject bar = Inspector.Child(canvas, "TopBar");
+            Counter(bar, "Coins", CountUpdater.CountMode.CoinsCount);
+            Text lives = Counter(bar, "Lives", CountUpdater.CountMode.LifesCount);
+            Image infinity = Inspector.Add<Image>(bar, "Infinity");
+            lives.gameObject.AddComponent<InfinityModeChecker>().Set("infText", Inspector.Text(bar, "LivesInfinite", "∞"));
+            var timer = Inspector.Text(bar, "LivesTimer").gameObject.AddComponent<DeltaTimeText>()
+                .Set("lifesCountText", lives).Set("infinityImage", infinity).Set("maxTextLocId", "LivesFull");
+            Inspector.Button(bar, "LivesShopButton", () => shop.Initialize(2));
+            new GameObject("LifeController").AddComponent<LifeController>().Set("TimerText", timer)
+                .lifeRestoreItem = Inspector.Settings<ConsumableItemSettings>("LifeRestoreItemSettings");
+        }
+
+        /// <summary>A buy button with its cost and count texts, filled from its item settings.</summary>
+        static T Buy<T>(GameObject parent, string name, string settings) where T : BuyButton
+        {
+            Button button = Inspector.Button(parent, name);
+            Inspector.Text(button.gameObject, "TextCost");
+            Inspector.Text(button.gameObject, "TextCountToBuy");
+            T buy = button.gameObject.AddComponent<T>();
+            buy.consumableItemSettings = Inspector.Settings<ConsumableItemSettings>(settings);
+            return buy;
+        }
+
+        /// <summary>The shop panel of the map: a folder each for bonuses, fridges and lives.</summary>
+        static ShopBonusesPanel Shop(GameObject panels, CoinsManager coins)
+        {
+            GameObject panel = Controlled(panels, "ShopBonusesPanel");
+            var shop = panel.AddComponent<ShopBonusesPanel>();
+            shop.coinsManager = coins;
+            Inspector.Button(panel, "CloseShop", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            GameObject bonuses = Inspector.Child(panel, "BonusesFolder"), fridges = Inspector.Child(panel, "FridgesFolder"), lives = Inspector.Child(panel, "LivesFolder");
+            var buttons = new[] { BonusType.Bomb, BonusType.RenriLia, BonusType.Paw }.Select(type =>
+            {
+                var buy = Buy<BonusBuyButton>(bonuses, "Buy" + type, (type == BonusType.RenriLia ? "RenriLia" : type.ToString()) + "ItemSettings");
+                buy.type = type;
+                return (BuyButton)buy;
+            }).ToList();
+            buttons.Add(Buy<FridgeBuyButton>(fridges, "BuyFridge", "FridgeItemSettings").Set("shopBonusesPanel", shop));
+            buttons.Add(Buy<LifeBuyButton>(lives, "BuyLives", "LifeRestoreItemSettings").Set("shopLifesPanel", shop).Set("type", LifeBuyType.SimpleLife));
+            buttons.Add(Buy<LifeBuyButton>(lives, "BuyInfiniteLives", "InfiniteLifeItemSettings").Set("shopLifesPanel", shop).Set("type", LifeBuyType.InfiniteLife));
+            var counters = new[] { CountUpdater.CountMode.BombCount, CountUpdater.CountMode.RenriLiaCount, CountUpdater.CountMode.PawCount }
+                .Select(mode => Counter(bonuses, mode.ToString(), mode).GetComponent<CountUpdater>()).ToArray();
+            return shop.Set("folders", new[] { bonuses, fridges, lives }).Set("buyButtons", buttons.ToArray()).Set("counters", counters);
+        }
+
+        // ---- the daily reward and the daily tasks ----
+
+        /// <summary>A day of the reward calendar: its reward's icon, the day and the count.</summary>
+        static DailyRewardButton RewardDay(GameObject day, int id)
+        {
+            Button button = day.AddComponent<Button>();
+            Inspector.Add<Image>(day, "Image");
+            day.AddComponent<Animator>();
+            GameObject opened = Inspector.Child(button.gameObject, "Opened");
+            return button.gameObject.AddComponent<DailyRewardButton>().Set("id", id)
+                .Set("bonusImages", Enumerable.Range(0, 11).Select(i => Inspector.Panel(opened, "Reward_" + i)).ToArray())
+                .Set("dayTextes", new[] { Inspector.Text(button.gameObject, "Day", "Day {X}") })
+                .Set("countText", Inspector.Text(opened, "Count", "x{N}"))
+                .Set("openedView", opened).Set("closedView", Inspector.Panel(button.gameObject, "Closed"));
+        }
+
+        static void DailyRewards(GameObject canvas, GameObject panels)
+        {
+            GameObject calendar = Controlled(panels, "DailyRewardPanel");
+            Inspector.Button(canvas, "DailyRewardButton", () => calendar.SetActive(true));
+            Inspector.Button(calendar, "CloseDailyReward", calendar.GetComponent<PanelControler>().DisappearAndDisable);
+            GameObject take = Inspector.Panel(panels, "DailyRewardTakePanel");
+            var takePanel = take.AddComponent<DailyRewardTakePanel>();
+            var manager = take.AddComponent<DailyRewardManager>();
+            Button takeButton = Inspector.Button(take, "TakeReward", () => { manager.GetReward(); takePanel.Disable(); });
+            takePanel.Set("DailyRewardButtonPrefab", Inspector.Prefab("DailyRewardDay", p => RewardDay(p, 0)))
+                .Set("positionForButton", Inspector.Add<RectTransform>(take, "Place"))
+                .Set("takeButton", takeButton.gameObject.AddComponent<HideableButton>()).Set("dailyRewardManager", manager);
+            int days = Inspector.Settings<DailyRewardSettings>("DailyRewardSettings").dailyRewards.Length;
+            for (int i = 0; i < days; i++)
+            {
+                DailyRewardButton day = RewardDay(Inspector.Child(calendar, "Day_" + i), i);
+                day.GetComponent<Button>().onClick.AddListener(() => takePanel.Initialize(day));
+            }
+            canvas.AddComponent<DailyRewardGiver>();
+        }
+
+        static GameObject TaskRow<T>(string name) where T : DailyTaskElementPrefab
+        {
+            return Inspector.Prefab(name, p =>
+            {
+                T row = p.AddComponent<T>();
+                row.activeView = Inspector.Child(p, "Active");
+                row.completedView = Inspector.Child(p, "Completed");
+                row.rewardedView = Inspector.Child(p, "Rewarded");
+                row.takeButton = Inspector.Button(row.completedView, "TakeTaskReward");
+                Slider progress = Inspector.Add<Slider>(row.activeView, "Progress");
+                row.Set("aimTextes", new[] { Inspector.Text(p, "Aim", "{X}") }).Set("awardTextes", new[] { Inspector.Text(p, "Award", "x{X}") })
+                    .Set("progressBar", progress).Set("progressBarText", Inspector.Text(progress.gameObject, "ProgressText"))
+                    .Set("progressBarSlider", Inspector.Add<Image>(progress.gameObject, "Fill"));
+            });
+        }
+
+        /// <summary>The daily tasks panel, its button with the notification point, and the small cats to tap.</summary>
+        static void DailyTasks(GameObject canvas, GameObject panels, MapReferences references)
+        {
+            GameObject panel = Inspector.Panel(panels, "DailyTasksPanel");
+            var tasks = panel.AddComponent<DailyTasksPanel>();
+            Button open = Inspector.Button(canvas, "DailyTasksButton", tasks.EnablePanel);
+            var points = open.gameObject.AddComponent<NotificationPointsManager>().Set("notificationPoints", new[] { Inspector.Child(open.gameObject, "NotificationPoint") });
+            Inspector.Button(panel, "CloseDailyTasks", () => panel.SetActive(false));
+            GameObject bigPrize = Inspector.Panel(panel, "BigPrizePanel");
+            GameObject prize = Inspector.Child(bigPrize, "Prize");
+            tasks.Set("taskPrefabs", new[] { TaskRow<CatTapDailyTaskPrefab>("CatTapTask"), TaskRow<StarCollectDailyTaskPrefab>("StarCollectTask"), TaskRow<FirstAttemptDailyTaskPrefab>("FirstAttemptTask") })
+                .Set("noTaskPrefab", Inspector.Prefab("NoTask", p => Inspector.Text(p, "Text")))
+                .Set("placeToTask", Inspector.Add<RectTransform>(panel, "Tasks")).Set("thisAnimator", panel.AddComponent<Animator>())
+                .Set("bigPrizePanel", bigPrize).Set("bigPrizeButton", Inspector.Button(bigPrize, "TakeBigPrize"))
+                .Set("prizeElement", prize.AddComponent<ImageCountElement>().Set("image", prize.AddComponent<Image>()).Set("countText", Inspector.Text(prize, "Count")))
+                .Set("notificationPointsManager", points);
+            GameObject leftCat = Inspector.Child(canvas, "LeftCat");
+            leftCat.AddComponent<Animator>();
+            references.leftCat = leftCat.AddComponent<LeftCat>();
+            for (int i = 0; i < 6; i++)
+            {
+                Button cat = Inspector.Button(canvas, "SmallCat_" + i);
+                cat.gameObject.AddComponent<Animator>();
+                var smallCat = cat.gameObject.AddComponent<SmallCat>();
+                smallCat.id = i;
+                cat.onClick.AddListener(smallCat.RegisterTap);
+                cat.onClick.AddListener(smallCat.PlayAnimation);
+            }
+        }
+
+        // ---- promos ----
+
+        /// <summary>A promo offer's button with the time it has left, waiting hidden, and its panel with the kit and its price.</summary>
+        static void Promo(GameObject canvas, GameObject panels)
+        {
+            GameObject buttons = Inspector.Child(canvas, "PromoButtons");
+            GameObject buttonObject = Inspector.Panel(buttons, "PromoButton");
+            buttonObject.AddComponent<Button>();
+            Inspector.Add<Image>(buttonObject, "Image");
+            Text expireTime = Inspector.Text(buttonObject, "ExpireTime");
+            var button = buttonObject.AddComponent<PromoButton>();
+            GameObject panel = Inspector.Panel(panels, "PromoPanel");
+            var promoPanel = panel.AddComponent<PromoPanel>();
+            GameObject inGame = Inspector.Child(panel, "InGameContent");
+            Inspector.Button(inGame, "BuyPromo", promoPanel.Buy);
+            GameObject store = Inspector.Child(panel, "StoreContent");
+            Inspector.Button(panel, "ClosePromo", promoPanel.Close);
+            promoPanel.Set("titleText", Inspector.Text(panel, "Title"))
+                .Set("ImageCountElementPrefab", Inspector.Prefab("KitItem", p => p.AddComponent<ImageCountElement>().Set("image", p.AddComponent<Image>()).Set("countText", Inspector.Text(p, "Count"))))
+                .Set("placeForImageCountElements", Inspector.Child(panel, "Kit").transform).Set("imageExamples", new GameObject[0])
+                .Set("superCatCardObject", Card(panel)).Set("inGameContent", inGame).Set("costText", Inspector.Text(inGame, "Cost"))
+                .Set("storeContent", store).Set("storeButton", Inspector.Add<IAPButton>(store, "StoreBuy")).Set("promoButton", button);
+            button.Set("promoPanel", promoPanel).Set("expireTimeText", expireTime).Set("imageExamples", new GameObject[0])
+                .Set("superCatCardObject", Card(buttonObject)).Set("expireTimer", buttonObject.AddComponent<ExpireTimer>().Set("expireTimeText", expireTime));
+        }
+
+        // ---- the ad fish ----
+
+        /// <summary>
+        /// The fish that swims on the map while a rewarded video can be had (AdsManager shows it when the
+        /// connection check passes), and the offer to watch the video.
+        /// </summary>
+        static AdFish AdFish(GameObject map, GameObject panels)
+        {
+            GameObject fishObject = Inspector.Panel(map, "AdFish");
+            var fish = fishObject.AddComponent<AdFish>();
+            GameObject offer = Controlled(panels, "AdOfferPanel");
+            Button watch = Inspector.Button(offer, "WatchAd");
+            watch.gameObject.AddComponent<HideableButton>();
+            Component ads = new GameObject("AdsManager").AddComponent(typeof(AdFish).Assembly.GetType("RenriLia.Services.AdsManager"));
+            ads.Set("adDependentElement", fish).Set("minutesToShowAd", 10).Set("isMainMapAd", true)
+                .Set("loadingObject", Inspector.Panel(offer, "AdLoading")).Set("buttonOk", watch);
+            watch.onClick.AddListener(() => ads.SendMessage("ShowRewardedAd"));
+            Inspector.Button(offer, "CloseAdOffer", () => { ads.SendMessage("LogCloseAdPanelEvent"); offer.SetActive(false); });
+            Button fishButton = fishObject.AddComponent<Button>();
+            fishButton.onClick.AddListener(fish.LogClickEvent);
+            fishButton.onClick.AddListener(() => offer.SetActive(true));
+            return fish;
+        }
+
+        // ---- the cloud save ----
+
+        /// <summary>The sync panel: sign-in, save and load of progress, their notices and warnings, the player's id.</summary>
+        static void Sync(GameObject settings, GameObject panels)
+        {
+            GameObject panel = Controlled(panels, "SyncPanel");
+            Inspector.Button(settings, "SyncButton", () => panel.SetActive(true));
+            var sync = panel.AddComponent<SyncPanel>();
+            Inspector.Button(panel, "CloseSync", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            GameObject authorized = Inspector.Child(panel, "AuthorizedPanel"), notAuthorized = Inspector.Panel(panel, "NonAuthorizedPanel");
+            Inspector.Button(authorized, "SyncSave", sync.TryToSave);
+            Inspector.Button(authorized, "SyncLoad", sync.TryToLoad);
+            GameObject status = Inspector.Child(authorized, "AuthStatus");
+            var authStatus = status.AddComponent<AuthStatusPanel>().Set("authProviderImage", status.AddComponent<Image>())
+                .Set("authStatusText", Inspector.Text(status, "AuthStatusText")).Set("authWithLocID", "AuthWith").Set("providerSprites", new Sprite[2]);
+            Inspector.Button(authorized, "CopyAuthStatus", authStatus.CopyText);
+            Inspector.Button(notAuthorized, "SyncFacebook", sync.TryToAuthFacebook);
+            GameObject notice = Controlled(panels, "SyncNoticePanel");
+            Button ok = Inspector.Button(notice, "SyncOk");
+            ok.onClick.AddListener(notice.GetComponent<PanelControler>().DisappearAndDisable);
+            var noticePanel = notice.AddComponent<SyncNoticePanel>().Set("errorText", Persistent.Localized(notice, "SyncErrorNoConnection", "SyncErrorNoConnection").GetComponent<Text>())
+                .Set("successSaveText", Persistent.Localized(notice, "SyncSuccessSave", "SyncSuccessSave").GetComponent<Text>())
+                .Set("successLoadText", Persistent.Localized(notice, "SyncSuccessLoad", "SyncSuccessLoad").GetComponent<Text>())
+                .Set("errorNoSaveText", Persistent.Localized(notice, "SyncErrorNoSave", "SyncErrorNoSave").GetComponent<Text>())
+                .Set("errorNoAuthorizationText", Persistent.Localized(notice, "SyncErrorNoAuthorization", "SyncErrorNoAuthorization").GetComponent<Text>())
+                .Set("okButton", ok);
+            GameObject warning = Controlled(panels, "SyncWarningPanel");
+            Inspector.Button(warning, "SyncNo", warning.GetComponent<PanelControler>().DisappearAndDisable);
+            var warningPanel = warning.AddComponent<SyncWarningPanel>().Set("warningSaveText", Persistent.Localized(warning, "SyncWarningSave", "SyncWarningSave").GetComponent<Text>())
+                .Set("warningLoadText", Persistent.Localized(warning, "SyncWarningLoad", "SyncWarningLoad").GetComponent<Text>())
+                .Set("syncPanel", sync).Set("yesButton", Inspector.Button(warning, "SyncYes"));
+            sync.Set("syncNoticePanel", noticePanel).Set("syncWarningPanel", warningPanel).Set("authorizedPanel", authorized)
+                .Set("nonAuthorizedPanel", notAuthorized).Set("loadngImage", Inspector.Panel(panel, "SyncLoading"));
+            Text version = Inspector.Text(settings, "Version", "v{version} ID: {id}");
+            version.gameObject.AddComponent<VersionText>().Set("versionKey", "{version}").Set("idKey", "{id}").Set("notAuthorizedText", "-");
+        }
+
+        // ---- help ----
+
+        /// <summary>The help panel: a button for each tutorial of HelpPanelSettings (locked until its level opens) and the tutorial shown.</summary>
+        static void Help(GameObject canvas, GameObject panels)
+        {
+            GameObject panel = Controlled(panels, "HelpPanel");
+            Inspector.Button(canvas, "HelpButton", () => panel.SetActive(true));
+            Inspector.Button(panel, "CloseHelp", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            var settings = Inspector.Settings<HelpPanelSettings>("HelpPanelSettings");
+            foreach (HelpPanelButtonElement element in settings.elements)
+                element.tutorialPrefab = Inspector.Prefab("Tutorial_" + element.type, p => Inspector.Text(p, "Text", element.name));
+            GameObject button = Inspector.Prefab("HelpTopic", p =>
+            {
+                Image image = Inspector.Add<Image>(p, "Image");
+                image.gameObject.AddComponent<RectTransform>();
+                Image block = Inspector.Add<Image>(p, "Block");
+                block.enabled = false;
+                p.AddComponent<HelpPanelButton>().Set("image", image).Set("blockImage", block).thisButton = p.AddComponent<Button>();
+            });
+            panel.AddComponent<HelpPanel>().Set("settings", settings).Set("placeForTutorial", Inspector.Child(panel, "Tutorial").transform)
+                .Set("placeForButtons", Inspector.Child(panel, "Topics").transform).Set("buttonPrefab", button);
+        }
+
+        // ---- settings ----
+
+        static void Flag(GameObject parent, string name, string prefsName, bool defaultValue)
+        {
+            Button button = Inspector.Button(parent, name);
+            Inspector.Add<Image>(button.gameObject, "Sprite");
+            var flag = button.gameObject.AddComponent<FlagButton>().Set("SpriteOn", Placeholder.Create<Sprite>("On")).Set("SpriteOff", Placeholder.Create<Sprite>("Off"))
+                .Set("writeInPrefs", true).Set("readFromPrefs", true).Set("PrefsName", prefsName).Set("defaultValue", defaultValue);
+            button.onClick.AddListener(flag.ChangeState);
+        }
+
+        /// <summary>The settings panel: sound, music and auto-sync flags, and the offer to rate the game.</summary>
+        static void Settings(GameObject canvas, GameObject panels)
+        {
+            GameObject panel = Controlled(panels, "SettingsPanel");
+            Inspector.Button(canvas, "SettingsButton", () => panel.SetActive(true));
+            Inspector.Button(panel, "CloseSettings", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            Flag(panel, "SoundFlag", "SoundOn", true);
+            Flag(panel, "MusicFlag", "MusicOn", true);
+            Flag(panel, "AutoSyncFlag", "IsAutoSynchActive", false);
+            Sync(panel, panels);
+            GameObject rate = Controlled(panels, "RateGamePanel");
+            Inspector.Button(panel, "RateGameButton", () => rate.SetActive(true));
+            var rateGame = rate.AddComponent<RateGamePanel>().Set("androidMarketLink", "market://details?id=com.renrilia.catcafe").Set("iosMarketLink", "");
+            Inspector.Button(rate, "Rate", rateGame.OpenMarketPage);
+            Inspector.Button(rate, "Later", rate.GetComponent<PanelControler>().DisappearAndDisable);
+        }
+
+        /// <summary>The city strip (a button a city, locked ones covered) and the arrows to the next and previous city.</summary>
+        static void Cities(GameObject canvas, RectTransform canvasRect)
+        {
+            GameObject cityPanel = Inspector.Child(canvas, "CityPanel");
+            RectTransform layout = Inspector.Add<RectTransform>(cityPanel, "CityLayout");
+            layout.sizeDelta = new Vector2(1800f, 200f);
+            cityPanel.AddComponent<CityPanel>().Set("CityLayout", layout).Set("parentCanvas", canvasRect);
+            for (int city = 0; city < 9; city++)
+            {
+                int index = city;
+                Button button = Inspector.Button(layout.gameObject, "City_" + (City)city, () => MainMenu.instance.LoadCity(index));
+                button.gameObject.AddComponent<Animator>();
+                button.gameObject.AddComponent<CityButton>().Set("indexCity", city).Set("blockImage", Inspector.Add<Image>(button.gameObject, "Block"));
+            }
+            foreach (var mode in new[] { ButtonChangeCity.CityChangeDirection.Next, ButtonChangeCity.CityChangeDirection.Previous })
+            {
+                Button button = Inspector.Button(canvas, mode + "City");
+                var change = button.gameObject.AddComponent<ButtonChangeCity>().Set("mode", mode)
+                    .Set("miniHintCaller", button.gameObject.AddComponent<MiniHintCaller>().Set("locID", "CityLockedHint"));
+                button.gameObject.AddComponent<RectTransform>();
+                button.onClick.AddListener(change.OnButtonClick);
+            }
+        }
+
+        // ---- the cities' prefabs ----
+
+        static Transform Corner(GameObject parent, string name, float x, float y)
+        {
+            RectTransform corner = Inspector.Add<RectTransform>(parent, name);
+            corner.anchoredPosition = new Vector2(x, y);
+            return corner;
+        }
+
+        static GameObject CityMap(int city)
+        {
+            return Inspector.Prefab(((City)city) + "Map", p => p.AddComponent<Image>());
+        }
+
+        /// <summary>A city's level buttons: a MapLevelDummy each, in a row up the map, the last one final.</summary>
+        static GameObject CityLevels(int city)
+        {
+            bool bonus = city == (int)City.BonusCity;
+            int count = bonus ? BonusCityLevels : LevelsPerCity;
+            int first = bonus ? 1001 : city * LevelsPerCity + 1;
+            GameObject mapLevel = MapLevel();
+            return Inspector.Prefab(((City)city) + "Levels", p =>
+            {
+                p.AddComponent<RectTransform>();
+                for (int i = 0; i < count; i++)
+                {
+                    var dummy = Inspector.Add<MapLevelDummy>(p, "Level_" + (first + i))
+                        .Set("levelIndex", first + i).Set("MapLevelPrefab", mapLevel).Set("isFinal", i == count - 1).Set("mode", LevelModeType.Classic);
+                    dummy.nextLevels = new[] { first + i + 1 };
+                    dummy.IsBonusCityLevel = bonus;
+                    dummy.transform.localPosition = new Vector3((i % 2 == 0 ? -200f : 200f), -900f + 150f * i, 0f);
+                }
+            });
+        }
+
+        static GameObject MapLevel()
+        {
+            return Inspector.Prefab("MapLevel", p =>
+            {
+                p.AddComponent<RectTransform>();
+                p.AddComponent<Button>();
+                Inspector.Add<Image>(p, "SpriteLevel");
+                Inspector.Text(p, "LevelIndexText");
+                for (int i = 1; i <= 3; i++)
+                    Inspector.Add<Image>(p, "Star" + i);
+                p.AddComponent<MapLevel>();
+            });
+        }
+
+        static GameObject AdFishPositions(int city)
+        {
+            return Inspector.Prefab(((City)city) + "AdFishPositions", p =>
+            {
+                for (int i = 0; i < 3; i++)
+                    Inspector.Add<AdPositionPoint>(p, "AdPosition_" + i).transform.localPosition = new Vector3(-300f + 300f * i, 0f, 0f);
+            });
+        }
+
+        // ---- panels ----
+
+        /// <summary>A panel that opens and closes through its PanelControler, waiting closed.</summary>
+        public static GameObject Controlled(GameObject parent, string name)
+        {
+            GameObject panel = Inspector.Panel(parent, name);
+            panel.AddComponent<Animator>();
+            panel.AddComponent<PanelControler>();
+            return panel;
+        }
+
+        static PreLevelPanel PreLevel(GameObject panel, BuyProposalPanel buyProposal, MapCatButton mapCat)
+        {
+            var preLevel = panel.AddComponent<PreLevelPanel>();
+            Inspector.Button(panel, "Close", panel.GetComponent<PanelControler>().DisappearAndDisable);
+            var bonuses = new[] { BonusType.Bomb, BonusType.RenriLia, BonusType.Paw }.Select(type =>
+            {
+                Button button = Inspector.Button(panel, "PreLevel" + type, () => preLevel.TryToBuyBonusIfThereIsNo((int)type));
+                return button.gameObject.AddComponent<HideableButton>();
+            }).ToArray();
+            return preLevel.Set("star1", Inspector.Add<Image>(panel, "Star1")).Set("star2", Inspector.Add<Image>(panel, "Star2"))
+                .Set("star3", Inspector.Add<Image>(panel, "Star3"))
+                .Set("levelText", Persistent.Localized(panel, "TextLevel", "level").GetComponent<Text>()).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
+                .Set("modeText", Persistent.Localized(panel, "ModeText"))
+                .Set("modeLevelContentSettings", Inspector.Settings<ModeLevelContentSettings>("ModeLevelContentSettings"))
+                .Set("bonusButtons", bonuses).Set("mainPanel", panel.AddComponent<RectTransform>())
+                .Set("catPanel", CatPanel(panel, mapCat)).Set("buyProposalPanel", buyProposal);
+        }
+
+        /// <summary>A helper cat's card: portrait, name, and the chosen and closed views.</summary>
+        static SuperCatCardObject Card(GameObject parent)
+        {
+            GameObject card = Inspector.Child(parent, "CatCard");
+            card.AddComponent<Button>();
+            return card.AddComponent<SuperCatCardObject>().Set("portraitBack", Inspector.Add<Image>(card, "PortraitBack"))
+                .Set("portraitCat", Inspector.Add<Image>(card, "PortraitCat")).Set("catNameTextes", new[] { Persistent.Localized(card, "CatName") })
+                .Set("chosenView", Inspector.Child(card, "Chosen")).Set("closedView", Inspector.Panel(card, "Closed"));
+        }
+
+        /// <summary>The helper-cat choice: the chosen cat's card, its ability and the arrows that cycle the cats.</summary>
+        static SmallCatChoosePanel CatPanel(GameObject parent, MapCatButton mapCat)
+        {
+            GameObject panel = Inspector.Child(parent, "CatPanel");
+            SuperCatCardObject cardObject = Card(panel);
+            var catPanel = panel.AddComponent<SmallCatChoosePanel>();
+            return catPanel.Set("nextButton", Inspector.Button(panel, "NextCat", catPanel.MoveToNextCat).gameObject)
+                .Set("prevButton", Inspector.Button(panel, "PreviousCat", catPanel.MoveToPreviousCat).gameObject)
+                .Set("cardObject", cardObject).Set("abilityText", Persistent.Localized(panel, "AbilityText"))
+                .Set("abilityImage", Inspector.Add<Image>(panel, "AbilityImage")).Set("abilityCostText", Inspector.Text(panel, "AbilityCost"))
+                .Set("mapCatButton", mapCat);
+        }
+    }
+}

@@ -1,0 +1,353 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using RenriLia.Data;
+using RenriLia.Data.Serializable;
+using RenriLia.Debug;
+using RenriLia.Game;
+using RenriLia.Game.LevelGeneration;
+using RenriLia.Game.Levels;
+using RenriLia.Game.Marks;
+using RenriLia.Game.Bonuses;
+using RenriLia.Interface;
+using RenriLia.Miscellaneous.DailyTasks;
+using RenriLia.ScoreSystem;
+using RenriLia.Services;
+using RenriLia.Sounds;
+using RenriLia.Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace RenriLia.Tests
+{
+    /// <summary>The map and its menus, through the MainMap builder and taps.</summary>
+    [Collection("Engine")]
+    public class MapTests : IDisposable
+    {
+        public MapTests()
+        {
+            TestWorld.FreshDevice();
+            Player.Setup();
+        }
+
+        /// <summary>Nothing the scenes ran threw.</summary>
+        public void Dispose()
+        {
+            Assert.Empty(Engine.Errors);
+        }
+
+        static GameObject Find(string name)
+        {
+            return GameObject.Find(name);
+        }
+
+        static MapLevel MapLevel(int index)
+        {
+            return LevelObjects.GetMapLevel(index);
+        }
+
+        /// <summary>The cheat button's hidden count opens the debug controls.</summary>
+        static void OpenDebugControls()
+        {
+            for (int i = 0; i < 6; i++)
+                Assert.True(Player.Tap("CheatButton"));
+            Assert.True(Find("DebugUI").activeSelf);
+        }
+
+        /// <summary>Taps a level on the map and plays it from the pre-level panel; returns once the board takes input.</summary>
+        internal static Level PlayFromMap(int index)
+        {
+            Assert.True(Player.Tap("Level_" + index));
+            Assert.True(Player.Tap("Play"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
+            TestWorld.SettleLevel();
+            return Level.level;
+        }
+
+        /// <summary>A swipe that makes a line, found as the hint prompter finds one; returns once the board takes input again.</summary>
+        internal static void MakeAMove(Level level)
+        {
+            SwipeALine(level);
+            TestWorld.SettleLevel();
+        }
+
+        static void SwipeALine(Level level)
+        {
+            Direction direction = Direction.None;
+            SimpleMark mark = level.GetPreCombination(ref direction, false)[2];
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - mark.thisTransform.position).sqrMagnitude < 0.01f);
+            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
+            int y = 0;
+            while (index >= rows[y])
+                index -= rows[y++];
+            Assert.True(Player.Swipe(index, y, direction.ToString()));
+        }
+
+        [Fact]
+        public void LevelOneFromTheMapIsPlayedAndTheMapShowsLevelTwoOpenWithTheStarsWon()
+        {
+            UnityEngine.Random.InitState(7);
+            FlowTests.BootToMap();
+            Assert.True(MapLevel(1).GetComponent<Button>().interactable);
+            Assert.False(MapLevel(2).GetComponent<Button>().interactable);
+            Assert.True(Player.Tap("Level_1"));
+            Assert.True(Find("PreLevelPanel").activeSelf);
+            Assert.True(Player.Tap("Play"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
+            TestWorld.SettleLevel();
+            Level level = Level.level;
+            for (int moves = 0; moves < 30 && !Level.isFinished; moves++)
+            {
+                SwipeALine(level);
+                Assert.True(Engine.RunUntil(() => Level.isFinished || (level.swipeControl.isPlayable && !level.checkIsRunning && !level.markCollection.hasMovingMarks()), 3000));
+            }
+            Assert.True(Engine.RunUntil(() => Find("VictoryPanel") != null, 1000));
+            int stars = SerializeManager.GetStarsCountFromHistory(1);
+            Assert.True(stars > 0);
+
+            Assert.True(Player.Tap("Map"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(MapLevel(2).GetComponent<Button>().interactable);
+            Assert.False(MapLevel(3).GetComponent<Button>().interactable);
+            Assert.Equal(stars, Enumerable.Range(1, 3).Count(i => MapLevel(1).transform.Find("Star" + i).GetComponent<Image>().enabled));
+        }
+
+        [Fact]
+        public void ALockedLevelOrCityDoesNotOpenAndALockedCityShowsItsHint()
+        {
+            FlowTests.BootToMap();
+            Assert.False(Player.Tap("Level_2"));
+            Assert.False(MapReferences.instance.preLevelPanel.activeSelf);
+            Assert.False(Player.Tap("City_London"));
+
+            Assert.True(Player.Tap("NextCity"));
+            Player.Frames(20);
+            Assert.Equal(MapScene.Name, FlowTests.ActiveScene);
+            Assert.Equal(City.Village, CitySelecter.instance.CurrentCity);
+            GameObject hint = Find("MiniHint");
+            Assert.True(hint != null && hint.activeInHierarchy);
+            Assert.StartsWith("Finish the last level", hint.GetComponentInChildren<Text>().text);
+        }
+
+        [Fact]
+        public void SwitchingToAnOpenCityLoadsItsMap()
+        {
+            FlowTests.BootToMap();
+            SerializeManager.UnlockNextCity();
+            Assert.True(Player.Tap("NextCity"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "MapLoading", 10));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.Equal(City.London, CitySelecter.instance.CurrentCity);
+            Assert.Null(MapLevel(1));
+            Assert.NotNull(MapLevel(13));
+            Assert.NotNull(Find("LondonMap(Clone)"));
+        }
+    
+        [Fact]
+        public void LivesRegenerateWithTimeADefeatCostsOneAndTheyAreBoughtForGoldfish()
+        {
+            PlayerPrefs.SetInt("LifesCount", 3);
+            PlayerPrefs.SetString("lastLifesUpdateTime", DateTime.Now.AddMinutes(-31).ToString(CultureInfo.InvariantCulture));
+            FlowTests.BootToMap();
+            Assert.Equal("4", Find("Lives").GetComponent<Text>().text);
+
+            MakeAMove(PlayFromMap(1));
+            Assert.True(Player.Tap("Pause"));
+            Assert.True(Player.Tap("Home"));
+            Assert.True(Player.Tap("Ok"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 600));
+            Player.Frames(2);
+            Assert.Equal(3, LifeController.LifesCount);
+            Assert.Equal("3", Find("Lives").GetComponent<Text>().text);
+
+            CoinsManager.Add(30);
+            int coins = CoinsManager.CoinsCount;
+            Assert.True(Player.Tap("LivesShopButton"));
+            Assert.True(Player.Tap("BuyLives"));
+            Assert.Equal(LifeController.lifesMaximum, LifeController.LifesCount);
+            Assert.Equal(coins - 20, CoinsManager.CoinsCount);
+        }
+    
+        [Fact]
+        public void TheDailyRewardIsTakenFromTheMap()
+        {
+            FlowTests.BootToMap();
+            int coins = CoinsManager.CoinsCount;
+            Assert.True(Player.Tap("DailyRewardButton"));
+            Assert.False(Player.Tap("Day_1"));
+            Assert.True(Player.Tap("Day_0"));
+            Assert.True(Player.Tap("TakeReward"));
+            Assert.Equal(coins + 20, CoinsManager.CoinsCount);
+            Assert.Equal(0, Configurations.GetDailyRewardHistory().lastId);
+            Assert.False(Player.Tap("Day_0"));
+        }
+
+        [Fact]
+        public void DailyTasksShowTheTasksASmallCatTapCountsAndTheBigPrizeIsGiven()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("DailyTasksButton"));
+            Player.Frames(10);
+            Transform tasks = Find("Tasks").transform;
+            Assert.Equal(DailyTasksManager.instance.currentTasks.Count, tasks.GetComponentsInChildren<DailyTaskElementPrefab>().Length);
+            Text catTap = tasks.GetComponentInChildren<CatTapDailyTaskPrefab>().transform.Find("Active/Progress/ProgressText").GetComponent<Text>();
+            Assert.Equal("0/5", catTap.text);
+
+            Assert.True(Player.Tap("SmallCat_0"));
+            Assert.True(Player.Tap("SmallCat_0"));
+            Assert.True(Player.Tap("SmallCat_1"));
+            var catTask = DailyTasksManager.instance.currentTasks.OfType<CatTapDailyTask>().Single();
+            Assert.Equal(2, catTask.GetCountOfTappedCats());
+
+            for (int i = 2; i < 5; i++)
+                Assert.True(Player.Tap("SmallCat_" + i));
+            Assert.Equal(DailyTaskState.Completed, catTask.State);
+            DailyTasksManager.instance.RegisterStars(1, 10);
+            DailyTasksManager.instance.RegisterFirstAttempt();
+            Assert.True(Player.Tap("CloseDailyTasks"));
+            Assert.True(Player.Tap("DailyTasksButton"));
+            Player.Frames(10);
+            while (Player.Tap("TakeTaskReward"))
+            {
+            }
+            Assert.True(Find("BigPrizePanel").activeSelf);
+            Assert.True(Player.Tap("TakeBigPrize"));
+            Assert.False(DailyTasksManager.instance.BigPrizeReadyToGive);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ABonusAndAFridgeAreBoughtForGoldfishAndTheFridgePaysOut()
+        {
+            PlayerPrefs.SetInt("CoinsCount", 500);
+            FlowTests.BootToMap();
+            int coins = CoinsManager.CoinsCount;
+            int bombs = BonusManager.GetBonusCount(BonusType.Bomb);
+            Assert.True(Player.Tap("BonusShopButton"));
+            Assert.True(Player.Tap("BuyBomb"));
+            Assert.Equal(bombs + 1, BonusManager.GetBonusCount(BonusType.Bomb));
+            Assert.Equal(coins - 40, CoinsManager.CoinsCount);
+
+            Assert.True(Player.Tap("FridgeShopButton"));
+            Assert.True(Player.Tap("BuyFridge"));
+            Assert.Equal(coins - 140, CoinsManager.CoinsCount);
+            Assert.True(Engine.RunUntil(() => Find("FridgeTake") != null, 300));
+            Transform rewards = Find("FridgeRewardPanel").transform.Find("Rewards");
+            Assert.True(rewards.childCount > 0);
+            int paid = coins - 140 + int.Parse(rewards.GetChild(0).GetComponentInChildren<Text>().text);
+            Assert.True(Player.Tap("FridgeTake"));
+            Assert.Equal(paid, CoinsManager.CoinsCount);
+        }
+
+        [Fact]
+        public void SoundAndMusicFlagsSwitchAndAreKept()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("SettingsButton"));
+            Assert.True(Player.Tap("SoundFlag"));
+            Assert.True(Player.Tap("MusicFlag"));
+            Assert.False(SoundSystem.instance.SoundOn);
+            Assert.False(SoundSystem.instance.MusicOn);
+
+            Engine.Reset();
+            Player.Boot();
+            Assert.Equal(0, PlayerPrefs.GetInt("SoundOn", 1));
+            Assert.False(SoundSystem.instance.SoundOn);
+            Assert.False(SoundSystem.instance.MusicOn);
+            Assert.True(Player.Tap("SettingsButton"));
+            Assert.True(Player.Tap("SoundFlag"));
+            Assert.True(SoundSystem.instance.SoundOn);
+        }
+
+        [Fact]
+        public void TheRateGamePanelOpensItsMarketLink()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("SettingsButton"));
+            Assert.True(Player.Tap("RateGameButton"));
+            Assert.True(Player.Tap("Rate"));
+            Assert.Equal("market://details?id=com.renrilia.catcafe", Application.OpenedUrls.Last());
+            Assert.Equal(1, PlayerPrefs.GetInt("hadRatedTheGame"));
+        }
+    
+        [Fact]
+        public void ThePauseMenuResumesRestartsAndQuitsToTheMap()
+        {
+            FlowTests.BootToMap();
+            Level level = PlayFromMap(1);
+            Assert.True(Player.Tap("Pause"));
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Player.Tap("Resume"));
+            Assert.True(Time.timeScale > 0f);
+            Assert.False(Find("PausePanel") != null);
+
+            MakeAMove(level);
+            Assert.Equal(29, StepManager.numSteps);
+            int lives = LifeController.LifesCount;
+            Assert.True(Player.Tap("Pause"));
+            Assert.True(Player.Tap("Restart"));
+            Assert.True(Player.Tap("Ok"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "LevelLoading", 100));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
+            TestWorld.SettleLevel();
+            Assert.Equal(30, StepManager.numSteps);
+            Assert.Equal(lives - 1, LifeController.LifesCount);
+
+            Assert.True(Player.Tap("Pause"));
+            Assert.True(Player.Tap("Home"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Assert.Equal(lives - 1, LifeController.LifesCount);
+        }
+
+        [Fact]
+        public void TheCheatButtonsDebugControlsUnlockLevelsAndResetProgress()
+        {
+            FlowTests.BootToMap();
+            Assert.True(Player.Tap("CheatButton"));
+            Assert.False(Find("DebugUI") != null);
+            OpenDebugControls();
+            Assert.True(Player.Tap("UnlockAll"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "MapLoading", 10));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(MapLevel(12).GetComponent<Button>().interactable);
+            Assert.True(Find("City_London").GetComponent<Button>().interactable);
+
+            OpenDebugControls();
+            Assert.True(Player.Tap("ResetProgress"));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "MapLoading", 10));
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(MapLevel(1).GetComponent<Button>().interactable);
+            Assert.False(MapLevel(2).GetComponent<Button>().interactable);
+            Assert.False(Find("City_London").GetComponent<Button>().interactable);
+        }
+    
+        [Fact]
+        public void APromoOfferShowsItsTimeLeftAndExpires()
+        {
+            FlowTests.BootToMap();
+            var promo = UnityEngine.Object.Instantiate(Inspector.Settings<LocalPromoSettings>("LocalPromoSettings"));
+            promo.SetDateTime(DateTime.Now);
+            Assert.True(promo.AllConditionsIsTrue);
+            GameObject buttonObject = Find("PromoButtons").transform.Find("PromoButton").gameObject;
+            // What starts a local promo is not in the code: the test starts it as that part would.
+            buttonObject.GetComponent<PromoButton>().Initialize(promo);
+            Player.Frames(1);
+            Assert.Equal("01:00", Find("ExpireTime").GetComponent<Text>().text);
+            Player.Frames(110);
+            Assert.Equal("00:58", Find("ExpireTime").GetComponent<Text>().text);
+
+            Assert.True(Player.Tap("PromoButton"));
+            Assert.Equal("Goldfish kit", Find("PromoPanel").transform.Find("Title").GetComponent<Text>().text);
+            Assert.Equal("50", Find("Cost").GetComponent<Text>().text);
+            Assert.True(Engine.RunUntil(() => !buttonObject.activeSelf, 3500));
+            Assert.Null(Find("PromoPanel"));
+            Assert.True(Configurations.GetPromoHistory().Get(promo).IsUsedOrExpired);
+        }
+    }
+}
