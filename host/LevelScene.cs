@@ -152,7 +152,7 @@ namespace RenriLia.Host
                 .Set("wallPrefab", Edge("Wall", 11, 0.02f, false)).Set("portalPrefab", Edge("Portal", 14, 0.1f, true))
                 .Set("platformPrefabs", new[] { "Saw", "Rocket", "Trap" }.Select(Platform).ToArray())
                 .Set("spawnpointPrefab", Trigger("SpawnPoint", 12, 0.9f * Row, 0.9f * Row))
-                .Set("slidepointPrefab", Trigger("SlidePoint", 13, 0.5f * Row, 0.55f))
+                .Set("slidepointPrefab", Trigger("SlidePoint", 13, 0.5f * Row, 0.1f, 0.2644f))
                 .Set("placeHolderPrefab", PlaceHolder()).Set("flyingMealPrefab", FlyingMeal())
                 .Set("bossProgressBar", bossBar).Set("bossProgressBarText", Inspector.Text(bossBar.gameObject, "Text"))
                 .Set("bossBubble", bossBubble).Set("genericSimpleMark", Mark()).Set("superCatAbilityButton", abilityButton)
@@ -256,7 +256,11 @@ namespace RenriLia.Host
             });
         }
 
-        static GameObject Trigger(string name, int layer, float width, float height)
+        /// <summary>
+        /// A trigger box, lowered by drop: a slide point's box is a thin strip at the point the game probes,
+        /// 0.2644 below the cell's centre, so a falling mark enters it about when it reaches the cell.
+        /// </summary>
+        static GameObject Trigger(string name, int layer, float width, float height, float drop = 0f)
         {
             return Inspector.Prefab(name, p =>
             {
@@ -264,6 +268,7 @@ namespace RenriLia.Host
                 p.tag = name;
                 var box = p.AddComponent<BoxCollider2D>();
                 box.size = new Vector2(width, height);
+                box.offset = new Vector2(0f, -drop);
                 box.isTrigger = true;
             });
         }

@@ -158,6 +158,18 @@ namespace RenriLia.Tests
         }
 
         [Fact]
+        public void MarksSlideInUnderAStillBubble()
+        {
+            Level level = TestWorld.OpenLevel(6);
+            SimpleMark bubble = At(27);
+
+            MatchBySwipe(level, new[] { 35, 43, 51 }, 50, Direction.Right);
+
+            Assert.Same(bubble, At(27));
+            Assert.All(new[] { 35, 43, 51 }, c => Assert.NotNull(At(c)));
+        }
+
+        [Fact]
         public void YogurtLeavesItsAreaWaffleGoesAndHoneySpreads()
         {
             Level level = TestWorld.OpenLevel(7);
