@@ -35,24 +35,6 @@ namespace RenriLia.Tests
             UnityEngine.Random.InitState(7);
         }
 
-        /// <summary>The column and row of the cell a mark stands on.</summary>
-        static (int x, int y) CellOf(SimpleMark mark)
-        {
-            Table table = UnityEngine.Object.FindObjectOfType<Table>();
-            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - mark.thisTransform.position).sqrMagnitude < 0.01f);
-            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
-            int y = 0;
-            while (index >= rows[y])
-                index -= rows[y++];
-            return (index, y);
-        }
-
-        static void Swipe(SimpleMark mark, Direction direction)
-        {
-            var cell = CellOf(mark);
-            Assert.True(Player.Swipe(cell.x, cell.y, direction.ToString()));
-        }
-
         /// <summary>A finger that touches a mark and lifts without moving.</summary>
         static void TouchCell(SimpleMark mark)
         {
@@ -88,7 +70,7 @@ namespace RenriLia.Tests
             Direction direction = Direction.None;
             var move = level.GetPreCombination(ref direction, false);
 
-            Swipe(move[2], direction);
+            TestWorld.Swipe(move[2], direction);
             TestWorld.SettleLevel();
 
             Assert.True(level.scoreManager.GetScoreCount() > 0);
@@ -115,7 +97,7 @@ namespace RenriLia.Tests
                 }
             }
 
-            Swipe(mark, direction);
+            TestWorld.Swipe(mark, direction);
             TestWorld.SettleLevel();
 
             Assert.Equal(before, Board());
@@ -165,13 +147,13 @@ namespace RenriLia.Tests
         static HashSet<(int x, int y)> FirstRoundAfter(SimpleMark mark, Direction direction)
         {
             var dying = new HashSet<(int x, int y)>();
-            Swipe(mark, direction);
+            TestWorld.Swipe(mark, direction);
             Assert.True(Engine.RunUntil(() => Level.level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying), 200));
             while (Level.level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying))
             {
                 foreach (SimpleMark m in Level.level.markCollection.AllMarks())
                     if (m.isDying && m.thisTransform.position.x < 100f)
-                        dying.Add(CellOf(m));
+                        dying.Add(TestWorld.CellOf(m));
                 Player.Frames(1);
             }
             TestWorld.SettleLevel();
@@ -253,7 +235,7 @@ namespace RenriLia.Tests
             int wanted = visitor.order.GetFirstValue();
 
             Lay(level, "00", "..0");
-            Swipe(MarkAt(2, 1), Direction.Up);
+            TestWorld.Swipe(MarkAt(2, 1), Direction.Up);
             TestWorld.SettleLevel();
 
             Assert.True(visitor.order.GetFirstValue() <= wanted - 3);
@@ -269,7 +251,7 @@ namespace RenriLia.Tests
                 Visitor hungry = UnityEngine.Object.FindObjectsOfType<Visitor>().First(v => !v.isFed());
                 char type = (char)('0' + (int)hungry.order.GetFirstType());
                 Lay(level, new string(type, 2), ".." + type);
-                Swipe(MarkAt(2, 1), Direction.Up);
+                TestWorld.Swipe(MarkAt(2, 1), Direction.Up);
                 Assert.True(Engine.RunUntil(() => Level.isFinished || level.swipeControl.isPlayable && !level.checkIsRunning, 3000));
             }
             Assert.True(Engine.RunUntil(() => level.bar.isCompleted && UnityEngine.Object.FindObjectOfType<VictoryPanel>() != null, 5000));
@@ -288,7 +270,7 @@ namespace RenriLia.Tests
             StepManager.Decrement(StepManager.numSteps - 1);
             Direction direction = Direction.None;
             var move = level.GetPreCombination(ref direction, false);
-            Swipe(move[2], direction);
+            TestWorld.Swipe(move[2], direction);
             Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null && !SwipeControl.isProcessing, 3000));
             Assert.Equal(0, StepManager.numSteps);
             Assert.False(level.swipeControl.isPlayable);
@@ -302,7 +284,7 @@ namespace RenriLia.Tests
 
             StepManager.Decrement(StepManager.numSteps - 1);
             move = level.GetPreCombination(ref direction, false);
-            Swipe(move[2], direction);
+            TestWorld.Swipe(move[2], direction);
             Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null && !SwipeControl.isProcessing, 3000));
             int lives = LifeController.LifesCount;
             Assert.True(Player.Tap("GiveUp"));

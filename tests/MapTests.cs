@@ -76,13 +76,7 @@ namespace RenriLia.Tests
         {
             Direction direction = Direction.None;
             SimpleMark mark = level.GetPreCombination(ref direction, false)[2];
-            Table table = UnityEngine.Object.FindObjectOfType<Table>();
-            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - mark.thisTransform.position).sqrMagnitude < 0.01f);
-            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
-            int y = 0;
-            while (index >= rows[y])
-                index -= rows[y++];
-            Assert.True(Player.Swipe(index, y, direction.ToString()));
+            TestWorld.Swipe(mark, direction);
         }
 
         [Fact]

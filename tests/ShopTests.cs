@@ -49,13 +49,7 @@ namespace RenriLia.Tests
             StepManager.Decrement(StepManager.numSteps - 1);
             Direction direction = Direction.None;
             var move = level.GetPreCombination(ref direction, false);
-            Table table = UnityEngine.Object.FindObjectOfType<Table>();
-            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - move[2].thisTransform.position).sqrMagnitude < 0.01f);
-            int[] rows = Configurations.GetLevelSettings(1).rowsCount;
-            int y = 0;
-            while (index >= rows[y])
-                index -= rows[y++];
-            Assert.True(Player.Swipe(index, y, direction.ToString()));
+            TestWorld.Swipe(move[2], direction);
             Assert.True(Engine.RunUntil(() => GameObject.Find("BuyExtraStepsPanel") != null, 300));
             // A level opened without the map before it has already logged the map's missing city sprites.
             int errors = Engine.Errors.Count;

@@ -1,7 +1,11 @@
 using System;
 using System.IO;
-using System.Reflection;
+using System.Linq;
+using RenriLia.Data;
+using RenriLia.Game;
 using RenriLia.Game.LevelGeneration;
+using RenriLia.Game.Marks;
+using RenriLia.InputSystem;
 using RenriLia.Host;
 using RenriLia.Interface;
 using UnityEngine;
@@ -25,16 +29,7 @@ namespace RenriLia.Tests
         /// <summary>Sets an inspector field, private ones and those of base classes too.</summary>
         public static T SetField<T>(T target, string name, object value)
         {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
+            return Inspector.Set(target, name, value);
         }
 
         /// <summary>Opens a level as the map does: its indexes to SerializeManager, then LevelLoading; returns once the board takes input.</summary>
@@ -52,8 +47,27 @@ namespace RenriLia.Tests
         public static void SettleLevel()
         {
             Assert.True(Engine.RunUntil(() => Level.level.swipeControl.isPlayable && !Level.level.checkIsRunning
-                && !Level.level.markCollection.hasMovingMarks(), 3000), "the board never gave input back");
+                && !Level.level.markCollection.hasMovingMarks() && !SwipeControl.isProcessing, 3000), "the board never gave input back");
             Player.Frames(5);
+        }
+
+        /// <summary>The column and row of the cell a mark stands on.</summary>
+        public static (int x, int y) CellOf(SimpleMark mark)
+        {
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            int index = Enumerable.Range(0, table.Count).First(i => (table[i].transform.position - mark.thisTransform.position).sqrMagnitude < 0.01f);
+            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
+            int y = 0;
+            while (index >= rows[y])
+                index -= rows[y++];
+            return (index, y);
+        }
+
+        /// <summary>A finger that swipes a mark one cell in a direction.</summary>
+        public static void Swipe(SimpleMark mark, Direction direction)
+        {
+            var cell = CellOf(mark);
+            Assert.True(Player.Swipe(cell.x, cell.y, direction.ToString()));
         }
 
         public static GameObject Child(GameObject parent, string name)
