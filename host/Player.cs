@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using RenriLia.Data;
+using RenriLia.Data.Serializable;
 using RenriLia.Game;
 using RenriLia.Game.LevelGeneration;
 using RenriLia.Game.Marks;
@@ -139,7 +140,9 @@ namespace RenriLia.Host
             Table table = UnityEngine.Object.FindObjectOfType<Table>();
             if (table == null || Level.level == null || Camera.main == null)
                 return false;
-            int index = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount.Take(y).Sum() + x;
+            int index = TableIndex(x, y);
+            if (index < 0)
+                return false;
             Vector3 cell = table[index].transform.position;
             Vector3 step = ((Direction)Enum.Parse(typeof(Direction), direction, true)).ToVector() * DataManager.instance.rowSize;
             Vector2 from = ToScreen(cell), to = ToScreen(cell + step);
@@ -150,6 +153,19 @@ namespace RenriLia.Host
             Input.SetTouches(new Touch(to, Vector2.zero, TouchPhase.Ended));
             Frames(1);
             return true;
+        }
+
+        /// <summary>
+        /// The table's index of the cell in column x of row y, as TableBuilder lays cells out: counted
+        /// over all places of the rows, with the level's excepted places left out; -1 where there is none.
+        /// </summary>
+        static int TableIndex(int x, int y)
+        {
+            LevelSettings settings = Configurations.GetLevelSettings(SerializeManager.levelIndex);
+            int place = settings.rowsCount.Take(y).Sum() + x;
+            if (y >= settings.rowsCount.Length || x >= settings.rowsCount[y] || settings.exceptCellIndexes.Contains(place))
+                return -1;
+            return place - settings.exceptCellIndexes.Count(e => e < place);
         }
 
         static Vector2 ToScreen(Vector3 world)
@@ -171,18 +187,19 @@ namespace RenriLia.Host
             return text.ToString();
         }
 
-        /// <summary>The board row by row, each cell the number of its mark's type (with its extra after a slash), "." when empty.</summary>
+        /// <summary>The board row by row, each cell the number of its mark's type (with its extra after a slash), "." when empty or no cell.</summary>
         static void ShowBoard(StringBuilder text)
         {
             Table table = UnityEngine.Object.FindObjectOfType<Table>();
             int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
             text.AppendLine("board");
-            for (int y = 0, index = 0; y < rows.Length; y++)
+            for (int y = 0; y < rows.Length; y++)
             {
                 var cells = new string[rows[y]];
-                for (int x = 0; x < rows[y]; x++, index++)
+                for (int x = 0; x < rows[y]; x++)
                 {
-                    Collider2D found = index < table.Count ? Physics2D.OverlapPoint(table[index].transform.position, LayerMasks.markLayer) : null;
+                    int index = TableIndex(x, y);
+                    Collider2D found = index >= 0 ? Physics2D.OverlapPoint(table[index].transform.position, LayerMasks.markLayer) : null;
                     SimpleMark mark = found == null ? null : found.GetComponent<SimpleMark>();
                     cells[x] = mark == null ? "." : (int)mark.type + (mark.extraType == ExtraMarkType.None ? "" : "/" + mark.extraType);
                 }
