@@ -102,6 +102,7 @@ namespace RenriLia.Host
             DailyTasks(canvas, panels, references);
             Settings(canvas, panels);
             Promo(canvas, panels);
+            PromoCity(canvas, panels);
             Help(canvas, panels);
             var achievements = canvas.AddComponent<AchievementsManager>();
             Inspector.Button(canvas, "AchievementsButton", achievements.OpenPlayServicesUI);
@@ -278,6 +279,30 @@ namespace RenriLia.Host
                 .Set("superCatCardObject", Card(buttonObject)).Set("expireTimer", buttonObject.AddComponent<ExpireTimer>().Set("expireTimeText", expireTime));
         }
 
+        /// <summary>
+        /// The bonus city: its button with the time left (PromoCityHandler shows it while the event of
+        /// remote config runs), the panel that leads there, the way back and the panel of its prize.
+        /// </summary>
+        static void PromoCity(GameObject canvas, GameObject panels)
+        {
+            GameObject buttonObject = Inspector.Panel(canvas, "PromoCityButton");
+            GameObject panel = Inspector.Panel(panels, "PromoCityPanel");
+            buttonObject.AddComponent<Button>().onClick.AddListener(() => panel.SetActive(true));
+            var button = buttonObject.AddComponent<PromoCityButton>().Set("promoCityPanel", panel).Set("expireTimeText", Inspector.Text(buttonObject, "ExpireTime"));
+            Inspector.Button(panel, "GoToBonusCity", () => MainMenu.instance.LoadCity((int)City.BonusCity));
+            Inspector.Button(panel, "ClosePromoCity", () => panel.SetActive(false));
+            GameObject back = Inspector.Button(canvas, "BackFromBonusCity", () => MainMenu.instance.LoadCity(PlayerPrefs.GetInt("CityIndex"))).gameObject;
+            back.SetActive(false);
+            GameObject victory = Inspector.Panel(panels, "PromoCityVictoryPanel");
+            var victoryPanel = victory.AddComponent<PromoCityPanel>()
+                .Set("ImageCountElementPrefab", Inspector.Prefab("PrizeItem", p => p.AddComponent<ImageCountElement>().Set("image", p.AddComponent<Image>()).Set("countText", Inspector.Text(p, "Count"))))
+                .Set("placeForImageCountElements", Inspector.Child(victory, "Prize").transform).Set("imageExamples", new GameObject[0])
+                .Set("superCatCardObject", Card(victory)).Set("catInfoButton", Inspector.Button(victory, "CatInfo")).Set("catInfoButtonSprite", Inspector.Add<Image>(victory, "CatInfoSprite"));
+            Inspector.Button(victory, "TakeBonusCityPrize", victoryPanel.GiveReward);
+            canvas.AddComponent<PromoCityHandler>().Set("promoCityButton", button).Set("promoButtons", canvas.transform.Find("PromoButtons").gameObject)
+                .Set("cityButtons", canvas.transform.Find("CityPanel").gameObject).Set("backButton", back).Set("victoryPanel", victoryPanel);
+        }
+
         // ---- the ad fish ----
 
         /// <summary>
@@ -318,7 +343,8 @@ namespace RenriLia.Host
             var authStatus = status.AddComponent<AuthStatusPanel>().Set("authProviderImage", status.AddComponent<Image>())
                 .Set("authStatusText", Inspector.Text(status, "AuthStatusText")).Set("authWithLocID", "AuthWith").Set("providerSprites", new Sprite[2]);
             Inspector.Button(authorized, "CopyAuthStatus", authStatus.CopyText);
-            Inspector.Button(notAuthorized, "SyncFacebook", sync.TryToAuthFacebook);
+            // OnEnable always shows the authorized view, so the Facebook sign-in is offered from it.
+            Inspector.Button(authorized, "SyncFacebook", sync.TryToAuthFacebook);
             GameObject notice = Controlled(panels, "SyncNoticePanel");
             Button ok = Inspector.Button(notice, "SyncOk");
             ok.onClick.AddListener(notice.GetComponent<PanelControler>().DisappearAndDisable);
@@ -336,7 +362,8 @@ namespace RenriLia.Host
             sync.Set("syncNoticePanel", noticePanel).Set("syncWarningPanel", warningPanel).Set("authorizedPanel", authorized)
                 .Set("nonAuthorizedPanel", notAuthorized).Set("loadngImage", Inspector.Panel(panel, "SyncLoading"));
             Text version = Inspector.Text(settings, "Version", "v{version} ID: {id}");
-            version.gameObject.AddComponent<VersionText>().Set("versionKey", "{version}").Set("idKey", "{id}").Set("notAuthorizedText", "-");
+            var versionText = version.gameObject.AddComponent<VersionText>().Set("versionKey", "{version}").Set("idKey", "{id}").Set("notAuthorizedText", "-");
+            version.gameObject.AddComponent<Button>().onClick.AddListener(versionText.CopyText);
         }
 
         // ---- help ----

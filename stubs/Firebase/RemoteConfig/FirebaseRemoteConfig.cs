@@ -1,8 +1,8 @@
 // Stand-in for the Firebase SDK: FirebaseRemoteConfig, written from the game's calls.
 // The "server" is the JSON object in remote-config.json under Application.persistentDataPath (a missing
-// file is an empty config). FetchAsync reads it, ActivateFetched makes what was fetched active, and
-// before any activation the active values are those the file held when first read (the config that an
-// earlier run activated). A key that is not there reads as "".
+// file is the project's published config, src/Resources/RemoteConfig.json). FetchAsync reads it,
+// ActivateFetched makes what was fetched active, and before any activation the active values are those
+// the file held when first read (the config that an earlier run activated). A key that is not there reads as "".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,9 +65,11 @@ namespace Firebase.RemoteConfig
         static Dictionary<string, string> Read(string path)
         {
             var values = new Dictionary<string, string>();
-            if (!File.Exists(path))
+            // Without a file of this device's own, the project's published config (src/Resources/RemoteConfig.json).
+            UnityEngine.TextAsset published = File.Exists(path) ? null : UnityEngine.Resources.Load<UnityEngine.TextAsset>("RemoteConfig");
+            if (!File.Exists(path) && published == null)
                 return values;
-            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
+            using (JsonDocument document = JsonDocument.Parse(published != null ? published.text : File.ReadAllText(path)))
             {
                 if (document.RootElement.ValueKind != JsonValueKind.Object)
                     throw new FirebaseException(path + " must hold a JSON object");
