@@ -10,7 +10,6 @@ using RenriLia.Data.Serializable;
 using RenriLia.Host;
 using RenriLia.Services;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
