@@ -63,19 +63,6 @@ namespace RenriLia.Tests
             return GameObject.Find(name).GetComponent<Text>().text;
         }
 
-        private static bool Run(MonoBehaviour owner, IEnumerator routine)
-        {
-            bool done = false;
-            owner.StartCoroutine(Then(routine, () => done = true));
-            return Engine.RunUntil(() => done, 100);
-        }
-
-        private static IEnumerator Then(IEnumerator routine, Action after)
-        {
-            yield return routine;
-            after();
-        }
-
         [Fact]
         public void SyncPanelSavesAndAFreshDeviceLoadsTheProgressBackAfterTheNewerCloudWarning()
         {
@@ -134,7 +121,7 @@ namespace RenriLia.Tests
             FlowTests.BootToMap();
             Assert.Equal(888, PlayerPrefs.GetInt("CoinsCount", 0));
             var checkedTime = new Container<bool>(false);
-            Assert.True(Run(FirebaseSystem.instance, FirebaseSystem.instance.CheckPlayedTime(checkedTime)) && checkedTime.Value);
+            Assert.True(TestWorld.Run(FirebaseSystem.instance, FirebaseSystem.instance.CheckPlayedTime(checkedTime)) && checkedTime.Value);
             Assert.True(FirebaseSystem.instance.playedTime >= 9000);
         }
 

@@ -267,11 +267,7 @@ namespace RenriLia.Tests
         public void RunningOutOfStepsOffersStepsForGoldfishAndGivingUpCostsALife()
         {
             Level level = TestWorld.OpenLevel(1);
-            StepManager.Decrement(StepManager.numSteps - 1);
-            Direction direction = Direction.None;
-            var move = level.GetPreCombination(ref direction, false);
-            TestWorld.Swipe(move[2], direction);
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null && !SwipeControl.isProcessing, 3000));
+            TestWorld.PlayLastStep(level);
             Assert.Equal(0, StepManager.numSteps);
             Assert.False(level.swipeControl.isPlayable);
 
@@ -282,10 +278,7 @@ namespace RenriLia.Tests
             Assert.Equal(5, StepManager.numSteps);
             Assert.Equal(coins - 9, CoinsManager.CoinsCount);
 
-            StepManager.Decrement(StepManager.numSteps - 1);
-            move = level.GetPreCombination(ref direction, false);
-            TestWorld.Swipe(move[2], direction);
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null && !SwipeControl.isProcessing, 3000));
+            TestWorld.PlayLastStep(level);
             int lives = LifeController.LifesCount;
             Assert.True(Player.Tap("GiveUp"));
             Assert.True(Player.Tap("Ok"));

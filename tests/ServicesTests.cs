@@ -55,19 +55,6 @@ namespace RenriLia.Tests
             return settings;
         }
 
-        private static bool Run(MonoBehaviour owner, IEnumerator routine)
-        {
-            bool done = false;
-            owner.StartCoroutine(Then(routine, () => done = true));
-            return Engine.RunUntil(() => done, 100);
-        }
-
-        private static IEnumerator Then(IEnumerator routine, Action after)
-        {
-            yield return routine;
-            after();
-        }
-
         private static string[] SentEvents()
         {
             string log = Path.Combine(Application.persistentDataPath, "firebase-analytics.log");
@@ -97,7 +84,7 @@ namespace RenriLia.Tests
         {
             StartDevice();
             var signedIn = new Container<bool>(false);
-            Assert.True(Run(FirebaseSystem.instance, FirebaseSystem.instance.Authorize("player-token", signedIn)));
+            Assert.True(TestWorld.Run(FirebaseSystem.instance, FirebaseSystem.instance.Authorize("player-token", signedIn)));
             Assert.True(signedIn.Value);
 
             PlayerPrefs.SetInt("CoinsCount", 123);
@@ -111,7 +98,7 @@ namespace RenriLia.Tests
             progressFile.SaveToJSON();
 
             var saved = new Container<bool>(false);
-            Assert.True(Run(ProgressSystem.instance, ProgressSystem.instance.SaveAndSendProgress(saved)));
+            Assert.True(TestWorld.Run(ProgressSystem.instance, ProgressSystem.instance.SaveAndSendProgress(saved)));
             Assert.True(saved.Value);
             prefs.AutoGet();
             string savedPrefs = JsonUtility.ToJson(prefs);
@@ -119,12 +106,12 @@ namespace RenriLia.Tests
             int savedTime = PlayerPrefs.GetInt("timePlayedInSeconds");
 
             StartDevice();
-            Assert.True(Run(FirebaseSystem.instance, FirebaseSystem.instance.Authorize("player-token", signedIn)));
+            Assert.True(TestWorld.Run(FirebaseSystem.instance, FirebaseSystem.instance.Authorize("player-token", signedIn)));
             Assert.Equal(savedTime, FirebaseSystem.instance.playedTime);
             Assert.NotEqual(123, PlayerPrefs.GetInt("CoinsCount", 0));
 
             var loaded = new Container<bool>(false);
-            Assert.True(Run(ProgressSystem.instance, ProgressSystem.instance.GetAndReplace(loaded)));
+            Assert.True(TestWorld.Run(ProgressSystem.instance, ProgressSystem.instance.GetAndReplace(loaded)));
             Assert.True(loaded.Value);
             var loadedPrefs = new PlayerPrefsSerializable();
             loadedPrefs.AutoGet();

@@ -46,11 +46,7 @@ namespace RenriLia.Tests
         public void TooFewGoldfishToContinueOpensTheShopWhosePurchaseStaysUnpaid()
         {
             Level level = TestWorld.OpenLevel(1);
-            StepManager.Decrement(StepManager.numSteps - 1);
-            Direction direction = Direction.None;
-            var move = level.GetPreCombination(ref direction, false);
-            TestWorld.Swipe(move[2], direction);
-            Assert.True(Engine.RunUntil(() => GameObject.Find("BuyExtraStepsPanel") != null, 300));
+            TestWorld.PlayLastStep(level);
             // A level opened without the map before it has already logged the map's missing city sprites.
             int errors = Engine.Errors.Count;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using RenriLia.Data;
@@ -8,6 +9,7 @@ using RenriLia.Game.Marks;
 using RenriLia.InputSystem;
 using RenriLia.Host;
 using RenriLia.Interface;
+using RenriLia.ScoreSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -68,6 +70,30 @@ namespace RenriLia.Tests
         {
             var cell = CellOf(mark);
             Assert.True(Player.Swipe(cell.x, cell.y, direction.ToString()));
+        }
+
+        /// <summary>Runs a coroutine of the game's to its end (or for 100 frames at the most); true when it ended.</summary>
+        public static bool Run(MonoBehaviour owner, IEnumerator routine)
+        {
+            bool done = false;
+            owner.StartCoroutine(Then(routine, () => done = true));
+            return Engine.RunUntil(() => done, 100);
+        }
+
+        static IEnumerator Then(IEnumerator routine, Action after)
+        {
+            yield return routine;
+            after();
+        }
+
+        /// <summary>Plays the level's last step with a move that lines three up, and waits for the offer of more steps.</summary>
+        public static void PlayLastStep(Level level)
+        {
+            StepManager.Decrement(StepManager.numSteps - 1);
+            Direction direction = Direction.None;
+            var move = level.GetPreCombination(ref direction, false);
+            Swipe(move[2], direction);
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuyExtraStepsPanel>() != null && !SwipeControl.isProcessing, 3000));
         }
 
         public static GameObject Child(GameObject parent, string name)
