@@ -110,6 +110,18 @@ namespace RenriLia.Tests
         }
 
         [Fact]
+        public void ThePreLevelPanelPastTheHelperCatsOpeningShowsNoCatWhileNoneIsOwned()
+        {
+            new ProgressFile(new[] { 0 }, Enumerable.Range(1, 10).ToArray()).SaveToJSON();
+            FlowTests.BootToMap();
+
+            Assert.True(Player.Tap("Level_9"));
+
+            Assert.True(Find("PreLevelPanel").activeSelf);
+            Assert.Contains("No helper cat", Player.Show());
+        }
+
+        [Fact]
         public void ALockedLevelOrCityDoesNotOpenAndALockedCityShowsItsHint()
         {
             FlowTests.BootToMap();
