@@ -14,6 +14,7 @@ using RenriLia.Miscellaneous.DailyReward;
 using RenriLia.Miscellaneous.DailyTasks;
 using RenriLia.Miscellaneous.SuperCats;
 using RenriLia.Services;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -202,7 +203,7 @@ namespace RenriLia.Host
             for (int i = 0; i < days; i++)
             {
                 DailyRewardButton day = RewardDay(Inspector.Child(calendar, "Day_" + i), i);
-                day.GetComponent<Button>().onClick.AddListener(() => takePanel.Initialize(day));
+                UnityEventTools.AddPersistentListener(day.GetComponent<Button>().onClick, () => takePanel.Initialize(day));
             }
             canvas.AddComponent<DailyRewardGiver>();
         }
@@ -248,8 +249,8 @@ namespace RenriLia.Host
                 cat.gameObject.AddComponent<Animator>();
                 var smallCat = cat.gameObject.AddComponent<SmallCat>();
                 smallCat.id = i;
-                cat.onClick.AddListener(smallCat.RegisterTap);
-                cat.onClick.AddListener(smallCat.PlayAnimation);
+                UnityEventTools.AddPersistentListener(cat.onClick, smallCat.RegisterTap);
+                UnityEventTools.AddPersistentListener(cat.onClick, smallCat.PlayAnimation);
             }
         }
 
@@ -287,7 +288,7 @@ namespace RenriLia.Host
         {
             GameObject buttonObject = Inspector.Panel(canvas, "PromoCityButton");
             GameObject panel = Inspector.Panel(panels, "PromoCityPanel");
-            buttonObject.AddComponent<Button>().onClick.AddListener(() => panel.SetActive(true));
+            UnityEventTools.AddPersistentListener(buttonObject.AddComponent<Button>().onClick, () => panel.SetActive(true));
             var button = buttonObject.AddComponent<PromoCityButton>().Set("promoCityPanel", panel).Set("expireTimeText", Inspector.Text(buttonObject, "ExpireTime"));
             Inspector.Button(panel, "GoToBonusCity", () => MainMenu.instance.LoadCity((int)City.BonusCity));
             Inspector.Button(panel, "ClosePromoCity", () => panel.SetActive(false));
@@ -319,11 +320,11 @@ namespace RenriLia.Host
             Component ads = new GameObject("AdsManager").AddComponent(typeof(AdFish).Assembly.GetType("RenriLia.Services.AdsManager"));
             ads.Set("adDependentElement", fish).Set("minutesToShowAd", 10).Set("isMainMapAd", true)
                 .Set("loadingObject", Inspector.Panel(offer, "AdLoading")).Set("buttonOk", watch);
-            watch.onClick.AddListener(() => ads.SendMessage("ShowRewardedAd"));
+            UnityEventTools.AddPersistentListener(watch.onClick, () => ads.SendMessage("ShowRewardedAd"));
             Inspector.Button(offer, "CloseAdOffer", () => { ads.SendMessage("LogCloseAdPanelEvent"); offer.SetActive(false); });
             Button fishButton = fishObject.AddComponent<Button>();
-            fishButton.onClick.AddListener(fish.LogClickEvent);
-            fishButton.onClick.AddListener(() => offer.SetActive(true));
+            UnityEventTools.AddPersistentListener(fishButton.onClick, fish.LogClickEvent);
+            UnityEventTools.AddPersistentListener(fishButton.onClick, () => offer.SetActive(true));
             return fish;
         }
 
@@ -347,7 +348,7 @@ namespace RenriLia.Host
             Inspector.Button(authorized, "SyncFacebook", sync.TryToAuthFacebook);
             GameObject notice = Controlled(panels, "SyncNoticePanel");
             Button ok = Inspector.Button(notice, "SyncOk");
-            ok.onClick.AddListener(notice.GetComponent<PanelControler>().DisappearAndDisable);
+            UnityEventTools.AddPersistentListener(ok.onClick, notice.GetComponent<PanelControler>().DisappearAndDisable);
             var noticePanel = notice.AddComponent<SyncNoticePanel>().Set("errorText", Persistent.Localized(notice, "SyncErrorNoConnection", "SyncErrorNoConnection").GetComponent<Text>())
                 .Set("successSaveText", Persistent.Localized(notice, "SyncSuccessSave", "SyncSuccessSave").GetComponent<Text>())
                 .Set("successLoadText", Persistent.Localized(notice, "SyncSuccessLoad", "SyncSuccessLoad").GetComponent<Text>())
@@ -363,7 +364,7 @@ namespace RenriLia.Host
                 .Set("nonAuthorizedPanel", notAuthorized).Set("loadngImage", Inspector.Panel(panel, "SyncLoading"));
             Text version = Inspector.Text(settings, "Version", "v{version} ID: {id}");
             var versionText = version.gameObject.AddComponent<VersionText>().Set("versionKey", "{version}").Set("idKey", "{id}").Set("notAuthorizedText", "-");
-            version.gameObject.AddComponent<Button>().onClick.AddListener(versionText.CopyText);
+            UnityEventTools.AddPersistentListener(version.gameObject.AddComponent<Button>().onClick, versionText.CopyText);
         }
 
         // ---- help ----
@@ -397,7 +398,7 @@ namespace RenriLia.Host
             Inspector.Add<Image>(button.gameObject, "Sprite");
             var flag = button.gameObject.AddComponent<FlagButton>().Set("SpriteOn", Placeholder.Create<Sprite>("On")).Set("SpriteOff", Placeholder.Create<Sprite>("Off"))
                 .Set("writeInPrefs", true).Set("readFromPrefs", true).Set("PrefsName", prefsName).Set("defaultValue", defaultValue);
-            button.onClick.AddListener(flag.ChangeState);
+            UnityEventTools.AddPersistentListener(button.onClick, flag.ChangeState);
         }
 
         /// <summary>The settings panel: sound, music and auto-sync flags, and the offer to rate the game.</summary>
@@ -437,7 +438,7 @@ namespace RenriLia.Host
                 var change = button.gameObject.AddComponent<ButtonChangeCity>().Set("mode", mode)
                     .Set("miniHintCaller", button.gameObject.AddComponent<MiniHintCaller>().Set("locID", "CityLockedHint"));
                 button.gameObject.AddComponent<RectTransform>();
-                button.onClick.AddListener(change.OnButtonClick);
+                UnityEventTools.AddPersistentListener(button.onClick, change.OnButtonClick);
             }
         }
 

@@ -4,6 +4,7 @@ using RenriLia.Data.Localization;
 using RenriLia.Interface;
 using RenriLia.Miscellaneous;
 using RenriLia.Miscellaneous.SuperCats;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -34,7 +35,7 @@ namespace RenriLia.Host
             {
                 Button buy = Inspector.Button(p, "Buy");
                 var iap = buy.gameObject.AddComponent<IAPButton>();
-                buy.onClick.AddListener(iap.Purchase);
+                UnityEventTools.AddPersistentListener(buy.onClick, iap.Purchase);
                 p.AddComponent<ShopPackPrefab>()
                     .Set("titleText", Localized(p, "Title")).Set("descriptionText", Localized(p, "Description"))
                     .Set("illustrationImage", Inspector.Add<Image>(p, "Illustration"))
@@ -58,7 +59,7 @@ namespace RenriLia.Host
             var iap = buy.gameObject.AddComponent<IAPButton>();
             var catBuy = buy.gameObject.AddComponent<CatBuyButton>()
                 .Set("inGameContent", inGame).Set("storeContent", Inspector.Child(buy.gameObject, "StoreContent"));
-            buy.onClick.AddListener(iap.Purchase);
+            UnityEventTools.AddPersistentListener(buy.onClick, iap.Purchase);
             iap.onPurchaseComplete.AddListener(catBuy.StoreBuy);
 
             canvas.AddComponent<SuperCatCatalogScene>()

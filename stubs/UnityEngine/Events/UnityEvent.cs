@@ -1,7 +1,10 @@
 // Stand-in for the Unity engine: UnityEvent and UnityAction, written from the game's calls.
-// Listeners live in a field, so Instantiate's copy of a component keeps them (as the inspector's do).
+// Listeners live in fields, so Instantiate's copy of a component keeps them (as the inspector's do).
+// Persistent listeners are those a scene file holds (the host wires them through UnityEventTools):
+// they run first, and RemoveAllListeners leaves them, as it leaves the inspector's in Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -23,7 +26,13 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
+        [SerializeField] private List<UnityAction> persistentListeners = new List<UnityAction>();
         [SerializeField] private List<UnityAction> listeners = new List<UnityAction>();
+
+        internal void AddPersistentListener(UnityAction call)
+        {
+            persistentListeners.Add(call);
+        }
 
         public void AddListener(UnityAction call)
         {
@@ -43,7 +52,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             // A copy: a listener may add or remove listeners while the event runs.
-            foreach (UnityAction call in listeners.ToArray())
+            foreach (UnityAction call in persistentListeners.Concat(listeners).ToArray())
                 call();
         }
     }
