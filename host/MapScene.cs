@@ -468,10 +468,12 @@ namespace RenriLia.Host
                 p.AddComponent<RectTransform>();
                 for (int i = 0; i < count; i++)
                 {
-                    var dummy = Inspector.Add<MapLevelDummy>(p, "Level_" + (first + i))
-                        .Set("levelIndex", first + i).Set("MapLevelPrefab", mapLevel).Set("isFinal", i == count - 1).Set("mode", LevelModeType.Classic);
-                    dummy.nextLevels = new[] { first + i + 1 };
+                    var dummy = Inspector.Add<MapLevelDummy>(p, (bonus ? "Level_BC_" : "Level_") + (first + i))
+                        .Set("MapLevelPrefab", mapLevel).Set("isFinal", i == count - 1);
                     dummy.IsBonusCityLevel = bonus;
+                    // What the editor's Autofill writes into the prefab: the index from the name, the
+                    // next level, the mode and the mechanics from the level's file.
+                    dummy.Autofill();
                     dummy.transform.localPosition = new Vector3((i % 2 == 0 ? -200f : 200f), -900f + 150f * i, 0f);
                 }
             });
