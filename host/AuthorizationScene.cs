@@ -4,7 +4,6 @@ using RenriLia.Graphics;
 using RenriLia.Miscellaneous;
 using RenriLia.Services;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace RenriLia.Host
@@ -26,10 +25,8 @@ namespace RenriLia.Host
         /// <summary>A yes/no dialog with its two buttons, waiting closed.</summary>
         public static YesNoPanel YesNo(GameObject parent, string name)
         {
-            GameObject panel = Inspector.Panel(parent, name);
-            panel.AddComponent<Animator>();
-            panel.AddComponent<PanelControler>();
-            return panel.AddComponent<YesNoPanel>().Set("onYes", new UnityEvent()).Set("onNo", new UnityEvent())
+            GameObject panel = Inspector.ControlledPanel(parent, name);
+            return panel.AddComponent<YesNoPanel>()
                 .Set("yesButton", Inspector.Button(panel, "Yes")).Set("noButton", Inspector.Button(panel, "No"));
         }
     }

@@ -105,15 +105,13 @@ namespace RenriLia.Host
             var defeatPanel = defeat.AddComponent<DefeatPanel>().Set("imageCountElement", Count(defeat));
             Inspector.Button(defeat, "Restart", pauseMenu.TryToRestartAfterDefeat);
             Inspector.Button(defeat, "Home", pauseMenu.DefeatGame);
-            GameObject extraSteps = Inspector.Panel(panels, "BuyExtraStepsPanel");
-            extraSteps.AddComponent<Animator>();
-            var extraStepsControler = extraSteps.AddComponent<PanelControler>();
-            GameObject loseLife = Inspector.Panel(panels, "LoseLifePanel");
-            loseLife.AddComponent<Animator>();
+            GameObject extraSteps = Inspector.ControlledPanel(panels, "BuyExtraStepsPanel");
+            var extraStepsControler = extraSteps.GetComponent<PanelControler>();
+            GameObject loseLife = Inspector.ControlledPanel(panels, "LoseLifePanel");
             var loseLifePanel = loseLife.AddComponent<LoseLifePanel>()
                 .Set("pauseMenu", pauseMenu).Set("defeatPanel", defeatPanel).Set("buyExtraStepsPanelControler", extraStepsControler)
                 .Set("okButton", Inspector.Button(loseLife, "Ok")).Set("noButton", Inspector.Button(loseLife, "No"))
-                .Set("panelControler", loseLife.AddComponent<PanelControler>());
+                .Set("panelControler", loseLife.GetComponent<PanelControler>());
             pauseMenu.Set("MenuPanel", menu).Set("PauseButton", Inspector.Button(canvas, "Pause", pauseMenu.PauseGame).gameObject)
                 .Set("loseLifePanel", loseLifePanel).Set("buyProposalPanel", buyProposal);
             Button continueButton = Inspector.Button(extraSteps, "Continue");

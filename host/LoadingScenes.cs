@@ -23,7 +23,7 @@ namespace RenriLia.Host
             Persistent.Create();
             var canvas = new GameObject("Canvas");
             var hints = Inspector.Settings<LoadingSceneHintsSettings>("LoadingSceneHintsSettings");
-            Persistent.Localized(canvas, "Hint").gameObject.AddComponent<LoadingSceneHintObject>()
+            Inspector.Localized(canvas, "Hint").gameObject.AddComponent<LoadingSceneHintObject>()
                 .Set("settings", hints).Set("placeForImage", Inspector.Child(canvas, "HintImage").transform);
             canvas.AddComponent<LevelLoading>()
                 .Set("hintsSettings", hints)

@@ -64,7 +64,7 @@ namespace RenriLia.Host
             Button catButton = Inspector.Button(canvas, "MapCatButton", () => MainMenu.instance.LoadScene("SuperCatCatalog"));
             var mapCat = catButton.gameObject.AddComponent<MapCatButton>().Set("catImage", Inspector.Add<Image>(catButton.gameObject, "Cat"))
                 .Set("hideableButton", catButton.gameObject.AddComponent<HideableButton>());
-            GameObject preLevel = Controlled(panels, "PreLevelPanel");
+            GameObject preLevel = Inspector.ControlledPanel(panels, "PreLevelPanel");
             Button play = Inspector.Button(preLevel, "Play");
             var references = new GameObject("MapReferences").AddComponent<MapReferences>();
             references.preLevelPanel = preLevel;
@@ -152,7 +152,7 @@ namespace RenriLia.Host
         /// <summary>The shop panel of the map: a folder each for bonuses, fridges and lives.</summary>
         static ShopBonusesPanel Shop(GameObject panels, CoinsManager coins)
         {
-            GameObject panel = Controlled(panels, "ShopBonusesPanel");
+            GameObject panel = Inspector.ControlledPanel(panels, "ShopBonusesPanel");
             var shop = panel.AddComponent<ShopBonusesPanel>();
             shop.coinsManager = coins;
             Inspector.Button(panel, "CloseShop", panel.GetComponent<PanelControler>().DisappearAndDisable);
@@ -189,7 +189,7 @@ namespace RenriLia.Host
 
         static void DailyRewards(GameObject canvas, GameObject panels)
         {
-            GameObject calendar = Controlled(panels, "DailyRewardPanel");
+            GameObject calendar = Inspector.ControlledPanel(panels, "DailyRewardPanel");
             Inspector.Button(canvas, "DailyRewardButton", () => calendar.SetActive(true));
             Inspector.Button(calendar, "CloseDailyReward", calendar.GetComponent<PanelControler>().DisappearAndDisable);
             GameObject take = Inspector.Panel(panels, "DailyRewardTakePanel");
@@ -314,7 +314,7 @@ namespace RenriLia.Host
         {
             GameObject fishObject = Inspector.Panel(map, "AdFish");
             var fish = fishObject.AddComponent<AdFish>();
-            GameObject offer = Controlled(panels, "AdOfferPanel");
+            GameObject offer = Inspector.ControlledPanel(panels, "AdOfferPanel");
             Button watch = Inspector.Button(offer, "WatchAd");
             watch.gameObject.AddComponent<HideableButton>();
             Component ads = new GameObject("AdsManager").AddComponent(typeof(AdFish).Assembly.GetType("RenriLia.Services.AdsManager"));
@@ -333,7 +333,7 @@ namespace RenriLia.Host
         /// <summary>The sync panel: sign-in, save and load of progress, their notices and warnings, the player's id.</summary>
         static void Sync(GameObject settings, GameObject panels)
         {
-            GameObject panel = Controlled(panels, "SyncPanel");
+            GameObject panel = Inspector.ControlledPanel(panels, "SyncPanel");
             Inspector.Button(settings, "SyncButton", () => panel.SetActive(true));
             var sync = panel.AddComponent<SyncPanel>();
             Inspector.Button(panel, "CloseSync", panel.GetComponent<PanelControler>().DisappearAndDisable);
@@ -346,19 +346,19 @@ namespace RenriLia.Host
             Inspector.Button(authorized, "CopyAuthStatus", authStatus.CopyText);
             // OnEnable always shows the authorized view, so the Facebook sign-in is offered from it.
             Inspector.Button(authorized, "SyncFacebook", sync.TryToAuthFacebook);
-            GameObject notice = Controlled(panels, "SyncNoticePanel");
+            GameObject notice = Inspector.ControlledPanel(panels, "SyncNoticePanel");
             Button ok = Inspector.Button(notice, "SyncOk");
             UnityEventTools.AddPersistentListener(ok.onClick, notice.GetComponent<PanelControler>().DisappearAndDisable);
-            var noticePanel = notice.AddComponent<SyncNoticePanel>().Set("errorText", Persistent.Localized(notice, "SyncErrorNoConnection", "SyncErrorNoConnection").GetComponent<Text>())
-                .Set("successSaveText", Persistent.Localized(notice, "SyncSuccessSave", "SyncSuccessSave").GetComponent<Text>())
-                .Set("successLoadText", Persistent.Localized(notice, "SyncSuccessLoad", "SyncSuccessLoad").GetComponent<Text>())
-                .Set("errorNoSaveText", Persistent.Localized(notice, "SyncErrorNoSave", "SyncErrorNoSave").GetComponent<Text>())
-                .Set("errorNoAuthorizationText", Persistent.Localized(notice, "SyncErrorNoAuthorization", "SyncErrorNoAuthorization").GetComponent<Text>())
+            var noticePanel = notice.AddComponent<SyncNoticePanel>().Set("errorText", Inspector.Localized(notice, "SyncErrorNoConnection", "SyncErrorNoConnection").GetComponent<Text>())
+                .Set("successSaveText", Inspector.Localized(notice, "SyncSuccessSave", "SyncSuccessSave").GetComponent<Text>())
+                .Set("successLoadText", Inspector.Localized(notice, "SyncSuccessLoad", "SyncSuccessLoad").GetComponent<Text>())
+                .Set("errorNoSaveText", Inspector.Localized(notice, "SyncErrorNoSave", "SyncErrorNoSave").GetComponent<Text>())
+                .Set("errorNoAuthorizationText", Inspector.Localized(notice, "SyncErrorNoAuthorization", "SyncErrorNoAuthorization").GetComponent<Text>())
                 .Set("okButton", ok);
-            GameObject warning = Controlled(panels, "SyncWarningPanel");
+            GameObject warning = Inspector.ControlledPanel(panels, "SyncWarningPanel");
             Inspector.Button(warning, "SyncNo", warning.GetComponent<PanelControler>().DisappearAndDisable);
-            var warningPanel = warning.AddComponent<SyncWarningPanel>().Set("warningSaveText", Persistent.Localized(warning, "SyncWarningSave", "SyncWarningSave").GetComponent<Text>())
-                .Set("warningLoadText", Persistent.Localized(warning, "SyncWarningLoad", "SyncWarningLoad").GetComponent<Text>())
+            var warningPanel = warning.AddComponent<SyncWarningPanel>().Set("warningSaveText", Inspector.Localized(warning, "SyncWarningSave", "SyncWarningSave").GetComponent<Text>())
+                .Set("warningLoadText", Inspector.Localized(warning, "SyncWarningLoad", "SyncWarningLoad").GetComponent<Text>())
                 .Set("syncPanel", sync).Set("yesButton", Inspector.Button(warning, "SyncYes"));
             sync.Set("syncNoticePanel", noticePanel).Set("syncWarningPanel", warningPanel).Set("authorizedPanel", authorized)
                 .Set("nonAuthorizedPanel", notAuthorized).Set("loadngImage", Inspector.Panel(panel, "SyncLoading"));
@@ -372,7 +372,7 @@ namespace RenriLia.Host
         /// <summary>The help panel: a button for each tutorial of HelpPanelSettings (locked until its level opens) and the tutorial shown.</summary>
         static void Help(GameObject canvas, GameObject panels)
         {
-            GameObject panel = Controlled(panels, "HelpPanel");
+            GameObject panel = Inspector.ControlledPanel(panels, "HelpPanel");
             Inspector.Button(canvas, "HelpButton", () => panel.SetActive(true));
             Inspector.Button(panel, "CloseHelp", panel.GetComponent<PanelControler>().DisappearAndDisable);
             var settings = Inspector.Settings<HelpPanelSettings>("HelpPanelSettings");
@@ -404,14 +404,14 @@ namespace RenriLia.Host
         /// <summary>The settings panel: sound, music and auto-sync flags, and the offer to rate the game.</summary>
         static void Settings(GameObject canvas, GameObject panels)
         {
-            GameObject panel = Controlled(panels, "SettingsPanel");
+            GameObject panel = Inspector.ControlledPanel(panels, "SettingsPanel");
             Inspector.Button(canvas, "SettingsButton", () => panel.SetActive(true));
             Inspector.Button(panel, "CloseSettings", panel.GetComponent<PanelControler>().DisappearAndDisable);
             Flag(panel, "SoundFlag", "SoundOn", true);
             Flag(panel, "MusicFlag", "MusicOn", true);
             Flag(panel, "AutoSyncFlag", "IsAutoSynchActive", false);
             Sync(panel, panels);
-            GameObject rate = Controlled(panels, "RateGamePanel");
+            GameObject rate = Inspector.ControlledPanel(panels, "RateGamePanel");
             Inspector.Button(panel, "RateGameButton", () => rate.SetActive(true));
             var rateGame = rate.AddComponent<RateGamePanel>().Set("androidMarketLink", "market://details?id=com.renrilia.catcafe").Set("iosMarketLink", "");
             Inspector.Button(rate, "Rate", rateGame.OpenMarketPage);
@@ -505,14 +505,6 @@ namespace RenriLia.Host
         // ---- panels ----
 
         /// <summary>A panel that opens and closes through its PanelControler, waiting closed.</summary>
-        public static GameObject Controlled(GameObject parent, string name)
-        {
-            GameObject panel = Inspector.Panel(parent, name);
-            panel.AddComponent<Animator>();
-            panel.AddComponent<PanelControler>();
-            return panel;
-        }
-
         static PreLevelPanel PreLevel(GameObject panel, BuyProposalPanel buyProposal, MapCatButton mapCat)
         {
             var preLevel = panel.AddComponent<PreLevelPanel>();
@@ -524,8 +516,8 @@ namespace RenriLia.Host
             }).ToArray();
             return preLevel.Set("star1", Inspector.Add<Image>(panel, "Star1")).Set("star2", Inspector.Add<Image>(panel, "Star2"))
                 .Set("star3", Inspector.Add<Image>(panel, "Star3"))
-                .Set("levelText", Persistent.Localized(panel, "TextLevel", "level").GetComponent<Text>()).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
-                .Set("modeText", Persistent.Localized(panel, "ModeText"))
+                .Set("levelText", Inspector.Localized(panel, "TextLevel", "level").GetComponent<Text>()).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
+                .Set("modeText", Inspector.Localized(panel, "ModeText"))
                 .Set("modeLevelContentSettings", Inspector.Settings<ModeLevelContentSettings>("ModeLevelContentSettings"))
                 .Set("bonusButtons", bonuses).Set("mainPanel", panel.AddComponent<RectTransform>())
                 .Set("catPanel", CatPanel(panel, mapCat)).Set("buyProposalPanel", buyProposal);
@@ -537,7 +529,7 @@ namespace RenriLia.Host
             GameObject card = Inspector.Child(parent, "CatCard");
             card.AddComponent<Button>();
             return card.AddComponent<SuperCatCardObject>().Set("portraitBack", Inspector.Add<Image>(card, "PortraitBack"))
-                .Set("portraitCat", Inspector.Add<Image>(card, "PortraitCat")).Set("catNameTextes", new[] { Persistent.Localized(card, "CatName") })
+                .Set("portraitCat", Inspector.Add<Image>(card, "PortraitCat")).Set("catNameTextes", new[] { Inspector.Localized(card, "CatName") })
                 .Set("chosenView", Inspector.Child(card, "Chosen")).Set("closedView", Inspector.Panel(card, "Closed"));
         }
 
@@ -549,7 +541,7 @@ namespace RenriLia.Host
             var catPanel = panel.AddComponent<SmallCatChoosePanel>();
             return catPanel.Set("nextButton", Inspector.Button(panel, "NextCat", catPanel.MoveToNextCat).gameObject)
                 .Set("prevButton", Inspector.Button(panel, "PreviousCat", catPanel.MoveToPreviousCat).gameObject)
-                .Set("cardObject", cardObject).Set("abilityText", Persistent.Localized(panel, "AbilityText"))
+                .Set("cardObject", cardObject).Set("abilityText", Inspector.Localized(panel, "AbilityText"))
                 .Set("abilityImage", Inspector.Add<Image>(panel, "AbilityImage")).Set("abilityCostText", Inspector.Text(panel, "AbilityCost"))
                 .Set("mapCatButton", mapCat);
         }

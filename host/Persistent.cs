@@ -75,23 +75,15 @@ namespace RenriLia.Host
                 .Set("settings", Inspector.Settings<InteractiveTutorialSettings>("InteractiveTutorialSettings")).Set("tutorialPanel", tutorialPanel)
                 .Set("invertMask", Inspector.Add<Image>(tutorialPanel, "InvertMask")).Set("wholeScreenBlock", Inspector.Child(tutorialPanel, "WholeScreenBlock"))
                 .Set("exceptMaskWindowBlock", Inspector.Child(tutorialPanel, "ExceptMaskWindowBlock"))
-                .Set("stepText", Localized(tutorialPanel, "StepText")).Set("okButton", Inspector.Button(tutorialPanel, "TutorialOk"));
+                .Set("stepText", Inspector.Localized(tutorialPanel, "StepText")).Set("okButton", Inspector.Button(tutorialPanel, "TutorialOk"));
             GameObject miniHint = new GameObject("MiniHintSystem");
-            GameObject hint = Inspector.Panel(miniHint, "MiniHint");
-            hint.AddComponent<Animator>();
-            hint.AddComponent<PanelControler>().Set("autoDisappear", true).Set("autoDisappearDelay", 2f).Set("ignorePanelSystem", true);
+            GameObject hint = Inspector.ControlledPanel(miniHint, "MiniHint");
+            hint.GetComponent<PanelControler>().Set("autoDisappear", true).Set("autoDisappearDelay", 2f).Set("ignorePanelSystem", true);
             RectTransform frame = Inspector.Add<RectTransform>(hint, "Frame");
             frame.gameObject.AddComponent<HorizontalLayoutGroup>();
             miniHint.AddComponent<MiniHintSystem>().Set("miniHintRect", frame)
-                .Set("miniHintObj", hint.AddComponent<RectTransform>()).Set("hintText", Localized(hint, "HintText"))
+                .Set("miniHintObj", hint.AddComponent<RectTransform>()).Set("hintText", Inspector.Localized(hint, "HintText"))
                 .Set("CanvasRect", miniHint.AddComponent<RectTransform>());
-        }
-
-        /// <summary>A text that takes its value from the localization by key.</summary>
-        public static LocalizedText Localized(GameObject parent, string name, string key = null)
-        {
-            Inspector.Text(parent, name);
-            return parent.transform.Find(name).gameObject.AddComponent<LocalizedText>().Set("key", key ?? "");
         }
 
         static FridgeRewardPanel FridgeRewardPanel(GameObject parent)
@@ -108,8 +100,8 @@ namespace RenriLia.Host
         static TutorCatPanel TutorCatPanel(GameObject parent)
         {
             GameObject panelObject = Inspector.Panel(parent, "TutorCatPanel");
-            return panelObject.AddComponent<TutorCatPanel>().Set("tutorText", Localized(panelObject, "TutorText"))
-                .Set("titleTextes", new[] { Localized(panelObject, "TutorTitle") })
+            return panelObject.AddComponent<TutorCatPanel>().Set("tutorText", Inspector.Localized(panelObject, "TutorText"))
+                .Set("titleTextes", new[] { Inspector.Localized(panelObject, "TutorTitle") })
                 .Set("okButton", Inspector.Button(panelObject, "TutorOk")).Set("nextButton", Inspector.Button(panelObject, "TutorNext"))
                 .Set("placeToAdditionPrefab", Inspector.Child(panelObject, "Addition").transform)
                 .Set("catImage", Inspector.Add<Image>(panelObject, "Cat"));

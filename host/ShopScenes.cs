@@ -1,6 +1,5 @@
 // The shop scene, loaded additively over the scene that sent the player to it, and the super cat
 // catalog scene: what the scenes and their prefabs hold. Art is blank.
-using RenriLia.Data.Localization;
 using RenriLia.Interface;
 using RenriLia.Miscellaneous;
 using RenriLia.Miscellaneous.SuperCats;
@@ -37,7 +36,7 @@ namespace RenriLia.Host
                 var iap = buy.gameObject.AddComponent<IAPButton>();
                 UnityEventTools.AddPersistentListener(buy.onClick, iap.Purchase);
                 p.AddComponent<ShopPackPrefab>()
-                    .Set("titleText", Localized(p, "Title")).Set("descriptionText", Localized(p, "Description"))
+                    .Set("titleText", Inspector.Localized(p, "Title")).Set("descriptionText", Inspector.Localized(p, "Description"))
                     .Set("illustrationImage", Inspector.Add<Image>(p, "Illustration"))
                     .Set("imageCountElementPrefab", element).Set("placeForImageCountElements", Inspector.Child(p, "Content").transform)
                     .Set("iapButton", iap);
@@ -65,10 +64,10 @@ namespace RenriLia.Host
             canvas.AddComponent<SuperCatCatalogScene>()
                 .Set("cardPrefab", Card()).Set("placeForCards", Inspector.Child(canvas, "Cards").transform)
                 .Set("currentCatImages", new[] { Inspector.Add<Image>(canvas, "CatImage") })
-                .Set("catName", Localized(canvas, "CatName")).Set("buyButton", catBuy)
+                .Set("catName", Inspector.Localized(canvas, "CatName")).Set("buyButton", catBuy)
                 .Set("abilityButtonImage", Inspector.Add<Image>(canvas, "AbilityImage"))
                 .Set("tutorObject", Inspector.Panel(canvas, "Tutor"))
-                .Set("abilityDescriptionText", Localized(canvas, "AbilityDescription"))
+                .Set("abilityDescriptionText", Inspector.Localized(canvas, "AbilityDescription"))
                 .Set("abilityCostText", Inspector.Text(canvas, "AbilityCost"))
                 .Set("backCityImage", Inspector.Add<Image>(canvas, "CityBackground"));
         }
@@ -81,15 +80,9 @@ namespace RenriLia.Host
                 p.AddComponent<Button>();
                 p.AddComponent<SuperCatCardObject>()
                     .Set("portraitBack", p.AddComponent<Image>()).Set("portraitCat", Inspector.Add<Image>(p, "Cat"))
-                    .Set("catNameTextes", new[] { Localized(p, "Name") })
+                    .Set("catNameTextes", new[] { Inspector.Localized(p, "Name") })
                     .Set("chosenView", Inspector.Panel(p, "Chosen")).Set("closedView", Inspector.Panel(p, "Closed"));
             });
-        }
-
-        /// <summary>A text whose key the code sets; the key is empty until then, as a scene saves it.</summary>
-        static LocalizedText Localized(GameObject parent, string name)
-        {
-            return Inspector.Text(parent, name).gameObject.AddComponent<LocalizedText>().Set("key", "");
         }
     }
 }
