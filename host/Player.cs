@@ -140,7 +140,7 @@ namespace RenriLia.Host
             Table table = UnityEngine.Object.FindObjectOfType<Table>();
             if (table == null || Level.level == null || Camera.main == null)
                 return false;
-            int index = TableIndex(x, y);
+            int index = TableIndex(Configurations.GetLevelSettings(SerializeManager.levelIndex), x, y);
             if (index < 0)
                 return false;
             Vector3 cell = table[index].transform.position;
@@ -159,9 +159,8 @@ namespace RenriLia.Host
         /// The table's index of the cell in column x of row y, as TableBuilder lays cells out: counted
         /// over all places of the rows, with the level's excepted places left out; -1 where there is none.
         /// </summary>
-        static int TableIndex(int x, int y)
+        static int TableIndex(LevelSettings settings, int x, int y)
         {
-            LevelSettings settings = Configurations.GetLevelSettings(SerializeManager.levelIndex);
             int place = settings.rowsCount.Take(y).Sum() + x;
             if (y >= settings.rowsCount.Length || x >= settings.rowsCount[y] || settings.exceptCellIndexes.Contains(place))
                 return -1;
@@ -191,14 +190,15 @@ namespace RenriLia.Host
         static void ShowBoard(StringBuilder text)
         {
             Table table = UnityEngine.Object.FindObjectOfType<Table>();
-            int[] rows = Configurations.GetLevelSettings(SerializeManager.levelIndex).rowsCount;
+            LevelSettings settings = Configurations.GetLevelSettings(SerializeManager.levelIndex);
+            int[] rows = settings.rowsCount;
             text.AppendLine("board");
             for (int y = 0; y < rows.Length; y++)
             {
                 var cells = new string[rows[y]];
                 for (int x = 0; x < rows[y]; x++)
                 {
-                    int index = TableIndex(x, y);
+                    int index = TableIndex(settings, x, y);
                     Collider2D found = index >= 0 ? Physics2D.OverlapPoint(table[index].transform.position, LayerMasks.markLayer) : null;
                     SimpleMark mark = found == null ? null : found.GetComponent<SimpleMark>();
                     cells[x] = mark == null ? "." : (int)mark.type + (mark.extraType == ExtraMarkType.None ? "" : "/" + mark.extraType);
