@@ -179,9 +179,7 @@ namespace RenriLia.Host
 
         static ImageCountElement Count(GameObject parent)
         {
-            GameObject element = Inspector.Child(parent, "Reward");
-            return element.AddComponent<ImageCountElement>()
-                .Set("image", Inspector.Add<Image>(element, "Image")).Set("countText", Inspector.Text(element, "Count"));
+            return Inspector.ImageCount(Inspector.Child(parent, "Reward"));
         }
 
         static Plate Plate(GameObject parent, int index)

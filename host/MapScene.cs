@@ -238,7 +238,7 @@ namespace RenriLia.Host
                 .Set("noTaskPrefab", Inspector.Prefab("NoTask", p => Inspector.Text(p, "Text")))
                 .Set("placeToTask", Inspector.Add<RectTransform>(panel, "Tasks")).Set("thisAnimator", panel.AddComponent<Animator>())
                 .Set("bigPrizePanel", bigPrize).Set("bigPrizeButton", Inspector.Button(bigPrize, "TakeBigPrize"))
-                .Set("prizeElement", prize.AddComponent<ImageCountElement>().Set("image", prize.AddComponent<Image>()).Set("countText", Inspector.Text(prize, "Count")))
+                .Set("prizeElement", Inspector.ImageCount(prize))
                 .Set("notificationPointsManager", points);
             GameObject leftCat = Inspector.Child(canvas, "LeftCat");
             leftCat.AddComponent<Animator>();
@@ -272,7 +272,7 @@ namespace RenriLia.Host
             GameObject store = Inspector.Child(panel, "StoreContent");
             Inspector.Button(panel, "ClosePromo", promoPanel.Close);
             promoPanel.Set("titleText", Inspector.Text(panel, "Title"))
-                .Set("ImageCountElementPrefab", Inspector.Prefab("KitItem", p => p.AddComponent<ImageCountElement>().Set("image", p.AddComponent<Image>()).Set("countText", Inspector.Text(p, "Count"))))
+                .Set("ImageCountElementPrefab", Inspector.Prefab("KitItem", p => Inspector.ImageCount(p)))
                 .Set("placeForImageCountElements", Inspector.Child(panel, "Kit").transform).Set("imageExamples", new GameObject[0])
                 .Set("superCatCardObject", Card(panel)).Set("inGameContent", inGame).Set("costText", Inspector.Text(inGame, "Cost"))
                 .Set("storeContent", store).Set("storeButton", Inspector.Add<IAPButton>(store, "StoreBuy")).Set("promoButton", button);
@@ -296,7 +296,7 @@ namespace RenriLia.Host
             back.SetActive(false);
             GameObject victory = Inspector.Panel(panels, "PromoCityVictoryPanel");
             var victoryPanel = victory.AddComponent<PromoCityPanel>()
-                .Set("ImageCountElementPrefab", Inspector.Prefab("PrizeItem", p => p.AddComponent<ImageCountElement>().Set("image", p.AddComponent<Image>()).Set("countText", Inspector.Text(p, "Count"))))
+                .Set("ImageCountElementPrefab", Inspector.Prefab("PrizeItem", p => Inspector.ImageCount(p)))
                 .Set("placeForImageCountElements", Inspector.Child(victory, "Prize").transform).Set("imageExamples", new GameObject[0])
                 .Set("superCatCardObject", Card(victory)).Set("catInfoButton", Inspector.Button(victory, "CatInfo")).Set("catInfoButtonSprite", Inspector.Add<Image>(victory, "CatInfoSprite"));
             Inspector.Button(victory, "TakeBonusCityPrize", victoryPanel.GiveReward);

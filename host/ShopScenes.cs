@@ -28,8 +28,7 @@ namespace RenriLia.Host
         /// <summary>A pack: its texts, its contents, and its buy button that asks the store.</summary>
         static GameObject Pack(string name)
         {
-            GameObject element = Inspector.Prefab("ImageCountElement", p => p.AddComponent<ImageCountElement>()
-                .Set("image", Inspector.Add<Image>(p, "Image")).Set("countText", Inspector.Text(p, "Count")));
+            GameObject element = Inspector.Prefab("ImageCountElement", p => Inspector.ImageCount(p));
             return Inspector.Prefab(name, p =>
             {
                 Button buy = Inspector.Button(p, "Buy");
