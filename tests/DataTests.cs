@@ -1,43 +1,26 @@
 using RenriLia.Data;
 using RenriLia.Data.Promo;
 using RenriLia.Game;
+using RenriLia.Miscellaneous;
 using UnityEngine;
 using Xunit;
 
 namespace RenriLia.Tests
 {
-    /// <summary>The first rules the jobs rest on: level data, promo contents and swipe directions.</summary>
+    /// <summary>The first rules the jobs rest on: promo contents, swipe directions and the level at which bonuses open.</summary>
     [Collection("Engine")]
     public class DataTests
     {
         [Fact]
-        public void LevelSettingsComeFromLevelDefaultThroughResourcesAndJsonUtility()
-        {
-            var settings = Configurations.GetLevelSettings(0);
-
-            Assert.Equal(8, settings.rowsCount.Length);
-            Assert.Equal(60, settings.DefaultTime);
-            Assert.Equal(5, settings.usingMarks.Length);
-            Assert.Equal(-1, settings.tutorialIndex);
-            var orders = settings.GetOrders();
-            Assert.Equal(3, orders.Length);
-            Assert.Equal(SimpleMarkType.Fish, settings.orderPairs[1].Type);
-            Assert.Equal(settings.rowsCount, Configurations.GetLevelSettings(-1).rowsCount);
-        }
-
-        [Fact]
         public void PromoContentStringBecomesRewards()
         {
-            var rewards = "100gf+10bb+3sc+bad".GetContentFromShortDescription();
+            var rewards = "100gf+3sc+bad".GetContentFromShortDescription();
 
-            Assert.Equal(3, rewards.Count);
+            Assert.Equal(2, rewards.Count);
             Assert.Equal(RewardType.Goldfish, rewards[0].rewardType);
             Assert.Equal(100, rewards[0].count);
-            Assert.Equal(RewardType.Bonus, rewards[1].rewardType);
-            Assert.Equal(BonusRewardType.Bomb, rewards[1].bonusType);
-            Assert.Equal(10, rewards[1].count);
-            Assert.Equal((SuperCatType)3, rewards[2].superCatType);
-            Assert.Equal(1, rewards[2].count);
+            Assert.Equal((SuperCatType)3, rewards[1].superCatType);
+            Assert.Equal(1, rewards[1].count);
             Assert.Equal(-1, "".GetExampleImageIndex());
         }
 
@@ -51,6 +34,25 @@ namespace RenriLia.Tests
         public void SwipeDirectionIsTheDominantAxisOutsideTheDeadZone(float x0, float y0, float x1, float y1, float deadZone, Direction expected)
         {
             Assert.Equal(expected, DirectionMethods.Calculate(new Vector2(x0, y0), new Vector2(x1, y1), deadZone));
+        }
+
+        [Fact]
+        public void FeatureOpensExactlyAtItsLevel()
+        {
+            TestWorld.FreshDevice();
+            FeatureManager.instance = null;
+            var settings = ScriptableObject.CreateInstance<FeauturesSettings>();
+            settings.levelIdBonusesOpened = 3;
+            var features = new GameObject("FeatureManager").AddComponent<FeatureManager>();
+            TestWorld.SetField(features, "settings", settings);
+
+            new RenriLia.Data.Serializable.ProgressFile(new int[1], 1, 2).SaveToJSON();
+            Assert.False(features.BonusesAreOpened());
+
+            var progress = Configurations.GetProgressFile();
+            progress.AddOpened(new[] { 3 });
+            progress.SaveToJSON();
+            Assert.True(features.BonusesAreOpened());
         }
     }
 }

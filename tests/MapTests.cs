@@ -195,6 +195,7 @@ namespace RenriLia.Tests
         [Fact]
         public void DailyTasksShowTheTasksASmallCatTapCountsAndTheBigPrizeIsGiven()
         {
+            UnityEngine.Random.InitState(1);
             FlowTests.BootToMap();
             Assert.True(Player.Tap("DailyTasksButton"));
             Player.Frames(10);
@@ -221,7 +222,11 @@ namespace RenriLia.Tests
             {
             }
             Assert.True(Find("BigPrizePanel").activeSelf);
+            // The prize the panel shows is the one given.
+            Assert.Equal("X50", Find("BigPrizePanel").GetComponentInChildren<Text>().text);
+            int coins = CoinsManager.CoinsCount;
             Assert.True(Player.Tap("TakeBigPrize"));
+            Assert.Equal(coins + 50, CoinsManager.CoinsCount);
             Assert.False(DailyTasksManager.instance.BigPrizeReadyToGive);
             Assert.Empty(Engine.Errors);
         }

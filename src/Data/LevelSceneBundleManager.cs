@@ -24,13 +24,13 @@ namespace RenriLia.Data
 
         public static LevelSceneBundleManager instance;
 
-        [Tooltip("Level foregrounds, one a city in City order")]
+        [Tooltip("Передние планы уровня, по одному на город в порядке City")]
         [SerializeField] private LevelBackgroundSpritesPackage foregrounds;
 
-        [Tooltip("Visitors of each city, in City order")]
+        [Tooltip("Посетители каждого города в порядке City")]
         [SerializeField] private CityVisitors[] cityVisitors;
 
-        [Tooltip("Special visitors, the same in every city")]
+        [Tooltip("Особые посетители, одни и те же во всех городах")]
         [SerializeField] private VisitorSpritesPackage businessCat;
         [SerializeField] private VisitorSpritesPackage honeyCat;
         [SerializeField] private VisitorSpritesPackage birthdayCat;

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 namespace RenriLia.Interface
 {
     /// <summary>
-    /// Singleton of the map scene that starts levels and switches scenes and cities.
+    /// Singleton, kept across scenes, that starts levels and switches scenes and cities.
     /// </summary>
     [DisallowMultipleComponent]
     public class MainMenu : MonoBehaviour

@@ -19,42 +19,42 @@ namespace RenriLia.Interface
     /// </summary>
     public class PromoPanel : MonoBehaviour
     {
-        [Tooltip("Text of the promo's title")]
+        [Tooltip("Текст заголовка промо")]
         [SerializeField]
         private Text titleText;
 
-        [Tooltip("Prefab of one image/count element showing an item of the kit")]
+        [Tooltip("Префаб элемента картинка/количество, показывающего один предмет набора")]
         [SerializeField]
         private GameObject ImageCountElementPrefab;
-        [Tooltip("Place for the image/count elements")]
+        [Tooltip("Место для элементов картинка/количество")]
         [SerializeField]
         private Transform placeForImageCountElements;
 
-        [Tooltip("Composite images showing the kit's contents")]
+        [Tooltip("Составные картинки, показывающие содержимое набора")]
         [SerializeField]
         private GameObject[] imageExamples;
 
-        [Tooltip("Most kinds of items shown from one kit")]
+        [Tooltip("Наибольшее число видов предметов, показываемых из одного набора")]
         [SerializeField]
         private int maxImageCountElementsCount = 4;
 
-        [Tooltip("Card of the helper cat in the kit")]
+        [Tooltip("Карточка кота-помощника в наборе")]
         [SerializeField]
         private SuperCatCardObject superCatCardObject;
 
-        [Tooltip("Price and buy button for goldfish (in-game promo)")]
+        [Tooltip("Цена и кнопка покупки за золотых рыбок (внутриигровое промо)")]
         [SerializeField]
         private GameObject inGameContent;
         [SerializeField]
         private Text costText;
 
-        [Tooltip("Store buy button (store promo)")]
+        [Tooltip("Кнопка покупки в магазине (промо магазина)")]
         [SerializeField]
         private GameObject storeContent;
         [SerializeField]
         private IAPButton storeButton;
 
-        [Tooltip("Map button of the promo, hidden once the kit is bought")]
+        [Tooltip("Кнопка промо на карте, скрывается после покупки набора")]
         [SerializeField]
         private PromoButton promoButton;
 

@@ -1,6 +1,6 @@
 // Stand-in for the Firebase SDK: FirebaseRemoteConfig, written from the game's calls.
 // The "server" is the JSON object in remote-config.json under Application.persistentDataPath (a missing
-// file is the project's published config, src/Resources/RemoteConfig.json). FetchAsync reads it,
+// file is the config data written for this project, src/Resources/RemoteConfig.json). FetchAsync reads it,
 // ActivateFetched makes what was fetched active, and before any activation the active values are those
 // the file held when first read (the config that an earlier run activated). A key that is not there reads as "".
 using System;
@@ -65,7 +65,7 @@ namespace Firebase.RemoteConfig
         static Dictionary<string, string> Read(string path)
         {
             var values = new Dictionary<string, string>();
-            // Without a file of this device's own, the project's published config (src/Resources/RemoteConfig.json).
+            // Without a file of this device's own, the config data written for this project (src/Resources/RemoteConfig.json).
             UnityEngine.TextAsset published = File.Exists(path) ? null : UnityEngine.Resources.Load<UnityEngine.TextAsset>("RemoteConfig");
             if (!File.Exists(path) && published == null)
                 return values;

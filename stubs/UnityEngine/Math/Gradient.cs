@@ -99,56 +99,34 @@ namespace UnityEngine
         /// </summary>
         public Color Evaluate(float time)
         {
-            Color result = Color.white;
-            GradientColorKey[] c = gradientColorKeys;
-            if (c.Length > 0)
-            {
-                if (time <= c[0].time)
-                {
-                    result = c[0].color;
-                }
-                else if (time >= c[c.Length - 1].time)
-                {
-                    result = c[c.Length - 1].color;
-                }
-                else
-                {
-                    int i = 1;
-                    while (c[i].time < time)
-                    {
-                        i++;
-                    }
-                    float span = c[i].time - c[i - 1].time;
-                    float t = span > 0f ? (time - c[i - 1].time) / span : 1f;
-                    result = Color.Lerp(c[i - 1].color, c[i].color, t);
-                }
-            }
+            Color result = Interpolate(gradientColorKeys, k => k.time, k => k.color, Color.Lerp, time, Color.white);
+            result.a = Interpolate(gradientAlphaKeys, k => k.time, k => k.alpha, Mathf.Lerp, time, 1f);
+            return result;
+        }
 
-            float alpha = 1f;
-            GradientAlphaKey[] a = gradientAlphaKeys;
-            if (a.Length > 0)
+        /// <summary>The value at time between the sorted keys: the end key's value past either end, none without keys.</summary>
+        private static T Interpolate<TKey, T>(TKey[] keys, Func<TKey, float> timeOf, Func<TKey, T> valueOf, Func<T, T, float, T> lerp, float time, T none)
+        {
+            if (keys.Length == 0)
             {
-                if (time <= a[0].time)
-                {
-                    alpha = a[0].alpha;
-                }
-                else if (time >= a[a.Length - 1].time)
-                {
-                    alpha = a[a.Length - 1].alpha;
-                }
-                else
-                {
-                    int i = 1;
-                    while (a[i].time < time)
-                    {
-                        i++;
-                    }
-                    float span = a[i].time - a[i - 1].time;
-                    float t = span > 0f ? (time - a[i - 1].time) / span : 1f;
-                    alpha = Mathf.Lerp(a[i - 1].alpha, a[i].alpha, t);
-                }
+                return none;
             }
-            return new Color(result.r, result.g, result.b, alpha);
+            if (time <= timeOf(keys[0]))
+            {
+                return valueOf(keys[0]);
+            }
+            if (time >= timeOf(keys[keys.Length - 1]))
+            {
+                return valueOf(keys[keys.Length - 1]);
+            }
+            int i = 1;
+            while (timeOf(keys[i]) < time)
+            {
+                i++;
+            }
+            float span = timeOf(keys[i]) - timeOf(keys[i - 1]);
+            float t = span > 0f ? (time - timeOf(keys[i - 1])) / span : 1f;
+            return lerp(valueOf(keys[i - 1]), valueOf(keys[i]), t);
         }
     }
 }
