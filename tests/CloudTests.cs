@@ -75,6 +75,7 @@ namespace RenriLia.Tests
             OpenSyncPanel();
             Assert.True(Player.Tap("SyncSave"));
             Assert.True(Engine.RunUntil(() => Shows("SyncSuccessSave"), 50));
+            Assert.False(Shows("SyncErrorNoAuthorization"));
             // The notice's own OK closes it.
             Assert.True(Player.Tap("SyncOk"));
             Assert.True(Engine.RunUntil(() => GameObject.Find("SyncNoticePanel") == null, 50));

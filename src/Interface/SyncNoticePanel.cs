@@ -34,6 +34,7 @@ namespace RenriLia.Interface
             gameObject.SetActive(true);
             errorText.enabled = false;
             errorNoSaveText.enabled = false;
+            errorNoAuthorizationText.enabled = false;
             switch (syncSuccessType)
             {
                 case SyncSuccessType.SuccessSaving:
