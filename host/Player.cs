@@ -90,7 +90,9 @@ namespace RenriLia.Host
                     Frames(int.Parse(words[1]));
                     break;
                 case "tap":
-                    output.WriteLine(Tap(string.Join(" ", words.Skip(1))) ? "ok" : "no such button: " + string.Join(" ", words.Skip(1)));
+                    int tapIndex = words.Length > 2 && int.TryParse(words[words.Length - 1], out int tapAt) && tapAt >= 0 ? tapAt : -1;
+                    string tapName = string.Join(" ", words.Skip(1).Take(words.Length - (tapIndex >= 0 ? 2 : 1)));
+                    output.WriteLine(Tap(tapName, tapIndex) ? "ok" : "no such button: " + string.Join(" ", words.Skip(1)));
                     break;
                 case "swipe":
                     output.WriteLine(Swipe(int.Parse(words[1]), int.Parse(words[2]), words[3]) ? "ok" : "no board");
@@ -107,15 +109,19 @@ namespace RenriLia.Host
 
         /// <summary>
         /// What a finger does on the object named name: down and up on its pointer handlers (such as
-        /// ButtonLongPress), then a press of its button when that is active and interactable.
+        /// ButtonLongPress), then a press of its button when that is active and interactable. With an
+        /// index, on the active object of that name at that place (from 0) among them.
         /// </summary>
-        public static bool Tap(string name)
+        public static bool Tap(string name, int index = -1)
         {
+            GameObject target = index < 0 ? null : UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ElementAtOrDefault(index);
+            if (index >= 0 && target == null)
+                return false;
             Button button = UnityEngine.Object.FindObjectsOfType<Button>()
-                .FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable);
+                .FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable && (target == null || b.gameObject == target));
             MonoBehaviour[] handlers = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
                 .Where(b => b.name == name && b.isActiveAndEnabled && (b is IPointerDownHandler || b is IPointerUpHandler))
-                .Where(b => button == null || b.gameObject == button.gameObject).ToArray();
+                .Where(b => (button == null || b.gameObject == button.gameObject) && (target == null || b.gameObject == target)).ToArray();
             if (button == null && handlers.Length == 0)
                 return false;
             var pointer = new PointerEventData(EventSystem.current);
