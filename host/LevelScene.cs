@@ -212,7 +212,7 @@ namespace RenriLia.Host
             Inspector.Text(bonus.gameObject, "TextCost");
             Button life = Inspector.Button(panel, "BuyLifes");
             Inspector.Text(life.gameObject, "TextCost");
-            var lifeBuy = life.gameObject.AddComponent<LifeBuyButton>();
+            var lifeBuy = life.gameObject.AddComponent<LifeBuyButton>().Set("type", LifeBuyType.SimpleLife);
             lifeBuy.consumableItemSettings = Inspector.Settings<ConsumableItemSettings>("LifeRestoreItemSettings");
             Inspector.Button(panel, "Close", () => { panel.SetActive(false); PauseMenu.ResumeGameWithoutOpenMenuStatic(); });
             return panel.AddComponent<BuyProposalPanel>()

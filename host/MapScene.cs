@@ -3,9 +3,11 @@
 using System;
 using System.Linq;
 using RenriLia.Data;
+using RenriLia.Data.Localization;
 using RenriLia.Data.Serializable;
 using RenriLia.Debug;
 using RenriLia.Game;
+using RenriLia.Game.Bonuses;
 using RenriLia.Game.Levels;
 using RenriLia.Graphics;
 using RenriLia.Interface;
@@ -96,6 +98,7 @@ namespace RenriLia.Host
 
             references.coinsManager = new GameObject("CoinsManager").AddComponent<CoinsManager>();
             var shop = Shop(panels, references.coinsManager);
+            new GameObject("BonusManager").AddComponent<BonusManager>().Set("BonusShopPanel", shop).Set("BonusButtons", new BonusButton[0]);
             TopBar(canvas, shop);
             Inspector.Button(canvas, "BonusShopButton", () => shop.Initialize(0));
             Inspector.Button(canvas, "FridgeShopButton", () => shop.Initialize(1));

@@ -92,7 +92,7 @@ namespace RenriLia.Host
             var panel = panelObject.AddComponent<FridgeRewardPanel>();
             GameObject image = Inspector.Prefab("FridgeRewardImage", p => p.AddComponent<FridgeRewardImage>()
                 .Set("image", p.AddComponent<Image>()).Set("textCount", Inspector.Text(p, "Count")));
-            GameObject takeButton = Inspector.Button(panelObject, "FridgeTake", panel.OnTakeButton).gameObject;
+            GameObject takeButton = Inspector.Button(panelObject, "FridgeTake", () => { panel.OnTakeButton(); panelObject.SetActive(false); }).gameObject;
             return panel.Set("rewardImagePrefab", image).Set("placeForRewards", Inspector.Child(panelObject, "Rewards").transform)
                 .Set("fridge", Inspector.Panel(panelObject, "Fridge")).Set("takeButton", takeButton);
         }

@@ -176,6 +176,16 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("BuyLives"));
             Assert.Equal(LifeController.lifesMaximum, LifeController.LifesCount);
             Assert.Equal(coins - 20, CoinsManager.CoinsCount);
+
+            // With no lives left, Play offers to restore them for goldfish.
+            Assert.True(Player.Tap("CloseShop"));
+            while (LifeController.LifesCount > 0)
+                LifeController.Decrement();
+            Assert.True(Player.Tap("Level_1"));
+            Assert.True(Player.Tap("Play"));
+            Assert.True(Player.Tap("BuyLifes"));
+            Assert.Equal(LifeController.lifesMaximum, LifeController.LifesCount);
+            Assert.Equal(coins - 40, CoinsManager.CoinsCount);
         }
     
         [Fact]
@@ -230,6 +240,8 @@ namespace RenriLia.Tests
         public void ABonusAndAFridgeAreBoughtForGoldfishAndTheFridgePaysOut()
         {
             PlayerPrefs.SetInt("CoinsCount", 500);
+            // As in a run where no level has loaded yet.
+            BonusManager.bonusButtons = null;
             FlowTests.BootToMap();
             int coins = CoinsManager.CoinsCount;
             int bombs = BonusManager.GetBonusCount(BonusType.Bomb);
@@ -247,6 +259,7 @@ namespace RenriLia.Tests
             int paid = coins - 140 + int.Parse(rewards.GetChild(0).GetComponentInChildren<Text>().text);
             Assert.True(Player.Tap("FridgeTake"));
             Assert.Equal(paid, CoinsManager.CoinsCount);
+            Assert.False(Player.Tap("FridgeTake"));
         }
 
         [Fact]
