@@ -510,7 +510,9 @@ namespace RenriLia.Host
         /// <summary>A panel that opens and closes through its PanelControler, waiting closed.</summary>
         static PreLevelPanel PreLevel(GameObject panel, BuyProposalPanel buyProposal, MapCatButton mapCat)
         {
-            var preLevel = panel.AddComponent<PreLevelPanel>();
+            Text levelText = Inspector.Localized(panel, "TextLevel", "level").GetComponent<Text>();
+            // The script sits on a child after the level's text: on the first opening the text's LocalizedText wakes before the script adds the number.
+            var preLevel = Inspector.Add<PreLevelPanel>(panel, "PreLevel");
             Inspector.Button(panel, "Close", panel.GetComponent<PanelControler>().DisappearAndDisable);
             var bonuses = new[] { BonusType.Bomb, BonusType.RenriLia, BonusType.Paw }.Select(type =>
             {
@@ -519,7 +521,7 @@ namespace RenriLia.Host
             }).ToArray();
             return preLevel.Set("star1", Inspector.Add<Image>(panel, "Star1")).Set("star2", Inspector.Add<Image>(panel, "Star2"))
                 .Set("star3", Inspector.Add<Image>(panel, "Star3"))
-                .Set("levelText", Inspector.Localized(panel, "TextLevel", "level").GetComponent<Text>()).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
+                .Set("levelText", levelText).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
                 .Set("modeText", Inspector.Localized(panel, "ModeText"))
                 .Set("modeLevelContentSettings", Inspector.Settings<ModeLevelContentSettings>("ModeLevelContentSettings"))
                 .Set("bonusButtons", bonuses).Set("mainPanel", panel.AddComponent<RectTransform>())

@@ -88,6 +88,7 @@ namespace RenriLia.Tests
             Assert.False(MapLevel(2).GetComponent<Button>().interactable);
             Assert.True(Player.Tap("Level_1"));
             Assert.True(Find("PreLevelPanel").activeSelf);
+            Assert.Equal("Level 1", Find("TextLevel").GetComponent<Text>().text);
             Assert.True(Player.Tap("Play"));
             Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
             TestWorld.SettleLevel();
