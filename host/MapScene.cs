@@ -195,6 +195,14 @@ namespace RenriLia.Host
             GameObject calendar = Inspector.ControlledPanel(panels, "DailyRewardPanel");
             Inspector.Button(canvas, "DailyRewardButton", () => calendar.SetActive(true));
             Inspector.Button(calendar, "CloseDailyReward", calendar.GetComponent<PanelControler>().DisappearAndDisable);
+            // The x2 button, which its AdsManager enables as the map's ad fish; its press shows the video.
+            Button x2Button = Inspector.Button(calendar, "DailyRewardX2Button");
+            GameObject x2Loading = Inspector.Panel(x2Button.gameObject, "X2Loading");
+            var x2 = x2Button.gameObject.AddComponent<DailyRewardX2Button>().Set("hideableButton", x2Button.gameObject.AddComponent<HideableButton>()).Set("loadingObject", x2Loading);
+            Component ads = new GameObject("DailyRewardAdsManager").AddComponent(typeof(AdFish).Assembly.GetType("RenriLia.Services.AdsManager"));
+            ads.Set("adDependentElement", x2).Set("loadingObject", x2Loading).Set("buttonOk", x2Button);
+            UnityEventTools.AddPersistentListener(x2Button.onClick, x2.LogClickEvent);
+            UnityEventTools.AddPersistentListener(x2Button.onClick, () => { AdsSystem.instance.LoadRewardBasedAd(); ads.SendMessage("ShowRewardedAd"); });
             GameObject take = Inspector.Panel(panels, "DailyRewardTakePanel");
             var takePanel = take.AddComponent<DailyRewardTakePanel>();
             var manager = take.AddComponent<DailyRewardManager>();

@@ -195,6 +195,9 @@ namespace RenriLia.Tests
             FlowTests.BootToMap();
             int coins = CoinsManager.CoinsCount;
             Assert.True(Player.Tap("DailyRewardButton"));
+            // The x2 button, enabled as the ad can be had, shows the video, which pays its goldfish.
+            Assert.True(Player.Tap("DailyRewardX2Button"));
+            Assert.Equal(++coins, CoinsManager.CoinsCount);
             Assert.False(Player.Tap("Day_1"));
             Assert.True(Player.Tap("Day_0"));
             Assert.True(Player.Tap("TakeReward"));
