@@ -412,7 +412,7 @@ namespace RenriLia.Host
             UnityEventTools.AddPersistentListener(button.onClick, flag.ChangeState);
         }
 
-        /// <summary>The settings panel: sound, music and auto-sync flags, and the offer to rate the game.</summary>
+        /// <summary>The settings panel: sound, music and auto-sync flags, the language buttons and the offer to rate the game.</summary>
         static void Settings(GameObject canvas, GameObject panels)
         {
             GameObject panel = Inspector.ControlledPanel(panels, "SettingsPanel");
@@ -422,10 +422,17 @@ namespace RenriLia.Host
             Flag(panel, "MusicFlag", "MusicOn", true);
             Flag(panel, "AutoSyncFlag", "IsAutoSynchActive", false);
             Sync(panel, panels);
+            // A button a language, by its index (0 English, 1 Russian); the map loads again in it.
+            string[] languages = { "English", "Russian" };
+            for (int i = 0; i < languages.Length; i++)
+            {
+                int index = i;
+                Inspector.Button(panel, "Language" + languages[i], () => { LocalizationManager.instance.ChangeLanguage(index); MainMenu.instance.LoadScene(Name); });
+            }
             GameObject rate = Inspector.ControlledPanel(panels, "RateGamePanel");
             Inspector.Button(panel, "RateGameButton", () => rate.SetActive(true));
             var rateGame = rate.AddComponent<RateGamePanel>().Set("androidMarketLink", "market://details?id=com.renrilia.catcafe").Set("iosMarketLink", "");
-            Inspector.Button(rate, "Rate", rateGame.OpenMarketPage);
+            UnityEventTools.AddPersistentListener(Inspector.Button(rate, "Rate", rateGame.OpenMarketPage).onClick, rate.GetComponent<PanelControler>().DisappearAndDisable);
             Inspector.Button(rate, "Later", rate.GetComponent<PanelControler>().DisappearAndDisable);
         }
 

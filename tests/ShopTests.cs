@@ -105,7 +105,7 @@ namespace RenriLia.Tests
         }
 
         [Fact]
-        public void TextsComeOutInRussianWhenTheSystemLanguageIsRussian()
+        public void TextsComeOutInRussianWhenTheSystemLanguageIsRussianAndTheSettingsSwitchThemToEnglish()
         {
             string before = Environment.GetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE");
             Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "Russian");
@@ -118,6 +118,19 @@ namespace RenriLia.Tests
 
                 Assert.Equal("Фрэнк", TextOf("CatName").text);
                 Assert.Equal("Меняет еду на поле", TextOf("AbilityDescription").text);
+
+                // The settings' language button switches the map's texts and those of the next scene.
+                FlowTests.BootToMap();
+                Assert.Equal("Полные", TextOf("LivesTimer").text);
+                Assert.True(Player.Tap("SettingsButton"));
+                Assert.True(Player.Tap("LanguageEnglish"));
+                Player.Frames(2);
+                Assert.Equal("Full", TextOf("LivesTimer").text);
+                SceneManager.LoadNow("SuperCatCatalog", LoadSceneMode.Single);
+                Player.Frames(2);
+                Card(0).Press();
+                Player.Frames(1);
+                Assert.Equal("Frank", TextOf("CatName").text);
                 Assert.Empty(Engine.Errors);
             }
             finally
