@@ -3,9 +3,11 @@
 using System;
 using System.Linq;
 using RenriLia.Data;
+using RenriLia.Data.Localization;
 using RenriLia.Data.Serializable;
 using RenriLia.Debug;
 using RenriLia.Game;
+using RenriLia.Game.Bonuses;
 using RenriLia.Game.Levels;
 using RenriLia.Graphics;
 using RenriLia.Interface;
@@ -96,6 +98,7 @@ namespace RenriLia.Host
 
             references.coinsManager = new GameObject("CoinsManager").AddComponent<CoinsManager>();
             var shop = Shop(panels, references.coinsManager);
+            new GameObject("BonusManager").AddComponent<BonusManager>().Set("BonusShopPanel", shop).Set("BonusButtons", new BonusButton[0]);
             TopBar(canvas, shop);
             Inspector.Button(canvas, "BonusShopButton", () => shop.Initialize(0));
             Inspector.Button(canvas, "FridgeShopButton", () => shop.Initialize(1));
@@ -192,6 +195,14 @@ namespace RenriLia.Host
             GameObject calendar = Inspector.ControlledPanel(panels, "DailyRewardPanel");
             Inspector.Button(canvas, "DailyRewardButton", () => calendar.SetActive(true));
             Inspector.Button(calendar, "CloseDailyReward", calendar.GetComponent<PanelControler>().DisappearAndDisable);
+            // The x2 button, which its AdsManager enables as the map's ad fish; its press shows the video.
+            Button x2Button = Inspector.Button(calendar, "DailyRewardX2Button");
+            GameObject x2Loading = Inspector.Panel(x2Button.gameObject, "X2Loading");
+            var x2 = x2Button.gameObject.AddComponent<DailyRewardX2Button>().Set("hideableButton", x2Button.gameObject.AddComponent<HideableButton>()).Set("loadingObject", x2Loading);
+            Component ads = new GameObject("DailyRewardAdsManager").AddComponent(typeof(AdFish).Assembly.GetType("RenriLia.Services.AdsManager"));
+            ads.Set("adDependentElement", x2).Set("loadingObject", x2Loading).Set("buttonOk", x2Button);
+            UnityEventTools.AddPersistentListener(x2Button.onClick, x2.LogClickEvent);
+            UnityEventTools.AddPersistentListener(x2Button.onClick, () => { AdsSystem.instance.LoadRewardBasedAd(); ads.SendMessage("ShowRewardedAd"); });
             GameObject take = Inspector.Panel(panels, "DailyRewardTakePanel");
             var takePanel = take.AddComponent<DailyRewardTakePanel>();
             var manager = take.AddComponent<DailyRewardManager>();
@@ -401,7 +412,7 @@ namespace RenriLia.Host
             UnityEventTools.AddPersistentListener(button.onClick, flag.ChangeState);
         }
 
-        /// <summary>The settings panel: sound, music and auto-sync flags, and the offer to rate the game.</summary>
+        /// <summary>The settings panel: sound, music and auto-sync flags, the language buttons and the offer to rate the game.</summary>
         static void Settings(GameObject canvas, GameObject panels)
         {
             GameObject panel = Inspector.ControlledPanel(panels, "SettingsPanel");
@@ -411,10 +422,17 @@ namespace RenriLia.Host
             Flag(panel, "MusicFlag", "MusicOn", true);
             Flag(panel, "AutoSyncFlag", "IsAutoSynchActive", false);
             Sync(panel, panels);
+            // A button a language, by its index (0 English, 1 Russian); the map loads again in it.
+            string[] languages = { "English", "Russian" };
+            for (int i = 0; i < languages.Length; i++)
+            {
+                int index = i;
+                Inspector.Button(panel, "Language" + languages[i], () => { LocalizationManager.instance.ChangeLanguage(index); MainMenu.instance.LoadScene(Name); });
+            }
             GameObject rate = Inspector.ControlledPanel(panels, "RateGamePanel");
             Inspector.Button(panel, "RateGameButton", () => rate.SetActive(true));
             var rateGame = rate.AddComponent<RateGamePanel>().Set("androidMarketLink", "market://details?id=com.renrilia.catcafe").Set("iosMarketLink", "");
-            Inspector.Button(rate, "Rate", rateGame.OpenMarketPage);
+            UnityEventTools.AddPersistentListener(Inspector.Button(rate, "Rate", rateGame.OpenMarketPage).onClick, rate.GetComponent<PanelControler>().DisappearAndDisable);
             Inspector.Button(rate, "Later", rate.GetComponent<PanelControler>().DisappearAndDisable);
         }
 
@@ -507,7 +525,9 @@ namespace RenriLia.Host
         /// <summary>A panel that opens and closes through its PanelControler, waiting closed.</summary>
         static PreLevelPanel PreLevel(GameObject panel, BuyProposalPanel buyProposal, MapCatButton mapCat)
         {
-            var preLevel = panel.AddComponent<PreLevelPanel>();
+            Text levelText = Inspector.Localized(panel, "TextLevel", "level").GetComponent<Text>();
+            // The script sits on a child after the level's text: on the first opening the text's LocalizedText wakes before the script adds the number.
+            var preLevel = Inspector.Add<PreLevelPanel>(panel, "PreLevel");
             Inspector.Button(panel, "Close", panel.GetComponent<PanelControler>().DisappearAndDisable);
             var bonuses = new[] { BonusType.Bomb, BonusType.RenriLia, BonusType.Paw }.Select(type =>
             {
@@ -516,7 +536,7 @@ namespace RenriLia.Host
             }).ToArray();
             return preLevel.Set("star1", Inspector.Add<Image>(panel, "Star1")).Set("star2", Inspector.Add<Image>(panel, "Star2"))
                 .Set("star3", Inspector.Add<Image>(panel, "Star3"))
-                .Set("levelText", Inspector.Localized(panel, "TextLevel", "level").GetComponent<Text>()).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
+                .Set("levelText", levelText).Set("illustration", Inspector.Add<Image>(panel, "Illustration"))
                 .Set("modeText", Inspector.Localized(panel, "ModeText"))
                 .Set("modeLevelContentSettings", Inspector.Settings<ModeLevelContentSettings>("ModeLevelContentSettings"))
                 .Set("bonusButtons", bonuses).Set("mainPanel", panel.AddComponent<RectTransform>())

@@ -88,6 +88,7 @@ namespace RenriLia.Tests
             Assert.False(MapLevel(2).GetComponent<Button>().interactable);
             Assert.True(Player.Tap("Level_1"));
             Assert.True(Find("PreLevelPanel").activeSelf);
+            Assert.Equal("Level 1", Find("TextLevel").GetComponent<Text>().text);
             Assert.True(Player.Tap("Play"));
             Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
             TestWorld.SettleLevel();
@@ -176,6 +177,16 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("BuyLives"));
             Assert.Equal(LifeController.lifesMaximum, LifeController.LifesCount);
             Assert.Equal(coins - 20, CoinsManager.CoinsCount);
+
+            // With no lives left, Play offers to restore them for goldfish.
+            Assert.True(Player.Tap("CloseShop"));
+            while (LifeController.LifesCount > 0)
+                LifeController.Decrement();
+            Assert.True(Player.Tap("Level_1"));
+            Assert.True(Player.Tap("Play"));
+            Assert.True(Player.Tap("BuyLifes"));
+            Assert.Equal(LifeController.lifesMaximum, LifeController.LifesCount);
+            Assert.Equal(coins - 40, CoinsManager.CoinsCount);
         }
     
         [Fact]
@@ -184,6 +195,9 @@ namespace RenriLia.Tests
             FlowTests.BootToMap();
             int coins = CoinsManager.CoinsCount;
             Assert.True(Player.Tap("DailyRewardButton"));
+            // The x2 button, enabled as the ad can be had, shows the video, which pays its goldfish.
+            Assert.True(Player.Tap("DailyRewardX2Button"));
+            Assert.Equal(++coins, CoinsManager.CoinsCount);
             Assert.False(Player.Tap("Day_1"));
             Assert.True(Player.Tap("Day_0"));
             Assert.True(Player.Tap("TakeReward"));
@@ -235,6 +249,8 @@ namespace RenriLia.Tests
         public void ABonusAndAFridgeAreBoughtForGoldfishAndTheFridgePaysOut()
         {
             PlayerPrefs.SetInt("CoinsCount", 500);
+            // As in a run where no level has loaded yet.
+            BonusManager.bonusButtons = null;
             FlowTests.BootToMap();
             int coins = CoinsManager.CoinsCount;
             int bombs = BonusManager.GetBonusCount(BonusType.Bomb);
@@ -252,6 +268,7 @@ namespace RenriLia.Tests
             int paid = coins - 140 + int.Parse(rewards.GetChild(0).GetComponentInChildren<Text>().text);
             Assert.True(Player.Tap("FridgeTake"));
             Assert.Equal(paid, CoinsManager.CoinsCount);
+            Assert.False(Player.Tap("FridgeTake"));
         }
 
         [Fact]
