@@ -270,12 +270,16 @@ namespace RenriLia.Host
             GameObject inGame = Inspector.Child(panel, "InGameContent");
             Inspector.Button(inGame, "BuyPromo", promoPanel.Buy);
             GameObject store = Inspector.Child(panel, "StoreContent");
+            Button storeBuy = Inspector.Button(store, "StoreBuy");
+            var iap = storeBuy.gameObject.AddComponent<IAPButton>();
+            UnityEventTools.AddPersistentListener(storeBuy.onClick, iap.Purchase);
+            iap.onPurchaseComplete.AddListener(promoPanel.StoreBuy);
             Inspector.Button(panel, "ClosePromo", promoPanel.Close);
             promoPanel.Set("titleText", Inspector.Text(panel, "Title"))
                 .Set("ImageCountElementPrefab", Inspector.Prefab("KitItem", p => Inspector.ImageCount(p)))
                 .Set("placeForImageCountElements", Inspector.Child(panel, "Kit").transform).Set("imageExamples", new GameObject[0])
                 .Set("superCatCardObject", Card(panel)).Set("inGameContent", inGame).Set("costText", Inspector.Text(inGame, "Cost"))
-                .Set("storeContent", store).Set("storeButton", Inspector.Add<IAPButton>(store, "StoreBuy")).Set("promoButton", button);
+                .Set("storeContent", store).Set("storeButton", iap).Set("promoButton", button);
             button.Set("promoPanel", promoPanel).Set("expireTimeText", expireTime).Set("imageExamples", new GameObject[0])
                 .Set("superCatCardObject", Card(buttonObject)).Set("expireTimer", buttonObject.AddComponent<ExpireTimer>().Set("expireTimeText", expireTime));
         }
@@ -301,6 +305,7 @@ namespace RenriLia.Host
                 .Set("superCatCardObject", Card(victory)).Set("catInfoButton", Inspector.Button(victory, "CatInfo")).Set("catInfoButtonSprite", Inspector.Add<Image>(victory, "CatInfoSprite"));
             Inspector.Button(victory, "TakeBonusCityPrize", victoryPanel.GiveReward);
             canvas.AddComponent<PromoCityHandler>().Set("promoCityButton", button).Set("promoButtons", canvas.transform.Find("PromoButtons").gameObject)
+                .Set("promoButton", canvas.GetComponentInChildren<PromoButton>(true)).Set("localPromos", new[] { Inspector.Settings<LocalPromoSettings>("LocalPromoSettings") })
                 .Set("cityButtons", canvas.transform.Find("CityPanel").gameObject).Set("backButton", back).Set("victoryPanel", victoryPanel);
         }
 

@@ -332,28 +332,5 @@ namespace RenriLia.Tests
             Assert.False(MapLevel(2).GetComponent<Button>().interactable);
             Assert.False(Find("City_London").GetComponent<Button>().interactable);
         }
-    
-        [Fact]
-        public void APromoOfferShowsItsTimeLeftAndExpires()
-        {
-            FlowTests.BootToMap();
-            var promo = UnityEngine.Object.Instantiate(Inspector.Settings<LocalPromoSettings>("LocalPromoSettings"));
-            promo.SetDateTime(DateTime.Now);
-            Assert.True(promo.AllConditionsIsTrue);
-            GameObject buttonObject = Find("PromoButtons").transform.Find("PromoButton").gameObject;
-            // What starts a local promo is not in the code: the test starts it as that part would.
-            buttonObject.GetComponent<PromoButton>().Initialize(promo);
-            Player.Frames(1);
-            Assert.Equal("01:00", Find("ExpireTime").GetComponent<Text>().text);
-            Player.Frames(110);
-            Assert.Equal("00:58", Find("ExpireTime").GetComponent<Text>().text);
-
-            Assert.True(Player.Tap("PromoButton"));
-            Assert.Equal("Goldfish kit", Find("PromoPanel").transform.Find("Title").GetComponent<Text>().text);
-            Assert.Equal("50", Find("Cost").GetComponent<Text>().text);
-            Assert.True(Engine.RunUntil(() => !buttonObject.activeSelf, 3500));
-            Assert.Null(Find("PromoPanel"));
-            Assert.True(Configurations.GetPromoHistory().Get(promo).IsUsedOrExpired);
-        }
     }
 }

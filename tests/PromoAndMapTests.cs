@@ -1,78 +1,55 @@
 using System;
-using System.Globalization;
-using System.IO;
-using System.Reflection;
 using RenriLia.Data;
-using RenriLia.Data.Promo;
-using RenriLia.Data.Serializable;
-using RenriLia.Debug;
+using RenriLia.Game;
+using RenriLia.Game.Bonuses;
+using RenriLia.Host;
 using RenriLia.Interface;
+using RenriLia.Services;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 namespace RenriLia.Tests
 {
-    /// <summary>Promos with expiry and the map's hand-over of the chosen level.</summary>
+    /// <summary>The promo offer that the map picks and shows, through the MainMap builder and taps; the map's hand-over of the chosen level.</summary>
     [Collection("Engine")]
-    public class PromoAndMapTests
+    public class PromoAndMapTests : IDisposable
     {
         public PromoAndMapTests()
         {
             TestWorld.FreshDevice();
-            MainMenu.instance = null;
+            Player.Setup();
         }
 
-        private static void RunSeconds(float seconds)
+        /// <summary>Nothing the scenes ran threw.</summary>
+        public void Dispose()
         {
-            for (int i = 0; i < Mathf.CeilToInt(seconds / Engine.FrameStep); i++)
-            {
-                Engine.Frame();
-            }
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
-        public void PromoIsRecordedInItsHistoryAndStopsAtItsExpiry()
+        public void TheMapsPromoOfferIsBoughtForGoldfishOrExpiresAndStaysGoneOnTheNextRun()
         {
-            DebugControlled.settings = ScriptableObject.CreateInstance<DebugSettings>();
+            PlayerPrefs.SetInt("CoinsCount", 60);
+            FlowTests.BootToMap();
+            Assert.Matches(@"^0[01]:\d\d$", GameObject.Find("ExpireTime").GetComponent<Text>().text);
+            Assert.True(Player.Tap("PromoButton"));
+            Assert.Equal("Goldfish kit", GameObject.Find("PromoPanel").transform.Find("Title").GetComponent<Text>().text);
+            int coins = CoinsManager.CoinsCount, bombs = BonusManager.GetBonusCount(BonusType.Bomb);
+            Assert.True(Player.Tap("BuyPromo"));
+            Assert.Equal(coins - 50 + 100, CoinsManager.CoinsCount);
+            Assert.Equal(bombs + 2, BonusManager.GetBonusCount(BonusType.Bomb));
+            Assert.Null(GameObject.Find("PromoButton"));
 
-            var settings = ScriptableObject.CreateInstance<LocalPromoSettings>();
-            settings.PromoName = "spring";
-            settings.ShortContentString = "100gf";
-            settings.ExpireMinuteTime = 1;
-            settings.IsActive = true;
-            var now = new DateTime(2024, 5, 1, 10, 0, 0);
-            settings.SetDateTime(now);
-
-            var panel = new GameObject("PromoPanel").AddComponent<PromoPanel>();
-            var buttonObject = new GameObject("PromoButton");
-            buttonObject.AddComponent<Button>();
-            var timer = buttonObject.AddComponent<ExpireTimer>();
-            TestWorld.SetField(timer, "expireTimeText", new GameObject("ExpireTimeText").AddComponent<Text>());
-            var button = buttonObject.AddComponent<PromoButton>();
-            TestWorld.SetField(button, "promoPanel", panel);
-            TestWorld.SetField(button, "expireTimer", timer);
-            TestWorld.SetField(button, "imageExamples", new GameObject[0]);
-
-            button.Initialize(settings);
-
-            LocalPromoContainer recorded = Configurations.GetPromoHistory().Get(settings);
-            Assert.NotNull(recorded);
-            Assert.True(recorded.IsActive);
-            Assert.False(recorded.IsUsedOrExpired);
-            Assert.Equal(now.AddMinutes(1), DateTime.Parse(recorded.FinishDateTimeString, CultureInfo.InvariantCulture));
-            Assert.Equal(now.AddMinutes(1), settings.GetFinishDateTime());
-
-            RunSeconds(55);
-            Assert.True(buttonObject.activeSelf);
-            Assert.False(Configurations.GetPromoHistory().Get(settings).IsUsedOrExpired);
-
-            RunSeconds(10);
-            Assert.False(buttonObject.activeSelf);
-            LocalPromoContainer expired = Configurations.GetPromoHistory().Get(settings);
-            Assert.True(expired.IsUsedOrExpired);
-            Assert.False(expired.IsActive);
-            Assert.Single(Configurations.GetPromoHistory().PromoContainers);
+            TestWorld.FreshDevice();
+            FlowTests.BootToMap();
+            GameObject button = GameObject.Find("PromoButton");
+            Assert.True(Player.Tap("PromoButton"));
+            Assert.True(Engine.RunUntil(() => !button.activeSelf, 3500));
+            Assert.Null(GameObject.Find("PromoPanel"));
+            Engine.Reset();
+            Player.Boot();
+            Assert.Null(GameObject.Find("PromoButton"));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 using RenriLia.Data;
+using RenriLia.Data.Promo;
 using RenriLia.Game;
 using RenriLia.Interface;
 using UnityEngine;
@@ -16,6 +17,10 @@ namespace RenriLia.Services
         [SerializeField] private bool debugMode;
         [Tooltip("Ссылка на объект промо-кнопок")]
         [SerializeField] private GameObject promoButtons;
+        [Tooltip("Ссылка на кнопку промо предложения")]
+        [SerializeField] private PromoButton promoButton;
+        [Tooltip("Локальные акции, из которых выбирается показываемая")]
+        [SerializeField] private LocalPromoSettings[] localPromos;
 		[Tooltip("Ссылка на объект кнопок переключения городов")]
         [SerializeField] private GameObject cityButtons;
         [Tooltip("Кнопка возврата в обычный мир в бонусном городе")]
@@ -39,6 +44,10 @@ namespace RenriLia.Services
 		private void Initialize()
         {
             ConfigureBonusCity(CitySelecter.instance.CurrentCity == City.BonusCity);
+            if (CitySelecter.instance.CurrentCity != City.BonusCity)
+            {
+                PromoManager.InitializePromoButton(promoButton, localPromos, DateTime.Now);
+            }
             // Each call starts a new time request; a resume calls this again.
             StartCoroutine(GetTimeAndActivateButton());
 		}
