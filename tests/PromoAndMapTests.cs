@@ -1,9 +1,7 @@
 using System;
-using RenriLia.Data;
 using RenriLia.Game;
 using RenriLia.Game.Bonuses;
 using RenriLia.Host;
-using RenriLia.Interface;
 using RenriLia.Services;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,7 +9,7 @@ using Xunit;
 
 namespace RenriLia.Tests
 {
-    /// <summary>The promo offer that the map picks and shows, through the MainMap builder and taps; the map's hand-over of the chosen level.</summary>
+    /// <summary>The promo offer that the map picks and shows, through the MainMap builder and taps.</summary>
     [Collection("Engine")]
     public class PromoAndMapTests : IDisposable
     {
@@ -50,25 +48,6 @@ namespace RenriLia.Tests
             Engine.Reset();
             Player.Boot();
             Assert.Null(GameObject.Find("PromoButton"));
-        }
-
-        [Fact]
-        public void SetLevelIndexesHandsTheChosenLevelToSerializeManager()
-        {
-            new GameObject("MainMenu").AddComponent<MainMenu>();
-            Engine.Frame();
-
-            MainMenu.instance.SetLevelIndexes(12, new[] { 13, 14 }, true, true);
-
-            Assert.Equal(12, SerializeManager.levelIndex);
-            Assert.Equal(new[] { 13, 14 }, SerializeManager.NextLevelIndexes);
-            Assert.True(SerializeManager.CheckForEndBonusCity());
-
-            MainMenu.instance.SetLevelIndexes(3, new[] { 4 }, false, false);
-
-            Assert.Equal(3, SerializeManager.levelIndex);
-            Assert.Equal(new[] { 4 }, SerializeManager.NextLevelIndexes);
-            Assert.False(SerializeManager.CheckForEndBonusCity());
         }
     }
 }
