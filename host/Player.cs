@@ -95,6 +95,9 @@ namespace RenriLia.Host
                 case "swipe":
                     output.WriteLine(Swipe(int.Parse(words[1]), int.Parse(words[2]), words[3]) ? "ok" : "no board");
                     break;
+                case "touch":
+                    output.WriteLine(Touch(int.Parse(words[1]), int.Parse(words[2])) ? "ok" : "no board");
+                    break;
                 case "show":
                     output.Write(Show());
                     break;
@@ -137,13 +140,8 @@ namespace RenriLia.Host
         /// </summary>
         public static bool Swipe(int x, int y, string direction)
         {
-            Table table = UnityEngine.Object.FindObjectOfType<Table>();
-            if (table == null || Level.level == null || Camera.main == null)
+            if (!Cell(x, y, out Vector3 cell))
                 return false;
-            int index = TableIndex(Configurations.GetLevelSettings(SerializeManager.levelIndex), x, y);
-            if (index < 0)
-                return false;
-            Vector3 cell = table[index].transform.position;
             Vector3 step = ((Direction)Enum.Parse(typeof(Direction), direction, true)).ToVector() * DataManager.instance.rowSize;
             Vector2 from = ToScreen(cell), to = ToScreen(cell + step);
             Input.SetTouches(new Touch(from, Vector2.zero, TouchPhase.Began));
@@ -152,6 +150,33 @@ namespace RenriLia.Host
             Frames(1);
             Input.SetTouches(new Touch(to, Vector2.zero, TouchPhase.Ended));
             Frames(1);
+            return true;
+        }
+
+        /// <summary>A finger that touches the board cell in column x of row y (counted as in Swipe) and lifts without moving.</summary>
+        public static bool Touch(int x, int y)
+        {
+            if (!Cell(x, y, out Vector3 cell))
+                return false;
+            Vector2 at = ToScreen(cell);
+            Input.SetTouches(new Touch(at, Vector2.zero, TouchPhase.Began));
+            Frames(1);
+            Input.SetTouches(new Touch(at, Vector2.zero, TouchPhase.Ended));
+            Frames(1);
+            return true;
+        }
+
+        /// <summary>Where the board cell in column x of row y stands in the world; false with no board or no such cell.</summary>
+        static bool Cell(int x, int y, out Vector3 cell)
+        {
+            cell = Vector3.zero;
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            if (table == null || Level.level == null || Camera.main == null)
+                return false;
+            int index = TableIndex(Configurations.GetLevelSettings(SerializeManager.levelIndex), x, y);
+            if (index < 0)
+                return false;
+            cell = table[index].transform.position;
             return true;
         }
 

@@ -38,12 +38,8 @@ namespace RenriLia.Tests
         /// <summary>A finger that touches a mark and lifts without moving.</summary>
         static void TouchCell(SimpleMark mark)
         {
-            Vector3 viewport = Camera.main.WorldToViewportPoint(mark.thisTransform.position);
-            var screen = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
-            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Began));
-            Player.Frames(1);
-            Input.SetTouches(new Touch(screen, Vector2.zero, TouchPhase.Ended));
-            Player.Frames(1);
+            var cell = TestWorld.CellOf(mark);
+            Assert.True(Player.Touch(cell.x, cell.y));
         }
 
         static List<string> Board()
@@ -146,8 +142,14 @@ namespace RenriLia.Tests
         /// <summary>The cells whose marks die in the first round of deletion after the swipe.</summary>
         static HashSet<(int x, int y)> FirstRoundAfter(SimpleMark mark, Direction direction)
         {
+            return FirstRoundAfter(() => TestWorld.Swipe(mark, direction));
+        }
+
+        /// <summary>The cells whose marks die in the first round of deletion after the finger's input.</summary>
+        static HashSet<(int x, int y)> FirstRoundAfter(Action input)
+        {
             var dying = new HashSet<(int x, int y)>();
-            TestWorld.Swipe(mark, direction);
+            input();
             Assert.True(Engine.RunUntil(() => Level.level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying), 200));
             while (Level.level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying))
             {
@@ -288,19 +290,28 @@ namespace RenriLia.Tests
         }
 
         [Fact]
-        public void ABonusUsedOnAMarkSpendsOneAndClearsAroundIt()
+        public void EachBonusTouchedOnAMarkSpendsOneAndClearsItsCells()
         {
             Level level = TestWorld.OpenLevel(1);
-            BonusManager.Add(BonusType.Bomb, 1);
-            int bombs = BonusManager.GetBonusCount(BonusType.Bomb);
-            Assert.True(Player.Tap("BombBonus"));
+            var around = from x in Enumerable.Range(2, 3) from y in Enumerable.Range(2, 3) select (x, y);
+            var expected = new Dictionary<BonusType, IEnumerable<(int, int)>>
+            {
+                { BonusType.Paw, new[] { (3, 3) } },
+                { BonusType.Bomb, around },
+                { BonusType.RenriLia, new[] { (0, 0), (3, 3), (6, 6) } },
+            };
+            foreach (var bonus in expected)
+            {
+                Lay(level, "4", "", "", "...4", "", "", "......4");
+                BonusManager.Add(bonus.Key, 1);
+                int count = BonusManager.GetBonusCount(bonus.Key);
+                Assert.True(Player.Tap(bonus.Key + "Bonus"));
 
-            TouchCell(MarkAt(3, 3));
-            Assert.True(Engine.RunUntil(() => level.markCollection.AllMarks().GetSimpleMarks().Any(m => m.isDying), 200));
-            TestWorld.SettleLevel();
+                var cleared = FirstRoundAfter(() => TouchCell(MarkAt(3, 3)));
 
-            Assert.Equal(bombs - 1, BonusManager.GetBonusCount(BonusType.Bomb));
-            Assert.True(level.scoreManager.GetScoreCount() > 0);
+                Assert.Equal(bonus.Value.OrderBy(c => c), cleared.OrderBy(c => c));
+                Assert.Equal(count - 1, BonusManager.GetBonusCount(bonus.Key));
+            }
         }
 
         [Fact]
