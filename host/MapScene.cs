@@ -524,7 +524,7 @@ namespace RenriLia.Host
         }
 
         /// <summary>A helper cat's card: portrait, name, and the chosen and closed views.</summary>
-        static SuperCatCardObject Card(GameObject parent)
+        internal static SuperCatCardObject Card(GameObject parent)
         {
             GameObject card = Inspector.Child(parent, "CatCard");
             card.AddComponent<Button>();

@@ -52,7 +52,8 @@ namespace RenriLia.Host
                 .Set("flyingRewardPrefab", flying.GetComponent<FlyUI>()).Set("visualizationPanel", Inspector.Panel(rewards, "Panel"));
             new GameObject("AutoSynchronization").AddComponent<AutoSynchronization>().AutoSyncSettings = new AutoSynchronizationSettings();
             new GameObject("DailyTasksManager").AddComponent<DailyTasksManager>().Set("settings", Inspector.Settings<DailyTaskSettings>("DailyTaskSettings"));
-            new GameObject("SuperCatSystem").AddComponent<SuperCatSystem>().settings = Inspector.Settings<SuperCatSettings>("SuperCatSettings");
+            GameObject superCats = new GameObject("SuperCatSystem");
+            superCats.AddComponent<SuperCatSystem>().Set("newSuperCardPanel", NewSuperCardPanel(superCats)).settings = Inspector.Settings<SuperCatSettings>("SuperCatSettings");
             var cityVisitors = new LevelSceneBundleManager.CityVisitors[System.Enum.GetValues(typeof(RenriLia.Game.City)).Length];
             for (int i = 0; i < cityVisitors.Length; i++)
                 cityVisitors[i] = new LevelSceneBundleManager.CityVisitors { regularVisitors = new[] { Cat(), Cat(), Cat() }, boss = Cat() };
@@ -95,6 +96,15 @@ namespace RenriLia.Host
             GameObject takeButton = Inspector.Button(panelObject, "FridgeTake", panel.OnTakeButton).gameObject;
             return panel.Set("rewardImagePrefab", image).Set("placeForRewards", Inspector.Child(panelObject, "Rewards").transform)
                 .Set("fridge", Inspector.Panel(panelObject, "Fridge")).Set("takeButton", takeButton);
+        }
+
+        /// <summary>A super cat's info panel: its card, the ability's description and cost, choose and close.</summary>
+        static NewSuperCardPanel NewSuperCardPanel(GameObject parent)
+        {
+            GameObject panel = Inspector.ControlledPanel(parent, "NewSuperCardPanel");
+            return panel.AddComponent<NewSuperCardPanel>().Set("superCatCard", MapScene.Card(panel))
+                .Set("abilityDescriptionText", Inspector.Localized(panel, "AbilityDescription")).Set("abilityCostText", Inspector.Text(panel, "AbilityCost"))
+                .Set("chooseButton", Inspector.Button(panel, "ChooseCat")).Set("closeButton", Inspector.Button(panel, "CloseCatCard"));
         }
 
         static TutorCatPanel TutorCatPanel(GameObject parent)

@@ -92,6 +92,10 @@ namespace RenriLia.Host
                 case "tap":
                     output.WriteLine(Tap(string.Join(" ", words.Skip(1))) ? "ok" : "no such button: " + string.Join(" ", words.Skip(1)));
                     break;
+                case "hold":
+                    string held = string.Join(" ", words.Skip(1).SkipLast(1));
+                    output.WriteLine(Tap(held, int.Parse(words[words.Length - 1])) ? "ok" : "no such button: " + held);
+                    break;
                 case "swipe":
                     output.WriteLine(Swipe(int.Parse(words[1]), int.Parse(words[2]), words[3]) ? "ok" : "no board");
                     break;
@@ -110,9 +114,9 @@ namespace RenriLia.Host
 
         /// <summary>
         /// What a finger does on the object named name: down and up on its pointer handlers (such as
-        /// ButtonLongPress), then a press of its button when that is active and interactable.
+        /// ButtonLongPress), held for the given frames, then a press of its button when that is active and interactable.
         /// </summary>
-        public static bool Tap(string name)
+        public static bool Tap(string name, int frames = 1)
         {
             Button button = UnityEngine.Object.FindObjectsOfType<Button>()
                 .FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable);
@@ -125,7 +129,7 @@ namespace RenriLia.Host
             foreach (IPointerDownHandler handler in handlers.OfType<IPointerDownHandler>())
                 handler.OnPointerDown(pointer);
             if (handlers.Length > 0)
-                Frames(1);
+                Frames(frames);
             foreach (IPointerUpHandler handler in handlers.OfType<IPointerUpHandler>())
                 handler.OnPointerUp(pointer);
             if (button != null)

@@ -345,7 +345,7 @@ namespace RenriLia.Tests
         }
 
         [Fact]
-        public void TheSuperCatsAbilityFillsWithScoreAndIsSpentWhenUsed()
+        public void TheSuperCatsAbilityFillsWithScoreAndIsSpentWhenUsedAndALongPressShowsItsCard()
         {
             Engine.Build(Persistent.Create);
             SuperCatSystem.instance.AddSuperCatCard(SuperCatType.Hoshi, 1, false);
@@ -353,6 +353,13 @@ namespace RenriLia.Tests
             Level level = TestWorld.OpenLevel(1);
             var button = UnityEngine.Object.FindObjectOfType<SuperCatAbilityButton>();
             var press = button.GetComponent<ButtonLongPress>();
+
+            Assert.True(Player.Tap("SuperCatAbility", 40));
+            Assert.Equal(SuperCatType.Hoshi, UnityEngine.Object.FindObjectOfType<NewSuperCardPanel>().GetComponentInChildren<SuperCatCardObject>().CurrentType);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Player.Tap("CloseCatCard"));
+            Assert.Equal(1f, Time.timeScale);
+
             Lay(level, "12", "21");
             level.superCatAbilityManager.FillAbility(new ScoreContainer(SuperCatSystem.instance.GetCatAbilityCost(SuperCatType.Hoshi)));
             Assert.True(press.interactableForQuickPress);
