@@ -257,10 +257,13 @@ namespace RenriLia.Tests
         }
 
         [Fact]
-        public void CakesGrowTogetherAndTheBirthdayCatTakesTheFullCake()
+        public void CakesGrowTogetherAndTheBirthdayCatTakesTheFullCakeAndCountsOnlyIt()
         {
             Level level = TestWorld.OpenLevel(12);
-            Order order = UnityEngine.Object.FindObjectOfType<BirthdayVisitor>().order;
+            BirthdayVisitor birthday = UnityEngine.Object.FindObjectOfType<BirthdayVisitor>();
+            Order order = birthday.order;
+            MatchBySwipe(level, new[] { 0, 1, 2 }, 10, Direction.Up, SimpleMarkType.Brocolli);
+            Assert.Equal("1", birthday.orderCounterText.text);
 
             Swipe(56, Direction.Right);
             Assert.Equal(2, At(57).growingLevel);
@@ -271,9 +274,11 @@ namespace RenriLia.Tests
             Assert.Equal(4, At(59).growingLevel);
             Assert.True(order.Contains(SimpleMarkType.Cake));
 
-            Swipe(59, Direction.Right);
+            Assert.True(Player.Swipe(3, 7, "Right"));
+            Assert.True(Engine.RunUntil(() => level.bar.isCompleted, 3000));
             Assert.False(level.markCollection.HasType(SimpleMarkType.Cake));
             Assert.False(order.Contains(SimpleMarkType.Cake));
+            Assert.Equal("0", birthday.orderCounterText.text);
         }
     }
 }
