@@ -94,8 +94,15 @@ namespace RenriLia.Host
                     string tapName = string.Join(" ", words.Skip(1).Take(words.Length - (tapIndex >= 0 ? 2 : 1)));
                     output.WriteLine(Tap(tapName, tapIndex) ? "ok" : "no such button: " + string.Join(" ", words.Skip(1)));
                     break;
+                case "hold":
+                    string held = string.Join(" ", words.Skip(1).SkipLast(1));
+                    output.WriteLine(Tap(held, -1, int.Parse(words[words.Length - 1])) ? "ok" : "no such button: " + held);
+                    break;
                 case "swipe":
                     output.WriteLine(Swipe(int.Parse(words[1]), int.Parse(words[2]), words[3]) ? "ok" : "no board");
+                    break;
+                case "touch":
+                    output.WriteLine(Touch(int.Parse(words[1]), int.Parse(words[2])) ? "ok" : "no board");
                     break;
                 case "show":
                     output.Write(Show());
@@ -109,10 +116,10 @@ namespace RenriLia.Host
 
         /// <summary>
         /// What a finger does on the object named name: down and up on its pointer handlers (such as
-        /// ButtonLongPress), then a press of its button when that is active and interactable. With an
-        /// index, on the active object of that name at that place (from 0) among them.
+        /// ButtonLongPress), held for the given frames, then a press of its button when that is active and
+        /// interactable. With an index, on the active object of that name at that place (from 0) among them.
         /// </summary>
-        public static bool Tap(string name, int index = -1)
+        public static bool Tap(string name, int index = -1, int frames = 1)
         {
             GameObject target = index < 0 ? null : UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ElementAtOrDefault(index);
             if (index >= 0 && target == null)
@@ -128,7 +135,7 @@ namespace RenriLia.Host
             foreach (IPointerDownHandler handler in handlers.OfType<IPointerDownHandler>())
                 handler.OnPointerDown(pointer);
             if (handlers.Length > 0)
-                Frames(1);
+                Frames(frames);
             foreach (IPointerUpHandler handler in handlers.OfType<IPointerUpHandler>())
                 handler.OnPointerUp(pointer);
             if (button != null)
@@ -143,13 +150,8 @@ namespace RenriLia.Host
         /// </summary>
         public static bool Swipe(int x, int y, string direction)
         {
-            Table table = UnityEngine.Object.FindObjectOfType<Table>();
-            if (table == null || Level.level == null || Camera.main == null)
+            if (!Cell(x, y, out Vector3 cell))
                 return false;
-            int index = TableIndex(Configurations.GetLevelSettings(SerializeManager.levelIndex), x, y);
-            if (index < 0)
-                return false;
-            Vector3 cell = table[index].transform.position;
             Vector3 step = ((Direction)Enum.Parse(typeof(Direction), direction, true)).ToVector() * DataManager.instance.rowSize;
             Vector2 from = ToScreen(cell), to = ToScreen(cell + step);
             Input.SetTouches(new Touch(from, Vector2.zero, TouchPhase.Began));
@@ -158,6 +160,33 @@ namespace RenriLia.Host
             Frames(1);
             Input.SetTouches(new Touch(to, Vector2.zero, TouchPhase.Ended));
             Frames(1);
+            return true;
+        }
+
+        /// <summary>A finger that touches the board cell in column x of row y (counted as in Swipe) and lifts without moving.</summary>
+        public static bool Touch(int x, int y)
+        {
+            if (!Cell(x, y, out Vector3 cell))
+                return false;
+            Vector2 at = ToScreen(cell);
+            Input.SetTouches(new Touch(at, Vector2.zero, TouchPhase.Began));
+            Frames(1);
+            Input.SetTouches(new Touch(at, Vector2.zero, TouchPhase.Ended));
+            Frames(1);
+            return true;
+        }
+
+        /// <summary>Where the board cell in column x of row y stands in the world; false with no board or no such cell.</summary>
+        static bool Cell(int x, int y, out Vector3 cell)
+        {
+            cell = Vector3.zero;
+            Table table = UnityEngine.Object.FindObjectOfType<Table>();
+            if (table == null || Level.level == null || Camera.main == null)
+                return false;
+            int index = TableIndex(Configurations.GetLevelSettings(SerializeManager.levelIndex), x, y);
+            if (index < 0)
+                return false;
+            cell = table[index].transform.position;
             return true;
         }
 
