@@ -69,6 +69,8 @@ namespace RenriLia.Host
             var references = new GameObject("MapReferences").AddComponent<MapReferences>();
             references.preLevelPanel = preLevel;
             references.preLevelPanelComponent = PreLevel(preLevel, buyProposal, mapCat);
+            references.nextCityPanel = Inspector.ControlledPanel(panels, "NextCityPanel");
+            Inspector.Button(references.nextCityPanel, "CloseNextCity", references.nextCityPanel.GetComponent<PanelControler>().DisappearAndDisable);
             references.playButton = play;
             references.canvas = canvas;
             references.map = map.gameObject;

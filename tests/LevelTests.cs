@@ -261,6 +261,14 @@ namespace RenriLia.Tests
             Assert.Equal(level.scoreManager.GetScoreCount(), history.score);
             Assert.Equal(new[] { 500, 1000, 1500 }.Count(cost => history.score >= cost), history.stars);
             Assert.Contains(2, progress.openLevelIndexes);
+
+            Assert.True(Player.Tap("Next"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(GameObject.Find("PreLevelPanel").activeSelf);
+            Assert.True(Player.Tap("Play"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == LevelScene.Name && Level.level != null, 300));
+            Assert.Equal(2, SerializeManager.levelIndex);
         }
 
         [Fact]

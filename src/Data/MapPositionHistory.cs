@@ -1,5 +1,8 @@
+using System.Collections;
+using RenriLia.Game.Levels;
 using RenriLia.Miscellaneous;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RenriLia.Data
 {
@@ -20,7 +23,7 @@ namespace RenriLia.Data
             mapScalerTransform = MapReferences.instance.MapScalerTransform;
         }
 
-        private void Start()
+        private IEnumerator Start()
         {
             // The presence of the Z key acts as a one-shot flag: it is consumed and the saved
             // position is skipped this time.
@@ -31,6 +34,27 @@ namespace RenriLia.Data
             else
             {
                 LoadAndApplyMapPosition();
+            }
+
+            // The level buttons wire their clicks in their own Start, so the next level is opened
+            // a frame later. A newly opened city is shown instead, as its first level is on its map.
+            yield return null;
+            if (SerializeManager.nextCityOpened)
+            {
+                SerializeManager.nextCityOpened = false;
+                SerializeManager.immediatelyOpenNext = false;
+                MapReferences.instance.nextCityPanel.SetActive(true);
+            }
+            else if (SerializeManager.immediatelyOpenNext)
+            {
+                SerializeManager.immediatelyOpenNext = false;
+                // After a replayed last level of an older city the next level is on another map.
+                MapLevel nextLevel = LevelObjects.GetMapLevel(SerializeManager.NextLevelIndexes[0]);
+                if (nextLevel != null)
+                {
+                    MoveMapToNextLevelPosition();
+                    nextLevel.GetComponent<Button>().onClick.Invoke();
+                }
             }
         }
 
