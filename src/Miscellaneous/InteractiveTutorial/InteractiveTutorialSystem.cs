@@ -42,7 +42,6 @@ namespace RenriLia.Miscellaneous.InteractiveTutorial
                 instance = this;
                 DontDestroyOnLoad(gameObject);
                 okButton.onClick.AddListener(OnOkButtonClicked);
-                SwipeControl.OnPlayerAction += OnPlayerAction;
                 SceneManager.sceneLoaded += OnSceneLoaded;
             }
             else
@@ -67,6 +66,10 @@ namespace RenriLia.Miscellaneous.InteractiveTutorial
         public void EnableInteractiveTutorial(int index)
         {
             StopSequence();
+            // SwipeControl.OnDestroy clears its event with each level, so every tutorial subscribes
+            // anew; the handler is removed first so it is never added twice.
+            SwipeControl.OnPlayerAction -= OnPlayerAction;
+            SwipeControl.OnPlayerAction += OnPlayerAction;
             sequenceCoroutine = StartCoroutine(SequenceProcess(settings.sequences[index]));
         }
 
