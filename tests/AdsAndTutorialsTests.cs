@@ -27,7 +27,7 @@ namespace RenriLia.Tests
         [Fact]
         public void TheInteractiveTutorialOfLevelsOneAndTwoWaitsForOkThenForAMove()
         {
-            Level level = TestWorld.OpenLevel(1);
+            Level level = TestWorld.OpenLevel(1, true);
             GameObject panel = GameObject.Find("InteractiveTutorialPanel");
             Assert.True(panel.activeSelf);
             Assert.StartsWith("The visitors wait for food.", StepText());
@@ -44,7 +44,7 @@ namespace RenriLia.Tests
             Assert.Equal(steps - 1, StepManager.numSteps);
             Assert.False(panel.activeSelf);
 
-            level = TestWorld.OpenLevel(2);
+            level = TestWorld.OpenLevel(2, true);
             Assert.True(panel.activeSelf);
             Assert.StartsWith("Every move takes a step.", StepText());
             Assert.True(Player.Tap("TutorialOk"));

@@ -62,6 +62,7 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("Play"));
             Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
             TestWorld.SettleLevel();
+            Player.Tap("TutorialOk");
             return Level.level;
         }
 
@@ -91,6 +92,7 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("Play"));
             Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == LevelScene.Name && Level.level != null, 300));
             TestWorld.SettleLevel();
+            Assert.True(Player.Tap("TutorialOk"));
             Level level = Level.level;
             for (int moves = 0; moves < 30 && !Level.isFinished; moves++)
             {
@@ -142,7 +144,13 @@ namespace RenriLia.Tests
         public void SwitchingToAnOpenCityLoadsItsMap()
         {
             FlowTests.BootToMap();
-            SerializeManager.UnlockNextCity();
+            // The last level of the newest city, won, opens the next city, and the map says so when it comes back.
+            SerializeManager.SetLevelIndex(12, new[] { 13 }, true, false);
+            SerializeManager.UnlockNextLevels();
+            UnityEngine.SceneManagement.SceneManager.LoadNow("MapLoading", UnityEngine.SceneManagement.LoadSceneMode.Single);
+            Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));
+            Player.Frames(2);
+            Assert.True(Player.Tap("CloseNextCity"));
             Assert.True(Player.Tap("NextCity"));
             Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == "MapLoading", 10));
             Assert.True(Engine.RunUntil(() => FlowTests.ActiveScene == MapScene.Name, 300));

@@ -34,14 +34,19 @@ namespace RenriLia.Tests
             return Inspector.Set(target, name, value);
         }
 
-        /// <summary>Opens a level as the map does: its indexes to SerializeManager, then LevelLoading; returns once the board takes input.</summary>
-        public static Level OpenLevel(int levelIndex)
+        /// <summary>
+        /// Opens a level as the map does: its indexes to SerializeManager, then LevelLoading; returns once the board takes input,
+        /// past the OK of the interactive tutorial that holds back the swipes of levels 1 and 2 unless keepTutorial.
+        /// </summary>
+        public static Level OpenLevel(int levelIndex, bool keepTutorial = false)
         {
             Engine.Build(() => new GameObject("MainMenu").AddComponent<MainMenu>());
             MainMenu.instance.SetLevelIndexes(levelIndex, new[] { levelIndex + 1 }, false, false);
             SceneManager.LoadNow("LevelLoading", LoadSceneMode.Single);
             Assert.True(Engine.RunUntil(() => Level.level != null, 200));
             SettleLevel();
+            if (!keepTutorial)
+                Player.Tap("TutorialOk");
             return Level.level;
         }
 
