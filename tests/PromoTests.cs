@@ -11,9 +11,9 @@ namespace RenriLia.Tests
 {
     /// <summary>The promo offer that the map picks and shows, through the MainMap builder and taps.</summary>
     [Collection("Engine")]
-    public class PromoAndMapTests : IDisposable
+    public class PromoTests : IDisposable
     {
-        public PromoAndMapTests()
+        public PromoTests()
         {
             TestWorld.FreshDevice();
             Player.Setup();

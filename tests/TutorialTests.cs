@@ -10,9 +10,9 @@ namespace RenriLia.Tests
 {
     /// <summary>The interactive tutorial of the first levels.</summary>
     [Collection("Engine")]
-    public class AdsAndTutorialsTests
+    public class TutorialTests
     {
-        public AdsAndTutorialsTests()
+        public TutorialTests()
         {
             TestWorld.FreshDevice();
             Player.Setup();
