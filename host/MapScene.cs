@@ -288,13 +288,25 @@ namespace RenriLia.Host
             UnityEventTools.AddPersistentListener(storeBuy.onClick, iap.Purchase);
             iap.onPurchaseComplete.AddListener(promoPanel.StoreBuy);
             Inspector.Button(panel, "ClosePromo", promoPanel.Close);
+            GameObject[] panelArtworks = Artworks(panel);
             promoPanel.Set("titleText", Inspector.Text(panel, "Title"))
                 .Set("ImageCountElementPrefab", Inspector.Prefab("KitItem", p => Inspector.ImageCount(p)))
-                .Set("placeForImageCountElements", Inspector.Child(panel, "Kit").transform).Set("imageExamples", new GameObject[0])
-                .Set("superCatCardObject", Card(panel)).Set("inGameContent", inGame).Set("costText", Inspector.Text(inGame, "Cost"))
+                .Set("placeForImageCountElements", Inspector.Child(panel, "Kit").transform).Set("imageExamples", panelArtworks)
+                .Set("superCatCardObject", Card(panelArtworks[19])).Set("inGameContent", inGame).Set("costText", Inspector.Text(inGame, "Cost"))
                 .Set("storeContent", store).Set("storeButton", iap).Set("promoButton", button);
-            button.Set("promoPanel", promoPanel).Set("expireTimeText", expireTime).Set("imageExamples", new GameObject[0])
-                .Set("superCatCardObject", Card(buttonObject)).Set("expireTimer", buttonObject.AddComponent<ExpireTimer>().Set("expireTimeText", expireTime));
+            GameObject[] buttonArtworks = Artworks(buttonObject);
+            button.Set("promoPanel", promoPanel).Set("expireTimeText", expireTime).Set("imageExamples", buttonArtworks)
+                .Set("superCatCardObject", Card(buttonArtworks[19])).Set("expireTimer", buttonObject.AddComponent<ExpireTimer>().Set("expireTimeText", expireTime));
+        }
+
+        /// <summary>
+        /// A kit's artworks, blank, one for each index that PromoExtensions.GetExampleImageIndex gives
+        /// (0 to 19); the last is the super cat's kit, where the cat's card goes.
+        /// </summary>
+        static GameObject[] Artworks(GameObject parent)
+        {
+            GameObject artworks = Inspector.Child(parent, "Artworks");
+            return Enumerable.Range(0, 20).Select(i => Inspector.Add<Image>(artworks, "Artwork" + i).gameObject).ToArray();
         }
 
         /// <summary>
@@ -312,10 +324,12 @@ namespace RenriLia.Host
             GameObject back = Inspector.Button(canvas, "BackFromBonusCity", () => MainMenu.instance.LoadCity(PlayerPrefs.GetInt("CityIndex"))).gameObject;
             back.SetActive(false);
             GameObject victory = Inspector.Panel(panels, "PromoCityVictoryPanel");
+            GameObject[] artworks = Artworks(victory);
             var victoryPanel = victory.AddComponent<PromoCityPanel>()
                 .Set("ImageCountElementPrefab", Inspector.Prefab("PrizeItem", p => Inspector.ImageCount(p)))
-                .Set("placeForImageCountElements", Inspector.Child(victory, "Prize").transform).Set("imageExamples", new GameObject[0])
-                .Set("superCatCardObject", Card(victory)).Set("catInfoButton", Inspector.Button(victory, "CatInfo")).Set("catInfoButtonSprite", Inspector.Add<Image>(victory, "CatInfoSprite"));
+                .Set("placeForImageCountElements", Inspector.Child(victory, "Prize").transform).Set("imageExamples", artworks)
+                .Set("superCatCardObject", Card(artworks[19])).Set("catInfoButton", Inspector.Button(artworks[19], "CatInfo"))
+                .Set("catInfoButtonSprite", Inspector.Add<Image>(artworks[19], "CatInfoSprite"));
             Inspector.Button(victory, "TakeBonusCityPrize", victoryPanel.GiveReward);
             canvas.AddComponent<PromoCityHandler>().Set("promoCityButton", button).Set("promoButtons", canvas.transform.Find("PromoButtons").gameObject)
                 .Set("promoButton", canvas.GetComponentInChildren<PromoButton>(true)).Set("localPromos", new[] { Inspector.Settings<LocalPromoSettings>("LocalPromoSettings") })

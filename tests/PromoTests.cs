@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using RenriLia.Game;
 using RenriLia.Game.Bonuses;
 using RenriLia.Host;
+using RenriLia.Miscellaneous.SuperCats;
 using RenriLia.Services;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,8 +33,10 @@ namespace RenriLia.Tests
             PlayerPrefs.SetInt("CoinsCount", 60);
             FlowTests.BootToMap();
             Assert.Matches(@"^0[01]:\d\d$", GameObject.Find("ExpireTime").GetComponent<Text>().text);
+            GameObject promoButton = GameObject.Find("PromoButton");
             Assert.True(Player.Tap("PromoButton"));
             Assert.Equal("Goldfish kit", GameObject.Find("PromoPanel").transform.Find("Title").GetComponent<Text>().text);
+            Assert.Empty(promoButton.GetComponentsInChildren<SuperCatCardObject>().Concat(GameObject.Find("PromoPanel").GetComponentsInChildren<SuperCatCardObject>()));
             int coins = CoinsManager.CoinsCount, bombs = BonusManager.GetBonusCount(BonusType.Bomb);
             Assert.True(Player.Tap("BuyPromo"));
             Assert.Equal(coins - 50 + 100, CoinsManager.CoinsCount);
