@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using RenriLia.Data.Localization;
 using RenriLia.Host;
 using UnityEngine;
@@ -84,9 +85,19 @@ namespace RenriLia.Tests
             Player.Boot();
             Assert.Equal("Ship", ActiveScene);
             Assert.Equal("Welcome aboard!", GameObject.Find("TutorTitle").GetComponent<UnityEngine.UI.Text>().text);
+            var panel = GameObject.Find("TutorCatPanel").GetComponent<RenriLia.Interface.TutorCatPanel>();
             Assert.True(Player.Tap("TutorOk"));
             Assert.Equal(coins + 10, RenriLia.Services.CoinsManager.CoinsCount);
             Assert.True(RenriLia.Data.Configurations.GetTutorCatHistory().TutorialHasSeen("36"));
+
+            // A dialog of three pages left on its second, then one of two: Next leads to its last page and OK.
+            foreach (int pages in new[] { 3, 2 })
+            {
+                panel.Initialize(new RenriLia.Data.Serializable.TutorCatElement { titleLocalizationId = "TutorCatShipTitle",
+                    textLocalizationIds = new string[pages].Select(_ => "TutorCatShipText").ToArray(), reward = new RenriLia.Miscellaneous.DailyReward.DailyReward(0, RenriLia.Game.RewardType.None) });
+                Assert.True(Player.Tap("TutorNext"));
+            }
+            Assert.NotNull(GameObject.Find("TutorOk"));
         }
     }
 }

@@ -30,6 +30,7 @@ namespace RenriLia.Interface
         public void Initialize(TutorCatElement tutorial, System.Action actionOnComplete = null)
         {
             currentTutorial = tutorial;
+            currentTutorialTextIndex = 0;
             SetImage(tutorial);
             okButton.gameObject.SetActive(false);
             nextButton.onClick.RemoveAllListeners();
@@ -117,7 +118,7 @@ namespace RenriLia.Interface
 
         private IEnumerator OnNextButtonPressedCoroutine()
         {
-            // The index is shared across calls and is reset to 0 only when the last page is
+            // The index is reset to 0 when a tutorial is initialized and when its last page is
             // reached.
             currentTutorialTextIndex++;
             nextButton.gameObject.SetActive(false);
