@@ -10,20 +10,25 @@ namespace RenriLia.Interface
 
         private void Awake()
         {
-            // Subscribed on every Awake and never removed, so each generation shifts this object
-            // again.
+            // Subscribed on every Awake and removed in OnDestroy, so a destroyed object is never
+            // shifted.
             LevelGenerator.OnLevelGenerationCompleted += CheckForMove;
         }
 
         private void CheckForMove()
         {
-            // Boss and honey-cat levels keep the original position; every other level shifts by
-            // shift in local space.
-            if (Level.level.CurrentLevelIsBossOrHoneyCat())
+            // Boss and honey-cat levels shift by shift in local space; every other level keeps the
+            // original position.
+            if (!Level.level.CurrentLevelIsBossOrHoneyCat())
             {
                 return;
             }
             transform.Translate(shift, Space.Self);
+        }
+
+        private void OnDestroy()
+        {
+            LevelGenerator.OnLevelGenerationCompleted -= CheckForMove;
         }
     }
 }
