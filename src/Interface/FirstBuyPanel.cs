@@ -12,6 +12,7 @@ namespace RenriLia.Interface
         [SerializeField] private GameObject panel;
         private void OnEnable()
         {
+            CoinsManager.OnCoinsBought -= DeactivatePanel;
             CoinsManager.OnCoinsBought += DeactivatePanel;
             if (PlayerPrefs.GetString("IsFirstPurchase", "false") == "false")
             {

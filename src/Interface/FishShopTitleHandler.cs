@@ -13,6 +13,7 @@ namespace RenriLia.Interface
         [SerializeField] private GameObject doubleCostTitlePrefab;
         private void OnEnable()
         {
+            CoinsManager.OnCoinsBought -= DisableDoublePrefab;
             CoinsManager.OnCoinsBought += DisableDoublePrefab;
             // An unset "IsFirstPurchase" key reads as "false", meaning no purchase yet.
             SwitchPrefabs(PlayerPrefs.GetString("IsFirstPurchase", "false") == "false");
