@@ -277,6 +277,12 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("FridgeTake"));
             Assert.Equal(paid, CoinsManager.CoinsCount);
             Assert.False(Player.Tap("FridgeTake"));
+
+            // The bomb counter, hidden mid-count by the fridges' folder, counts the next bomb bought.
+            Assert.True(Player.Tap("BonusShopButton"));
+            Assert.True(Player.Tap("BuyBomb"));
+            Player.Frames(100);
+            Assert.Equal(BonusManager.GetBonusCount(BonusType.Bomb).ToString(), Find("BombCount").GetComponent<Text>().text);
         }
 
         [Fact]

@@ -122,6 +122,14 @@ namespace RenriLia.Interface
 		}
 
 		/// <summary>
+		/// Deactivation stops SmoothUpdate, so the next change may start it again.
+		/// </summary>
+		private void OnDisable()
+		{
+			this.isUpdating = false;
+		}
+
+		/// <summary>
 		/// Without this, the static events would keep calling this destroyed component.
 		/// </summary>
 		private void OnDestroy()
