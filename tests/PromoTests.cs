@@ -53,5 +53,20 @@ namespace RenriLia.Tests
             Player.Boot();
             Assert.Null(GameObject.Find("PromoButton"));
         }
+
+        [Fact]
+        public void TheBonusCityPrizePanelShowsItsPrizeOnceAfterAResume()
+        {
+            PlayerPrefs.SetInt("BonusCityIsFinished", 1);
+            FlowTests.BootToMap();
+            Assert.True(Engine.RunUntil(() => GameObject.Find("PromoCityVictoryPanel") != null, 200));
+            Transform prize = GameObject.Find("PromoCityVictoryPanel").transform.Find("Prize");
+            Assert.Equal(1, prize.childCount);
+            var handler = UnityEngine.Object.FindObjectOfType<PromoCityHandler>();
+            Engine.Send(handler, "OnApplicationPause", true);
+            Engine.Send(handler, "OnApplicationPause", false);
+            Player.Frames(50);
+            Assert.Equal(1, prize.childCount);
+        }
     }
 }

@@ -49,6 +49,11 @@ namespace RenriLia.Interface
         {
             this.promoCity = promoCity;
             ChooseImageExample(this.promoCity.ShortContentString);
+            // Elements of an earlier call are removed, so only this bundle's entries are shown.
+            foreach (Transform element in placeForImageCountElements)
+            {
+                Destroy(element.gameObject);
+            }
             // At most maxImageCountElementsCount entries are shown; further content is still
             // granted in GiveReward.
             for (int i = 0; i < promoCity.Content.Count && i < maxImageCountElementsCount; i++)
