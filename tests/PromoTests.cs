@@ -52,6 +52,16 @@ namespace RenriLia.Tests
             Engine.Reset();
             Player.Boot();
             Assert.Null(GameObject.Find("PromoButton"));
+
+            // The remote offer, an hour and a half from its end, shows its hour.
+            string format = "yyyy/MM/dd HH:mm:ss zzz";
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "remote-config.json"),
+                "{ \"current_promo_type\": \"ingamepromo\", \"current_promo_name\": \"hour_kit\", \"promo_kit_content\": \"100gf\", \"current_inGamePromo_cost\": 10, \"current_promo_weight\": 5, "
+                + "\"current_promo_start_dateTime\": \"" + DateTime.Now.AddHours(-1).ToString(format, System.Globalization.CultureInfo.InvariantCulture)
+                + "\", \"current_promo_expire_dateTime\": \"" + DateTime.Now.AddMinutes(90).ToString(format, System.Globalization.CultureInfo.InvariantCulture) + "\" }");
+            Engine.Reset();
+            Player.Boot();
+            Assert.Equal("1 h", GameObject.Find("ExpireTime").GetComponent<Text>().text);
         }
 
         [Fact]

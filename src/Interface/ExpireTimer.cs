@@ -47,7 +47,7 @@ namespace RenriLia.Interface
                 {
                     expireTimeText.text = $"{daysString} {LocalizationManager.instance.GetLocalizedValue("days")}";
                 }
-                else if (hours > 1)
+                else if (hours >= 1)
                 {
                     expireTimeText.text = $"{hoursString} {LocalizationManager.instance.GetLocalizedValue("hours")}";
                 }
