@@ -17,12 +17,12 @@ namespace RenriLia.Interface
 
         private Image[] buttonImages;
         private RectTransform[] buttonTransforms;
-        private Vector2[] buttonStandartSizes;
+        private Vector3[] buttonStandartSizes;
 
         private void Awake()
         {
             buttonImages = new Image[buttons.Length];
-            buttonStandartSizes = new Vector2[buttons.Length];
+            buttonStandartSizes = new Vector3[buttons.Length];
             buttonTransforms = new RectTransform[buttons.Length];
             
             
