@@ -36,6 +36,11 @@ namespace RenriLia.Interface
             level = sender as Level;
         }
 
+        private void OnDestroy()
+        {
+            Level.OnLevelInitialized -= OnLevelInitialized;
+        }
+
         public void VictoryGame(bool immediatelyOpenNext)
         {
             if(immediatelyOpenNext)

@@ -48,6 +48,7 @@ namespace RenriLia.Interface
             ChooseImageExample(settings.ShortContentString);
 
             expireTimer.StartCount(timeSpan, null);
+            expireTimer.OnTimeEnds -= OnTimeEnds;
             expireTimer.OnTimeEnds += OnTimeEnds;
         }
 
@@ -100,6 +101,7 @@ namespace RenriLia.Interface
             ChooseImageExample(settings.ShortContentString);
 
             expireTimer.StartCount(timeSpan, settings);
+            expireTimer.OnTimeEnds -= OnTimeEnds;
             expireTimer.OnTimeEnds += OnTimeEnds;
         }
 

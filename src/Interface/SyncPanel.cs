@@ -139,8 +139,8 @@ namespace RenriLia.Interface
                 yield return StartCoroutine(GooglePlayServicesSystem.instance.AutoAuthenticateWithFirebase(successContainer));
                 if (!successContainer.Value)
                 {
-                    // A failed sign-in here shows the connection error, not the authorization one.
-                    syncNoticePanel.ShowError(SyncErrorType.NoConnection);
+                    // A failed sign-in here shows the authorization error, as the connection is fine.
+                    syncNoticePanel.ShowError(SyncErrorType.NoAuthorization);
                 }
             }
             else
