@@ -112,6 +112,23 @@ namespace RenriLia.Tests
         }
 
         [Fact]
+        public void AChainBreaksWithItsEffectSwitchedOff()
+        {
+            MarkEffectSetting effect = Resources.Load<MarkEffectsSettings>("Settings/MarkEffectsSettings").settings.Single(s => s.type == MarkEffectType.ChainDestroy);
+            effect.enabled = false;
+            try
+            {
+                Level level = TestWorld.OpenLevel(3);
+                MatchBySwipe(level, new[] { 33, 34, 35 }, 26, Direction.Down, SimpleMarkType.Fish);
+                Assert.False(At(35).isChained);
+            }
+            finally
+            {
+                effect.enabled = true;
+            }
+        }
+
+        [Fact]
         public void ABoxTakesTwoHitsAndALightBoxOne()
         {
             Level level = TestWorld.OpenLevel(4);

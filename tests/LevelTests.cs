@@ -57,6 +57,7 @@ namespace RenriLia.Tests
             Assert.True(level.combinationFinder.CheckPreCombinations(level.markCollection));
             Assert.All(Board(), row => Assert.DoesNotContain(".", row));
             Assert.Equal(30, StepManager.numSteps);
+            Assert.Equal(UnityEngine.Object.FindObjectOfType<Table>()[4 * 8].transform.position.y, DataManager.instance.tableCenterPosition.y, 3);
         }
 
         [Fact]
@@ -199,6 +200,18 @@ namespace RenriLia.Tests
         }
 
         [Fact]
+        public void ACrossThatFallsTogetherMakesABothWayExploder()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            // the line of 0 in row 5 goes, and the 4s above it fall into a cross around (2, 5)
+            Lay(level, "", "", "", "..4", "..44", ".400", "..4.0");
+            TestWorld.Swipe(MarkAt(4, 6), Direction.Up);
+            TestWorld.SettleLevel();
+
+            Assert.Equal(SimpleMarkType.Meat, Assert.Single(Extras(level, ExtraMarkType.BothExploder)).type);
+        }
+
+        [Fact]
         public void ASquareMakesABombThatClearsTheCellsAroundIt()
         {
             Level level = TestWorld.OpenLevel(1);
@@ -242,6 +255,10 @@ namespace RenriLia.Tests
 
             Assert.True(visitor.order.GetFirstValue() <= wanted - 3);
             Assert.Equal(visitor.order.GetFirstValue().ToString(), visitor.orderCounterText.text);
+
+            var twoTypes = new Order(new OrderPair(SimpleMarkType.Brocolli, 3), new OrderPair(SimpleMarkType.Cheese, 3));
+            Assert.True(twoTypes.Fulfill(new OrderPair(SimpleMarkType.Brocolli, 3)));
+            Assert.Equal(0, twoTypes.GetFirstValue());
         }
 
         [Fact]
@@ -301,6 +318,11 @@ namespace RenriLia.Tests
         public void EachBonusTouchedOnAMarkSpendsOneAndClearsItsCells()
         {
             Level level = TestWorld.OpenLevel(1);
+            int paws = BonusManager.GetBonusCount(BonusType.Paw);
+            new GameObject("GiveBonus").AddComponent<GiveBonus>().Set("type", BonusType.Paw).Set("count", 2);
+            Player.Frames(1);
+            Assert.Equal(paws + 2, BonusManager.GetBonusCount(BonusType.Paw));
+
             var around = from x in Enumerable.Range(2, 3) from y in Enumerable.Range(2, 3) select (x, y);
             var expected = new Dictionary<BonusType, IEnumerable<(int, int)>>
             {
@@ -320,6 +342,19 @@ namespace RenriLia.Tests
                 Assert.Equal(bonus.Value.OrderBy(c => c), cleared.OrderBy(c => c));
                 Assert.Equal(count - 1, BonusManager.GetBonusCount(bonus.Key));
             }
+        }
+
+        [Fact]
+        public void ChooseModeWithNoRuleTakesTheTappedMark()
+        {
+            Level level = TestWorld.OpenLevel(1);
+            List<SimpleMark> chosen = null;
+            level.EnableMarkChooseMode(1);
+            SwipeControl.OnMarksChosenInMarkChooseMode += marks => chosen = marks.ToList();
+
+            TouchCell(MarkAt(3, 3));
+
+            Assert.Equal(new[] { MarkAt(3, 3) }, chosen);
         }
 
         [Fact]

@@ -202,9 +202,10 @@ namespace RenriLia.Graphics {
         Dictionary<MarkEffectType, ObjectsPool> markEffectsPools;
 
         public void ShowMarkEffect( Vector2 position, MarkEffectType type, uint rotation = 0 ) {
-            // Throws for a type whose setting is disabled or absent, since only enabled settings
-            // get a pool.
-            GameObject effect = markEffectsPools[type].GetObject();
+            // A type whose setting is disabled or absent has no pool and shows nothing, since only
+            // enabled settings get a pool.
+            ObjectsPool pool;
+            GameObject effect = markEffectsPools.TryGetValue(type, out pool) ? pool.GetObject() : null;
 
             if( effect == null ) {
                 return;

@@ -711,11 +711,11 @@ namespace RenriLia.InputSystem
                 }
                 return;
             }
-            // The adjacency rule replaces the predicate; when it is off, the predicate must be
-            // non-null or the delegate call throws.
+            // The adjacency rule replaces the predicate; when it is off, a null predicate allows
+            // any mark.
             var choiceAllow = markChooseModeOnlyAdjacentRows
                 ? chosenMarks.Count == 0 || swapingMarkAsSimple.AdjacentByRowTo(chosenMarks[0])
-                : markChooseModeMarkPredicate(swapingMarkAsSimple);
+                : markChooseModeMarkPredicate == null || markChooseModeMarkPredicate(swapingMarkAsSimple);
             if (!choiceAllow)
             {
                 SoundSystem.instance.PlaySoundUnscaled(Sound.NotAllow);

@@ -15,20 +15,18 @@ namespace RenriLia.Game.Bonuses
         private string playerPrefsParamName;
 
         /// <summary>
-        /// Grants the bonus once per PlayerPrefs key. When onlyFirstTime is false, nothing is
-        /// granted at all.
+        /// Grants the bonus: with onlyFirstTime once per PlayerPrefs key, without it every time.
         /// </summary>
         void Start()
         {
-            if(onlyFirstTime)
-                if(!PlayerPrefs.HasKey(this.playerPrefsParamName))
-                {
-                    RenriLia.Game.Bonuses.BonusManager.Add(this.type, this.count);
-                    BonusManager.RefreshCountersGameSceneStatic();
+            if(!onlyFirstTime || !PlayerPrefs.HasKey(this.playerPrefsParamName))
+            {
+                RenriLia.Game.Bonuses.BonusManager.Add(this.type, this.count);
+                BonusManager.RefreshCountersGameSceneStatic();
 
-                    if (this.onlyFirstTime)
-                        PlayerPrefs.SetInt(this.playerPrefsParamName, 1);
-                }
+                if (this.onlyFirstTime)
+                    PlayerPrefs.SetInt(this.playerPrefsParamName, 1);
+            }
         }
     }
 }

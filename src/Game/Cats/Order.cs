@@ -151,8 +151,9 @@ namespace RenriLia.Game.Cats
 		public int GetFirstValue()
 		{
 			// This returns 0 once the first type has been removed, even if other types are still
-			// open, because a key that is no longer present cannot be looked up.
-			return data.Count == 0 ? 0 : data[firstType];
+			// open.
+			int value;
+			return data.TryGetValue(firstType, out value) ? value : 0;
 		}
 
 		/// <summary>

@@ -310,10 +310,10 @@ namespace RenriLia.Game.Combinations
                 var sideMarksIsSame2 = mark.TwoSideNeighborsIsSame(Direction.Left);
 
                 // A mark with same-type neighbors both along one axis and along the other is the
-                // corner of an L or T shape; only the first one found is kept.
+                // corner of an L, T or cross shape; only the first one found is kept.
                 if (sideMarksIsSame || mark.TwoNeighborsIsSame(Direction.Down) ||
                     mark.TwoNeighborsIsSame(Direction.Up))
-                    if (!sideMarksIsSame && sideMarksIsSame2 ||
+                    if (sideMarksIsSame2 ||
                         mark.TwoNeighborsIsSame(Direction.Right) || mark.TwoNeighborsIsSame(Direction.Left))
                     {
                         CornerMark = mark;

@@ -164,10 +164,10 @@ namespace RenriLia.Game.LevelGeneration
                 // Расчет позиции следующего ряда.
                 yRowPositionForGenerate -= rowOffset;
 
-                // Y has already moved down, so with 9 rows the centre is recorded one row below
-                // the fifth row.
+                // Y has already moved down, so one row offset is added back; with 9 rows the
+                // centre is the fifth row.
                 if (rowI == rowsCount.Length / 2)
-                    DataManager.instance.tableCenterPosition = new Vector2(0, yRowPositionForGenerate);
+                    DataManager.instance.tableCenterPosition = new Vector2(0, yRowPositionForGenerate + rowOffset);
             }
 
             // Формируем свойства таблицы.

@@ -70,8 +70,8 @@ namespace RenriLia.Game.Levels
 				else if (levelSettings.timeMode)
 					mode = LevelModeType.Time;
 				else mode = LevelModeType.Classic;				
+				ScanMechanics(levelSettings);
 			}
-			ScanMechanics(levelSettings);
 		}
     
 		private void ScanMechanics(LevelSettings levelSettings)

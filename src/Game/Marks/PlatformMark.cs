@@ -34,8 +34,9 @@ namespace RenriLia.Game.Marks
             thisTransform = GetComponent<Transform>();
         }
         /// <summary>
-        /// Must run after marks and portals are placed and paired. The portal check is made once
-        /// here, and if no mark stands on the cell, aim and direction keep their defaults.
+        /// Must run after marks and portals are placed and paired. The aim is taken from the
+        /// platform's own cell; the portal check is made once here, and only if a mark stands on
+        /// the cell.
         /// </summary>
         public void Initialize()
         {
@@ -48,13 +49,14 @@ namespace RenriLia.Game.Marks
             }
             Collider2D checkCollider = Physics2D.OverlapPoint(thisTransform.position, LayerMasks.markLayer);
 
+            // With rowSize 1 and an unrotated platform, the aim is the cell one unit to the
+            // right, snapped to the cell centre.
+            aimPosition = DirectionMethods.CenterOnCell(thisTransform.position + thisTransform.right * rowSize);
+            direction = DirectionMethods.Calculate(thisTransform.position, aimPosition, 0f);
+
             if (checkCollider != null)
             {
                 SimpleMark currentParentMark = checkCollider.GetComponent<SimpleMark>();
-                // With rowSize 1 and an unrotated platform, the aim is the cell one unit to the
-                // right, snapped to the cell centre.
-                aimPosition = DirectionMethods.CenterOnCell(currentParentMark.thisTransform.position + thisTransform.right * rowSize);
-                direction = DirectionMethods.Calculate(currentParentMark.thisTransform.position, aimPosition, 0f);
 
                 SimpleMark portalMark = currentParentMark.neighbors.GetMarkFromPortal(direction);
 
