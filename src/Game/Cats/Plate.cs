@@ -41,7 +41,7 @@ namespace RenriLia.Game.Cats
         {
             foreach (Image image in plateFoodImages)
             {
-                if (!ReferenceEquals(image, null))
+                if (image != null)
                 {
                     image.enabled = false;
                 }

@@ -640,27 +640,27 @@ namespace RenriLia.Game.Combinations
 				if (!GetCombination)
 					return true;
 
-				// When several patterns are true, this branch order decides the hint, and it can
-				// pick a side whose middle cell failed the interactivity or wall test.
-				if (sameUpLeft && sameUpRight)
+				// When several patterns are true, this branch order decides the hint among the sides
+				// whose middle cell passed the interactivity and wall test.
+				if (sameUpLeft && sameUpRight && up.isInteractive && !mark.ThereIsWall(Direction.Up))
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(up.neighbors.Left, up.neighbors.Right, mark);
 					swapDirection = Direction.Up;
 				}
-				else if (sameUpLeft && sameDownLeft)
+				else if (sameUpLeft && sameDownLeft && mark.neighbors.Left && mark.neighbors.Left.isInteractive && !mark.ThereIsWall(Direction.Left))
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(up.neighbors.Left, down.neighbors.Left, mark);
 					swapDirection = Direction.Left;
 				}
-				else if (sameDownRight && sameUpRight)
+				else if (sameDownRight && sameUpRight && mark.neighbors.Right && mark.neighbors.Right.isInteractive && !mark.ThereIsWall(Direction.Right))
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(up.neighbors.Right, down.neighbors.Right, mark);
 					swapDirection = Direction.Right;
 				}
-				else if (sameDownRight && sameDownLeft)
+				else if (sameDownRight && sameDownLeft && down.isInteractive && !mark.ThereIsWall(Direction.Down))
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(down.neighbors.Left, down.neighbors.Right, mark);

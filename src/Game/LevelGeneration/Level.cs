@@ -439,7 +439,7 @@ namespace RenriLia.Game.LevelGeneration
         /// <summary>
         /// Включена ли физика на сцене
         /// </summary>
-        private bool physicsIsEnabled = true;
+        private bool physicsIsEnabled = false;
 
         /// <summary>
         /// Перезапускает уровень

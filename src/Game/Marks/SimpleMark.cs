@@ -436,14 +436,16 @@ namespace RenriLia.Game.Marks
 
 		private void CheckFalling()
 		{
+			if (isMoving == false)
+				movingCounter = 0;
 			if ((isMoving == false) || isSwaping || isFalling) {
 				return;
 			}
 
 			// A mark counts as falling only after LengthFallingRegistration checks in a row find
-			// it moving. The counter is not reset when a check finds the mark still, so checks
-			// that skip a still period keep adding up. Example: with a period of 0.1 and a length
-			// of 3, a mark that keeps moving is flagged about 0.25 s after the first check.
+			// it moving; a check that finds it still resets the counter. Example: with a period of
+			// 0.1 and a length of 3, a mark that keeps moving is flagged about 0.25 s after the
+			// first check.
 			if ((movingCounter += 1) >= LengthFallingRegistration) {
 				movingCounter = 0;
 				isFalling = true;
