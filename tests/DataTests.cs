@@ -46,6 +46,9 @@ namespace RenriLia.Tests
             var features = new GameObject("FeatureManager").AddComponent<FeatureManager>();
             TestWorld.SetField(features, "settings", settings);
 
+            // An empty progress file, as a crash while saving leaves, reads as a fresh one.
+            System.IO.File.WriteAllText(Application.persistentDataPath + "/ProgressFile.json", "");
+            Assert.False(features.BonusesAreOpened());
             new RenriLia.Data.Serializable.ProgressFile(new int[1], 1, 2).SaveToJSON();
             Assert.False(features.BonusesAreOpened());
 

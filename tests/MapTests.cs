@@ -144,6 +144,8 @@ namespace RenriLia.Tests
         [Fact]
         public void SwitchingToAnOpenCityLoadsItsMap()
         {
+            // The next city's first level is open already, so only the new city changes the file.
+            new ProgressFile(new[] { 0 }, 1, 13).SaveToJSON();
             FlowTests.BootToMap();
             // The last level of the newest city, won, opens the next city, and the map says so when it comes back.
             SerializeManager.SetLevelIndex(12, new[] { 13 }, true, false);

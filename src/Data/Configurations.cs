@@ -47,7 +47,7 @@ namespace RenriLia.Data
             {
                 json = File.ReadAllText(filePath);
             }
-            if (json != null)
+            if (!string.IsNullOrEmpty(json))
             {
                 ProgressFile progressFile = JsonUtility.FromJson<ProgressFile>(json);
 
@@ -64,8 +64,9 @@ namespace RenriLia.Data
             }
             else
             {
-                // A first launch writes a fresh file at once, so the next call takes the read
-                // branch. The second array starts at one entry holding 1.
+                // A first launch, or an empty file left by a crash while saving, writes a fresh
+                // file at once, so the next call takes the read branch. The second array starts at
+                // one entry holding 1.
                 ProgressFile progressFile = new ProgressFile(new int[1], new int[] {1});
                 var newJson = JsonUtility.ToJson(progressFile, true);
                 File.WriteAllText(filePath, newJson);

@@ -77,10 +77,11 @@ namespace RenriLia.Data
             {
                 progressFile.AddNextCity();
                 nextCityOpened = true;
+                progressFile.SaveToJSON();
             }
 
-            // The file is written only when AddOpened reports a change, so replays that open
-            // nothing cause no disk write.
+            // Otherwise the file is written only when AddOpened reports a change, so replays that
+            // open nothing cause no disk write.
             if (progressFile.AddOpened(NextLevelIndexes))
             {
                 progressFile.SaveToJSON();
@@ -178,9 +179,9 @@ namespace RenriLia.Data
 
             if (isFinalLevel && isBonusCityLevel)
             {
-                // Ending the last bonus-city level resets its progress; this writes the file again
-                // and swaps the cache before the save below.
-                ResetBonusCityProgress(30);
+                // Ending the last bonus-city level resets its progress in the cache, which the
+                // save below writes.
+                progressFile.ResetBonusCityProgress(30);
             }
 
             progressFile.SaveToJSON();
