@@ -135,6 +135,17 @@ namespace RenriLia.Tests
             FlowTests.BootToMap();
             Assert.True(FirebaseSystem.instance.isAuthorized);
             Assert.Equal(FirebaseSystem.FirebaseAuthProvider.Google, FirebaseSystem.instance.CurrentAuthProvider);
+            // Signed out, a save signs in again; a later try waits for its own answer, which does not come.
+            OpenSyncPanel();
+            for (int i = 0; i < 2; i++)
+            {
+                FirebaseAuth.DefaultInstance.SignOut();
+                PlayGamesPlatform.TestOnlyLeaveSignInUnanswered = i == 1;
+                Assert.True(Player.Tap("SyncSave"));
+                Player.Frames(50);
+                Assert.Equal(i == 0, FirebaseSystem.instance.isAuthorized);
+                Player.Tap("SyncOk");
+            }
 
             TestWorld.FreshDevice();
             FirebaseAuth.DefaultInstance.SignOut();

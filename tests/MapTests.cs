@@ -233,6 +233,8 @@ namespace RenriLia.Tests
             Assert.True(Player.Tap("SmallCat_1"));
             var catTask = DailyTasksManager.instance.currentTasks.OfType<CatTapDailyTask>().Single();
             Assert.Equal(2, catTask.GetCountOfTappedCats());
+            // Kept for the next run before the task is done.
+            Assert.Equal(2, Configurations.GetCatTapDailyProgress().Length);
 
             for (int i = 2; i < 5; i++)
                 Assert.True(Player.Tap("SmallCat_" + i));

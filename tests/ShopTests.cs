@@ -101,6 +101,14 @@ namespace RenriLia.Tests
             Assert.Equal(SuperCatType.Frank, SuperCatSystem.instance.CurrentCatType);
             Assert.True(Card(0).transform.Find("Chosen").gameObject.activeSelf);
             Assert.False(Card(1).transform.Find("Chosen").gameObject.activeSelf);
+
+            // The card panel offers no choice for the chosen cat, and offers it again for another owned cat.
+            SuperCatSystem.instance.ShowSuperCatCardInfoPanel(SuperCatType.Frank, null);
+            Assert.False(Player.Tap("ChooseCat"));
+            SuperCatSystem.instance.AddSuperCatCard(SuperCatType.Emma, 1, false);
+            SuperCatSystem.instance.ShowSuperCatCardInfoPanel(SuperCatType.Emma, null);
+            Assert.True(Player.Tap("ChooseCat"));
+            Assert.Equal(SuperCatType.Emma, SuperCatSystem.instance.CurrentCatType);
             Assert.Empty(Engine.Errors);
         }
 

@@ -35,6 +35,8 @@ namespace RenriLia.Services
                 // A local container lets the coroutine run when the caller ignores the result.
                 successContainer = new Container<bool>(false);
             }
+            // Cleared first, so an earlier attempt's end does not end the wait for this one.
+            AuthenticationTrialEnded = false;
             Authenticate();
             // Ends on the sign-in callback or when CancelTrying sets the flag.
             yield return new WaitUntil(() => AuthenticationTrialEnded);

@@ -84,9 +84,10 @@ namespace RenriLia.Miscellaneous.DailyTasks
         private void RegisterCat(int id)
         {
             // Duplicate ids and taps after completion are ignored, so no cat counts twice and
-            // Complete runs only once.
+            // Complete runs only once. Each new cat is saved at once, so a quit keeps it.
             if (!isCompleted() && progress.Add(id))
             {
+                SaveProgress();
                 CheckForComplete();
                 MapReferences.instance.leftCat.Play();
             }

@@ -56,10 +56,7 @@ namespace RenriLia.Miscellaneous.SuperCats
                 });
 
 
-            if (hideChooseButton)
-            {
-                chooseButton.gameObject.SetActive(false);
-            }
+            chooseButton.gameObject.SetActive(!hideChooseButton);
 
 
             gameObject.SetActive(true);
