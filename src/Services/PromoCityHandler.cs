@@ -93,16 +93,15 @@ namespace RenriLia.Services
 				};
 
 				promoCity.CalculateContent();
-				// Runs before SetDateTime, so a reschedule here counts from NowDateTime still at
-				// its default value.
-				promoCity.CalculateDateTime();
+				// Set first, so a reschedule here counts from the server time.
 				promoCity.SetDateTime(nowTime);
+				promoCity.CalculateDateTime();
 			}
 			else
 			{
 				promoCity = new PromoCity();
-				promoCity.GetFromRemote();
 				promoCity.SetDateTime(nowTime);
+				promoCity.GetFromRemote();
             }
 
 			// The completion panel is offered regardless of whether the event window is still
