@@ -37,6 +37,22 @@ namespace RenriLia.Tests
         }
 
         [Fact]
+        public void CsvColumnKeepsItsPlaceAndItsDotDecimalsOnAnyLocale()
+        {
+            var csv = new TextAsset("id;note;value\n1;;0.5\n2;x;1.25");
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                Assert.Equal(new[] { 0.5f, 1.25f }, CSVParser.ReadFloatList("value", csv, "\n", ";"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void FeatureOpensExactlyAtItsLevel()
         {
             TestWorld.FreshDevice();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace RenriLia.Miscellaneous
@@ -16,8 +17,8 @@ namespace RenriLia.Miscellaneous
             int columnNumber = -1;
             for (int i = 0; i < allLines.Length; i++)
             {
-                // Empty fields are dropped too, so a blank cell shifts the later columns left.
-                string[] line = allLines[i].Split(new string[] { fieldSeperator }, System.StringSplitOptions.RemoveEmptyEntries);
+                // Empty fields are kept, so a blank cell leaves the later columns in place.
+                string[] line = allLines[i].Split(new string[] { fieldSeperator }, System.StringSplitOptions.None);
 
                 if (i == 0)
                 {
@@ -55,7 +56,7 @@ namespace RenriLia.Miscellaneous
             int columnNumber = -1;
             for (int i = 0; i < allLines.Length; i++)
             {
-                string[] line = allLines[i].Split(new string[] { fieldSeperator }, System.StringSplitOptions.RemoveEmptyEntries);
+                string[] line = allLines[i].Split(new string[] { fieldSeperator }, System.StringSplitOptions.None);
 
                 if (i == 0)
                 {
@@ -76,9 +77,9 @@ namespace RenriLia.Miscellaneous
                 }
                 if (line.Length > columnNumber)
                 {
-                    // Parses with the current culture, so the decimal separator depends on the
-                    // device.
-                    valueList.Add(float.Parse(line[columnNumber]));
+                    // Parses with the invariant culture, so the decimal separator is a dot on
+                    // every device.
+                    valueList.Add(float.Parse(line[columnNumber], CultureInfo.InvariantCulture));
                 }
             }
             return valueList;

@@ -20,9 +20,14 @@ namespace RenriLia.Services
             if (androidURL.Length == 0 && iosURL.Length == 0)
                 return;
 
+#if UNITY_IOS
+            // On iOS prefers the iOS URL; the Android one is only used when the iOS one is empty.
+            OpenURL(iosURL.Length > 0 ? iosURL : androidURL);
+#else
             // Prefers the Android URL whenever one is set; the iOS URL is only used when the
             // Android one is empty.
             OpenURL(androidURL.Length > 0 ? androidURL : iosURL);
+#endif
         }
     }
 }
