@@ -96,7 +96,7 @@ namespace RenriLia.Debug {
 				                             | ConsoleMode.SerializeManager | ConsoleMode.MapLevel | ConsoleMode.FirebaseSystem | ConsoleMode.SlideMethods
 				                             | ConsoleMode.AuthMethods | ConsoleMode.Database | ConsoleMode.AchievementsSystem | ConsoleMode.Facebook)
 				    || sOfMessage.Contains("SimpleMark :") && (settings.consoleMode & ConsoleMode.SimpleMark) == ConsoleMode.SimpleMark
-				    || sOfMessage.Contains("Level :") && (settings.consoleMode & ConsoleMode.Level) == ConsoleMode.Level
+				    || sOfMessage.StartsWith("Level :") && (settings.consoleMode & ConsoleMode.Level) == ConsoleMode.Level
 				    || sOfMessage.Contains("CombinationFinder :") && (settings.consoleMode & ConsoleMode.CombinationFinder) == ConsoleMode.CombinationFinder
 				    || sOfMessage.Contains("SwipeControl :") && (settings.consoleMode & ConsoleMode.SwipeControl) == ConsoleMode.SwipeControl
 				    || sOfMessage.Contains("Combination :") && (settings.consoleMode & ConsoleMode.Combination) == ConsoleMode.Combination

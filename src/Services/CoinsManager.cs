@@ -148,9 +148,9 @@ namespace RenriLia.Services
                     AppMetricaAnalyticsSystem.instance.SendFirstPurchaseEvent(count);
                 if(DebugControlled.settings.enableLogEvents)
                 {
-                    // CoinsCount - count is the balance this purchase ends at, less its own count;
-                    // here the fish have not been added yet.
-                    var analyticsParameters = new AnalyticsParameters.BuyFishesParameter(count, levelExist, levelExist ? levelIndex : -1, CoinsCount - count).ToArray();
+                    // The fish have not been added yet, so CoinsCount is the balance before this
+                    // purchase.
+                    var analyticsParameters = new AnalyticsParameters.BuyFishesParameter(count, levelExist, levelExist ? levelIndex : -1, CoinsCount).ToArray();
                     var serviceInfo = new[]{ new AnalyticsParameters.OpenParameter("SessionIndex", PlayerPrefs.GetInt("SessionIndex", -1)), new AnalyticsParameters.OpenParameter("LastOpenedLevel", SerializeManager.GetLastOpenedIndex()) };
 
                     var finalEventData = analyticsParameters.Concat(serviceInfo).ToArray();

@@ -26,7 +26,7 @@ namespace RenriLia.Data.Localization
             {
                 return LocalizationManager.instance.GetCurrentLocalizationIndex();
             }
-            // The -1 return makes the array access below throw when no manager exists.
+            // -1 when no manager exists; ResetValue then keeps the current sprite.
             return -1;
         }
 
@@ -41,7 +41,8 @@ namespace RenriLia.Data.Localization
 
             var index = GetValue();
 
-            image.sprite = graphics[index];
+            if (index >= 0)
+                image.sprite = graphics[index];
         }
     }
 }

@@ -10,7 +10,7 @@ namespace RenriLia.Data.Serializable
 {
     /// <summary>
     /// Saved as JSON through JsonUtility. The constructor leaves levelsHistory null until the first
-    /// AddHistory; ContainsHistory and AddHistory allow for that.
+    /// AddHistory; ContainsHistory, AddHistory and ResetBonusCityProgress allow for that.
     /// </summary>
     [System.Serializable]
     public class ProgressFile
@@ -288,7 +288,7 @@ namespace RenriLia.Data.Serializable
 
             List<int> tempOpenLevels = openLevelIndexes.ToList<int>();
             List<int> tempThreeStarLevels = threeStarIndexes.ToList<int>();
-            List<LevelHistory> tempLevelHistories = levelsHistory.ToList<LevelHistory>();
+            List<LevelHistory> tempLevelHistories = levelsHistory != null ? levelsHistory.ToList<LevelHistory>() : new List<LevelHistory>();
 
             for (int i = 0; i < bonusCityLevelsCount; i++)
             {
