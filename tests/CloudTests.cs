@@ -135,6 +135,17 @@ namespace RenriLia.Tests
             FlowTests.BootToMap();
             Assert.True(FirebaseSystem.instance.isAuthorized);
             Assert.Equal(FirebaseSystem.FirebaseAuthProvider.Google, FirebaseSystem.instance.CurrentAuthProvider);
+            // Signed out, a save signs in again; a later try waits for its own answer, which does not come.
+            OpenSyncPanel();
+            for (int i = 0; i < 2; i++)
+            {
+                FirebaseAuth.DefaultInstance.SignOut();
+                PlayGamesPlatform.TestOnlyLeaveSignInUnanswered = i == 1;
+                Assert.True(Player.Tap("SyncSave"));
+                Player.Frames(50);
+                Assert.Equal(i == 0, FirebaseSystem.instance.isAuthorized);
+                Player.Tap("SyncOk");
+            }
 
             TestWorld.FreshDevice();
             FirebaseAuth.DefaultInstance.SignOut();
@@ -212,6 +223,13 @@ namespace RenriLia.Tests
             ProgressFile after = Configurations.GetProgressFile();
             Assert.DoesNotContain(1002, after.openLevelIndexes);
             Assert.DoesNotContain(after.levelsHistory, h => h.index == 1001);
+
+            // Opened again a month after its window, the event is set to come back, not left in the past.
+            PlayerPrefs.SetString("bonusCityStartDateTime", DateTime.Now.AddDays(-30).ToString(format));
+            PlayerPrefs.SetString("bonusCityExpireDate", DateTime.Now.AddDays(-29).ToString(format));
+            Engine.Reset();
+            Player.Boot();
+            Assert.True(DateTime.Parse(PlayerPrefs.GetString("bonusCityExpireDate")) > DateTime.Now);
         }
     }
 }

@@ -37,6 +37,22 @@ namespace RenriLia.Tests
         }
 
         [Fact]
+        public void CsvColumnKeepsItsPlaceAndItsDotDecimalsOnAnyLocale()
+        {
+            var csv = new TextAsset("id;note;value\n1;;0.5\n2;x;1.25");
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                Assert.Equal(new[] { 0.5f, 1.25f }, CSVParser.ReadFloatList("value", csv, "\n", ";"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void FeatureOpensExactlyAtItsLevel()
         {
             TestWorld.FreshDevice();
@@ -46,6 +62,9 @@ namespace RenriLia.Tests
             var features = new GameObject("FeatureManager").AddComponent<FeatureManager>();
             TestWorld.SetField(features, "settings", settings);
 
+            // An empty progress file, as a crash while saving leaves, reads as a fresh one.
+            System.IO.File.WriteAllText(Application.persistentDataPath + "/ProgressFile.json", "");
+            Assert.False(features.BonusesAreOpened());
             new RenriLia.Data.Serializable.ProgressFile(new int[1], 1, 2).SaveToJSON();
             Assert.False(features.BonusesAreOpened());
 
