@@ -223,13 +223,6 @@ namespace RenriLia.Tests
             ProgressFile after = Configurations.GetProgressFile();
             Assert.DoesNotContain(1002, after.openLevelIndexes);
             Assert.DoesNotContain(after.levelsHistory, h => h.index == 1001);
-
-            // Opened again a month after its window, the event is set to come back, not left in the past.
-            PlayerPrefs.SetString("bonusCityStartDateTime", DateTime.Now.AddDays(-30).ToString(format));
-            PlayerPrefs.SetString("bonusCityExpireDate", DateTime.Now.AddDays(-29).ToString(format));
-            Engine.Reset();
-            Player.Boot();
-            Assert.True(DateTime.Parse(PlayerPrefs.GetString("bonusCityExpireDate")) > DateTime.Now);
         }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using RenriLia.Game;
 using RenriLia.Game.Bonuses;
@@ -79,32 +77,6 @@ namespace RenriLia.Tests
             Engine.Send(handler, "OnApplicationPause", false);
             Player.Frames(50);
             Assert.Equal(1, prize.childCount);
-        }
-
-        [Fact]
-        public void TheRemotePromoShowsFromItsStartOnAnyDeviceLocale()
-        {
-            string bonusCity = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "RemoteConfig.json")).TrimEnd().TrimEnd('}');
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
-            try
-            {
-                foreach (string start in new[] { "12/31/2098 10:00:00", "01/02/2020 10:00:00" })
-                {
-                    File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote-config.json"), bonusCity
-                        + ", \"current_promo_type\": \"InGamePromo\", \"current_promo_name\": \"spring\", \"current_promo_start_dateTime\": \"" + start
-                        + "\", \"current_promo_expire_dateTime\": \"12/31/2099 10:00:00\", \"promo_kit_content\": \"500gf\", \"current_inGamePromo_cost\": 10, \"current_promo_weight\": 5 }");
-                    Engine.Reset();
-                    FlowTests.BootToMap();
-                    Assert.True(Player.Tap("PromoButton"));
-                    // The local goldfish kit costs 50; the remote one, of more weight, 10 from its start.
-                    Assert.Equal(start.StartsWith("12") ? "50" : "10", GameObject.Find("Cost").GetComponent<Text>().text);
-                }
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using RenriLia.Data;
 using RenriLia.Data.Promo;
@@ -33,9 +32,9 @@ namespace RenriLia.Services
 				// missing, so GetFromRemote or CalculateDateTime has to run first.
 				DateTime startDateTime = DateTime.Parse(PlayerPrefs.GetString("bonusCityStartDateTime"));
 				DateTime expireDate = DateTime.Parse(PlayerPrefs.GetString("bonusCityExpireDate"));
-				DateTime nowTime = NowDateTime;
+				DateTime nowTime = DateTime.Now;
 				
-				// Checked against the server time stored in NowDateTime, not the device clock.
+				// Checked against local DateTime.Now, not the server time stored in NowDateTime.
 				return Content != null && StoryLineString != string.Empty && startDateTime < nowTime && expireDate > nowTime;
 			}
 		}
@@ -46,10 +45,10 @@ namespace RenriLia.Services
 			Periodicity = (int)FirebaseRemoteConfig.GetValue("bonusCity_periodicity").LongValue;
 
 			// First run seeds the window from remote config; later runs keep the saved dates until
-			// the window ends or the city is finished. NowDateTime must be set first.
+			// the window ends or the city is finished.
 			if (!PlayerPrefs.HasKey("bonusCityStartDateTime")) 
 			{
-				StartDateTime = DateTime.Parse(FirebaseRemoteConfig.GetValue("bonusCity_start_dateTime").StringValue, CultureInfo.InvariantCulture);
+				StartDateTime = DateTime.Parse(FirebaseRemoteConfig.GetValue("bonusCity_start_dateTime").StringValue);
 				PlayerPrefs.SetString("bonusCityStartDateTime", StartDateTime.ToString(DateFormat));
 				PlayerPrefs.SetString("bonusCityExpireDate", StartDateTime.AddDays(Duration).ToString(DateFormat));
 			}
@@ -57,12 +56,13 @@ namespace RenriLia.Services
 			{
 				// A missing expire key defaults to DateTime.MinValue, which counts as expired and
 				// forces a reschedule.
-				if (DateTime.Parse(PlayerPrefs.GetString("bonusCityExpireDate", DateTime.MinValue.ToString(DateFormat))) <= NowDateTime || 
+				if (DateTime.Parse(PlayerPrefs.GetString("bonusCityExpireDate", DateTime.MinValue.ToString(DateFormat))) <= DateTime.Now || 
 					PlayerPrefs.GetInt("BonusCityIsFinished", 0) == 1) 
 				{
-					// The next window starts one period after now, as in CalculateDateTime, e.g. on
-					// Jul 13 with periodicity 2 and duration 15 it runs from Jul 15 to Jul 30.
-					StartDateTime = NowDateTime.AddDays(Periodicity);
+					// The next window starts one period after the previous saved start, e.g. start
+					// Jun 28 with periodicity 2 and duration 15 gives a new start of Jun 30,
+					// expiring Jul 15.
+					StartDateTime = DateTime.Parse(PlayerPrefs.GetString("bonusCityStartDateTime")).AddDays(Periodicity);
 					PlayerPrefs.SetString("bonusCityStartDateTime", StartDateTime.ToString(DateFormat));
 					PlayerPrefs.SetString("bonusCityExpireDate", StartDateTime.AddDays(Duration).ToString(DateFormat));
 				}
@@ -107,7 +107,7 @@ namespace RenriLia.Services
 			}
 			else
 			{
-				if (DateTime.Parse(PlayerPrefs.GetString("bonusCityExpireDate", DateTime.MinValue.ToString("yyyy/MM/dd HH:mm:ss zzz"))) <= NowDateTime || 
+				if (DateTime.Parse(PlayerPrefs.GetString("bonusCityExpireDate", DateTime.MinValue.ToString("yyyy/MM/dd HH:mm:ss zzz"))) <= DateTime.Now || 
 					PlayerPrefs.GetInt("BonusCityIsFinished", 0) == 1) 
 				{
 					// Here the next window counts from NowDateTime rather than the previous start.

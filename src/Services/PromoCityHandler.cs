@@ -93,15 +93,16 @@ namespace RenriLia.Services
 				};
 
 				promoCity.CalculateContent();
-				// Set first, so a reschedule here counts from the server time.
-				promoCity.SetDateTime(nowTime);
+				// Runs before SetDateTime, so a reschedule here counts from NowDateTime still at
+				// its default value.
 				promoCity.CalculateDateTime();
+				promoCity.SetDateTime(nowTime);
 			}
 			else
 			{
 				promoCity = new PromoCity();
-				promoCity.SetDateTime(nowTime);
 				promoCity.GetFromRemote();
+				promoCity.SetDateTime(nowTime);
             }
 
 			// The completion panel is offered regardless of whether the event window is still

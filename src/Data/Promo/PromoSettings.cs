@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using Firebase.RemoteConfig;
 using UnityEngine;
 using RenriLia.Game;
@@ -36,9 +35,10 @@ namespace RenriLia.Data.Promo
         {
             get
             {
+                // StartDateTime is only compared with ExpireDateTime, so a promo that has not
+                // started yet can still pass.
                 return TypeOfPromo != PromoType.None
                        && ExpireDateTime > StartDateTime
-                       && StartDateTime <= NowDateTime
                        && ExpireDateTime > NowDateTime
                        && Content != null
                        && Content.Count > 0
@@ -56,10 +56,10 @@ namespace RenriLia.Data.Promo
             {
                 PromoName = FirebaseRemoteConfig.GetValue("current_promo_name").StringValue;
                 StoreId = FirebaseRemoteConfig.GetValue("current_promo_store_id").StringValue;
-                // The remote text is read the same on every device locale; bad text throws, which
-                // would abort the rest of this load.
-                StartDateTime = DateTime.Parse(FirebaseRemoteConfig.GetValue("current_promo_start_dateTime").StringValue, CultureInfo.InvariantCulture);
-                ExpireDateTime = DateTime.Parse(FirebaseRemoteConfig.GetValue("current_promo_expire_dateTime").StringValue, CultureInfo.InvariantCulture);
+                // DateTime.Parse uses the current culture and throws on bad text, which would
+                // abort the rest of this load.
+                StartDateTime = DateTime.Parse(FirebaseRemoteConfig.GetValue("current_promo_start_dateTime").StringValue);
+                ExpireDateTime = DateTime.Parse(FirebaseRemoteConfig.GetValue("current_promo_expire_dateTime").StringValue);
                 ShortContentString = FirebaseRemoteConfig.GetValue("promo_kit_content").StringValue;
                 CalculateContent();
                 Comment = FirebaseRemoteConfig.GetValue("current_promo_comment").StringValue;
