@@ -246,6 +246,8 @@ namespace RenriLia.Tests
         [Fact]
         public void ALineBesideATimeMarkAddsSeconds()
         {
+            // a draw of refills that leaves the level running after the swipe
+            UnityEngine.Random.InitState(12);
             Level level = TestWorld.OpenLevel(11);
             TimeModeManager timer = UnityEngine.Object.FindObjectOfType<TimeModeManager>();
             double before = timer.Time.TotalSeconds;

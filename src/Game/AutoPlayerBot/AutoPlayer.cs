@@ -39,9 +39,12 @@ namespace RenriLia.Game.AutoPlayerBot
 
         private void Awake()
         {
-            // Subscribed in Awake and never removed, so the handler stays attached after this
-            // object is destroyed.
             Level.OnLevelInitialized += OnLevelInitialized;
+        }
+
+        private void OnDestroy()
+        {
+            Level.OnLevelInitialized -= OnLevelInitialized;
         }
 
         #endregion

@@ -429,7 +429,7 @@ namespace RenriLia.Game.Cats
                             foodDetectorInternalCounters[j]++;
                             // Once a seat has been sent MAX_MEALS items, later items still fly but
                             // are hidden, so the screen does not flood.
-                            bool showSprite = foodDetectorInternalCounters[j] < MAX_MEALS;
+                            bool showSprite = foodDetectorInternalCounters[j] <= MAX_MEALS;
                             CreateOneFlyingMeal(currentMark, visitorsOnTable[j], showSprite, false);
                             visitorsOnTable[j].ResetWaitStepNumber();
                             isFeedShowWasActivated = true;
@@ -440,7 +440,7 @@ namespace RenriLia.Game.Cats
                             && foodDetectorInternalCounters[j] < visitorsOnTable[j].order.GetFirstValue())
                         {
                             foodDetectorInternalCounters[j]++;
-                            bool showSprite = foodDetectorInternalCounters[j] < MAX_MEALS;
+                            bool showSprite = foodDetectorInternalCounters[j] <= MAX_MEALS;
                             CreateOneFlyingMeal(currentMark, visitorsOnTable[j], showSprite, true);
                             visitorsOnTable[j].ResetWaitStepNumber();
                             isSubFeedShowWasActivated = true;

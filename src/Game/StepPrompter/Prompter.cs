@@ -55,6 +55,13 @@ namespace RenriLia.Game.StepPrompter {
             state = PromptState.NonStable;
         }
 
+        void OnDestroy() {
+            Level.OnStableState -= OnStableState;
+            Level.OnLevelInitialized -= OnLevelInitialized;
+            SwipeControl.OnPlayerAction -= OnPlayerAction;
+            SwipeControl.OnStableState -= OnStableState;
+        }
+
         void OnLevelInitialized( object sender ) {
             state = PromptState.Stable;
 

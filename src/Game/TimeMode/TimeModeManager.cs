@@ -29,6 +29,10 @@ namespace RenriLia.Game.TimeMode {
             TimerPosition = levelTimer.transform.position;
         }
 
+        void OnDestroy() {
+            Level.OnLevelInitialized -= Initialize;
+        }
+
         public void Initialize( object sender ) {
 
             if( Level.isTimeMode ) {
