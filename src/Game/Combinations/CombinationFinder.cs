@@ -630,37 +630,38 @@ namespace RenriLia.Game.Combinations
 					sameDownRight = true;
 			}
 
-			if (
-				(sameUpLeft && sameUpRight && up.isInteractive && !mark.ThereIsWall(Direction.Up)) ||
-				(sameUpLeft && sameDownLeft && mark.neighbors.Left && mark.neighbors.Left.isInteractive && !mark.ThereIsWall(Direction.Left)) ||
-				(sameDownRight && sameUpRight && mark.neighbors.Right && mark.neighbors.Right.isInteractive && !mark.ThereIsWall(Direction.Right)) ||
-				(sameDownRight && sameDownLeft && down.isInteractive && !mark.ThereIsWall(Direction.Down))
-				)
+			// A side counts when its pattern holds and its middle cell can be swapped into.
+			bool
+				canSwapUp = sameUpLeft && sameUpRight && up.isInteractive && !mark.ThereIsWall(Direction.Up),
+				canSwapLeft = sameUpLeft && sameDownLeft && mark.neighbors.Left && mark.neighbors.Left.isInteractive && !mark.ThereIsWall(Direction.Left),
+				canSwapRight = sameDownRight && sameUpRight && mark.neighbors.Right && mark.neighbors.Right.isInteractive && !mark.ThereIsWall(Direction.Right),
+				canSwapDown = sameDownRight && sameDownLeft && down.isInteractive && !mark.ThereIsWall(Direction.Down);
+
+			if (canSwapUp || canSwapLeft || canSwapRight || canSwapDown)
 			{
 				if (!GetCombination)
 					return true;
 
-				// When several patterns are true, this branch order decides the hint among the sides
-				// whose middle cell passed the interactivity and wall test.
-				if (sameUpLeft && sameUpRight && up.isInteractive && !mark.ThereIsWall(Direction.Up))
+				// When several sides can be swapped into, this branch order decides the hint.
+				if (canSwapUp)
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(up.neighbors.Left, up.neighbors.Right, mark);
 					swapDirection = Direction.Up;
 				}
-				else if (sameUpLeft && sameDownLeft && mark.neighbors.Left && mark.neighbors.Left.isInteractive && !mark.ThereIsWall(Direction.Left))
+				else if (canSwapLeft)
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(up.neighbors.Left, down.neighbors.Left, mark);
 					swapDirection = Direction.Left;
 				}
-				else if (sameDownRight && sameUpRight && mark.neighbors.Right && mark.neighbors.Right.isInteractive && !mark.ThereIsWall(Direction.Right))
+				else if (canSwapRight)
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(up.neighbors.Right, down.neighbors.Right, mark);
 					swapDirection = Direction.Right;
 				}
-				else if (sameDownRight && sameDownLeft && down.isInteractive && !mark.ThereIsWall(Direction.Down))
+				else if (canSwapDown)
 				{
 					foundPreCombination = new Combination();
 					foundPreCombination.Add(down.neighbors.Left, down.neighbors.Right, mark);
