@@ -642,10 +642,10 @@ namespace RenriLia.InputSystem
                         break;
                     }
 
-                    Direction calculatedDirection2 = DirectionMethods.Calculate(touchStartInWorld, mainCamera.ScreenToWorldPoint(touch.position), swipeDeadZone);
+                    Direction releaseDirection = DirectionMethods.Calculate(touchStartInWorld, mainCamera.ScreenToWorldPoint(touch.position), swipeDeadZone);
                     // A release inside the dead zone counts as a tap; in priority order it goes to
                     // mark choosing, then tap-to-swap, then the armed bonus.
-                    if (calculatedDirection2 == Direction.None)
+                    if (releaseDirection == Direction.None)
                     {
                         if (markChooseModeIsEnabled)
                         {
