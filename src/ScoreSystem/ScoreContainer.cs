@@ -32,8 +32,8 @@ namespace RenriLia.ScoreSystem
             {
                 for (int i = 0; i < mealPairs.Length; i++)
                 {
-                    var mealType = mealPairs[i];
-                    MarksScores[(int)mealType.Key] += mealType.Value;
+                    var mealPair = mealPairs[i];
+                    MarksScores[(int)mealPair.Key] += mealPair.Value;
                 }
             }
 
