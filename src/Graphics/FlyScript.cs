@@ -126,8 +126,8 @@ namespace RenriLia.Graphics
                 random.y += random.y > 0 ? AddMinValuesY : OnlyAddY ? AddMinValuesY : -AddMinValuesY;
             }
             
-            Vector3 F = new Vector3(random.x, random.y, 0);
-            return F + p;
+            Vector3 offset = new Vector3(random.x, random.y, 0);
+            return offset + p;
         }
 
         /// <summary>
