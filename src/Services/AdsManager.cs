@@ -27,7 +27,7 @@ namespace RenriLia.Services
         private HideableButton hideableButton;
 
         private bool isHaveConnection;
-        private DateTime lastAdLoadTime;
+        private DateTime lastAdActivatedTime;
         private TimeSpan deltaTimeSpan;
 
         private void Start()
@@ -70,13 +70,13 @@ namespace RenriLia.Services
             
             // A missing key means no ad has been shown yet, so the fish is allowed at once.
             if (PlayerPrefs.HasKey("lastAdActivatedTime"))
-                lastAdLoadTime = System.DateTime.Parse(PlayerPrefs.GetString("lastAdActivatedTime"), CultureInfo.InvariantCulture);
+                lastAdActivatedTime = System.DateTime.Parse(PlayerPrefs.GetString("lastAdActivatedTime"), CultureInfo.InvariantCulture);
             else
                 return true;
 
             // Local clock time on both sides; with minutesToShowAd 30, an ad at 10:00 allows the
             // fish again from 10:30.
-            deltaTimeSpan = System.DateTime.Now - lastAdLoadTime;
+            deltaTimeSpan = System.DateTime.Now - lastAdActivatedTime;
             return deltaTimeSpan.TotalMinutes >= minutesToShowAd;
         }
 
