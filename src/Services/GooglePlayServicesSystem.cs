@@ -42,9 +42,7 @@ namespace RenriLia.Services
             yield return new WaitUntil(() => AuthenticationTrialEnded);
             if (isAuthorized)
             {
-                var gameToken = AuthenticationToken;
-
-                yield return StartCoroutine(FirebaseSystem.instance.Authorize(gameToken, successContainer));
+                yield return StartCoroutine(FirebaseSystem.instance.Authorize(AuthenticationToken, successContainer));
             }
             else
             {
@@ -68,8 +66,7 @@ namespace RenriLia.Services
             if (success)
             {
                 // The cast holds because Activate made Play Games the Social platform.
-                var gameToken = ((PlayGamesLocalUser) Social.localUser).GetIdToken();
-                AuthenticationToken = gameToken;
+                AuthenticationToken = ((PlayGamesLocalUser) Social.localUser).GetIdToken();
                 isAuthorized = true;
             }
             // Set last, so a waiter released here already sees the token and isAuthorized.
