@@ -119,7 +119,7 @@ namespace RenriLia.Services
                 return new string[0];
             }
 
-            List<string> list = new List<string>();
+            List<string> strings = new List<string>();
 
             for (int i = 0; i < parameters.Length; i++)
             {
@@ -128,11 +128,11 @@ namespace RenriLia.Services
                 if (parameters[i] != null)
                 {
 
-                    list.Add(parameters[i].ToString());
+                    strings.Add(parameters[i].ToString());
                 }
             }
 
-            return list.ToArray();
+            return strings.ToArray();
         }
 
         #endregion
@@ -603,26 +603,26 @@ namespace RenriLia.Services
             public DailyTaskTypeParameter(DailyTask dailyTask)
             {
                 // Stays "undefined" for a null task or for any subtype not tested below.
-                string text = "undefined";
+                string typeName = "undefined";
 
                 // These checks are separate ifs, not else-ifs, so if a task matched more than one
                 // type, the last match would win.
                 if (dailyTask is StarCollectDailyTask)
                 {
-                    text = "starCollect";
+                    typeName = "starCollect";
                 }
 
                 if (dailyTask is FirstAttemptDailyTask)
                 {
-                    text = "firstAttempt";
+                    typeName = "firstAttempt";
                 }
 
                 if (dailyTask is CatTapDailyTask)
                 {
-                    text = "catTap";
+                    typeName = "catTap";
                 }
 
-                this.dailyTaskType = new OpenParameter("dailyTaskType", text);
+                this.dailyTaskType = new OpenParameter("dailyTaskType", typeName);
             }
 
 
