@@ -76,8 +76,8 @@ public class FridgeRewardPanel : MonoBehaviour
         // with three rewards three slots stay at their prefab defaults.
         for (int i = 0; i < 6; i++)
         {
-            GameObject obj=Instantiate(rewardImagePrefab, placeForRewards, false);
-            FridgeRewardImage fridgeRew=obj.GetComponent<FridgeRewardImage>();
+            GameObject slot=Instantiate(rewardImagePrefab, placeForRewards, false);
+            FridgeRewardImage fridgeRew=slot.GetComponent<FridgeRewardImage>();
 
             if (i < currentRewards.Length)
             {
