@@ -48,8 +48,8 @@ namespace RenriLia.Interface
         {
             // Sets the default view first; the loop below may replace it when the third star is
             // reached.
-            int threeStarCount = SerializeManager.GetStarsCountFromHistory();
-            if (threeStarCount == 3)
+            int starsInHistory = SerializeManager.GetStarsCountFromHistory();
+            if (starsInHistory == 3)
             {
                 SetupView(VictoryPanelViewMode.AlreadyGiven);
             }          
