@@ -26,12 +26,12 @@ namespace RenriLia.Interface
 
         [SerializeField] private AnalyticsEventType eventType;
 
-        private UnityEngine.UI.Image spriteRenderer;
+        private UnityEngine.UI.Image spriteImage;
 		private bool isOn = true;
 
 		private void Awake()
 		{
-			if (object.ReferenceEquals(spriteRenderer, null))
+			if (object.ReferenceEquals(spriteImage, null))
 			{
 				if (writeInPrefs == true || readFromPrefs == true)
 				{
@@ -44,7 +44,7 @@ namespace RenriLia.Interface
 				foreach (var item in base.gameObject.GetComponentsInChildren<UnityEngine.UI.Image>(true))
 				{
 					if (item.name == "Sprite")
-						spriteRenderer = item;
+						spriteImage = item;
 				}
 
 				if (readFromPrefs == true)
@@ -61,11 +61,11 @@ namespace RenriLia.Interface
 		{
 			if (isOn == false)
 			{
-				spriteRenderer.sprite = SpriteOff;
+				spriteImage.sprite = SpriteOff;
 			}
 			else
 			{
-				spriteRenderer.sprite = SpriteOn;
+				spriteImage.sprite = SpriteOn;
 			}
 
 			// Запись, если есть куда писать, и нам это разрешили. Это потому, что в Start иногда возникают исключения, если там писать
