@@ -15,12 +15,12 @@ namespace RenriLia.Interface
         private static readonly int triggerPressed = Animator.StringToHash("Pressed");
         private static readonly int triggerHighlighted = Animator.StringToHash("Highlighted");
         private static readonly int triggerNormal = Animator.StringToHash("Normal");
-        private static readonly int triggerShowMode = Animator.StringToHash("ShowMode");
+        private static readonly int parameterShowMode = Animator.StringToHash("ShowMode");
 
         public void ChangeState()
         {
             // An inactive first button counts as hidden, so the group is shown.
-            if (!buttons[0].gameObject.activeInHierarchy || !buttons[0].GetBool(triggerShowMode))
+            if (!buttons[0].gameObject.activeInHierarchy || !buttons[0].GetBool(parameterShowMode))
             {
                 for (int i = 0; i < buttons.Length; i++)
                 {
@@ -33,7 +33,7 @@ namespace RenriLia.Interface
                     buttons[i].ResetTrigger(triggerNormal);
                     buttons[i].SetTrigger(triggerAppear);
 
-                    buttons[i].SetBool(triggerShowMode, true);
+                    buttons[i].SetBool(parameterShowMode, true);
                 }   
             }
             else
@@ -45,7 +45,7 @@ namespace RenriLia.Interface
                     buttons[i].ResetTrigger(triggerNormal);
                     buttons[i].SetTrigger(triggerDisappear);
 
-                    buttons[i].SetBool(triggerShowMode, false);
+                    buttons[i].SetBool(parameterShowMode, false);
                 }   
             }
         }
@@ -57,7 +57,7 @@ namespace RenriLia.Interface
         {
             if (!buttons[0].gameObject.activeInHierarchy) return;
             
-            if (buttons[0].GetBool(triggerShowMode))
+            if (buttons[0].GetBool(parameterShowMode))
             {
                 ChangeState();
             }
