@@ -41,9 +41,7 @@ namespace RenriLia.Interface
         {
             // For example, with a canvas width of 1080 and city 2 at 200 per step: -540 - 400 =
             // -940.
-            float value = startLayoutShift - cityIndex * distanceBetweenCities;
-            
-            return value;
+            return startLayoutShift - cityIndex * distanceBetweenCities;
         }
     }
 }

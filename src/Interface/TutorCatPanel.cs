@@ -93,8 +93,7 @@ namespace RenriLia.Interface
             // characters, then the full text.
             for (int i = 1; i < fullText.Length;)
             {
-                string currentText = fullText.Remove(i);
-                tutorText.text.text = currentText;
+                tutorText.text.text = fullText.Remove(i);
                 i += 2;
                 if (i >= fullText.Length)
                 {
