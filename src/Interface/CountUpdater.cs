@@ -100,7 +100,7 @@ namespace RenriLia.Interface
 			this.isUpdating = true;
 			// This parses the "N0" text back, so the thousands separator must be allowed.
 			int currentCount = int.Parse(this.thisText.text, System.Globalization.NumberStyles.AllowThousands);
-			float currentCountAsFloat = (float)currentCount;
+			float currentCountAsFloat = currentCount;
 			int difference = Mathf.Abs(needCount - currentCount);
 			float needTimeToFullUpdate = DebugControlled.settings.coinsUpdateSpeedCurve.Evaluate(difference);
 			// Each tick waits 0.05 s, giving 20 ticks per second. For example, a difference of 100
@@ -109,7 +109,7 @@ namespace RenriLia.Interface
 
 			while (currentCount != needCount)
 			{
-				currentCountAsFloat = Mathf.MoveTowards(currentCountAsFloat, (float)needCount, maxDelta);
+				currentCountAsFloat = Mathf.MoveTowards(currentCountAsFloat, needCount, maxDelta);
 				currentCount = Mathf.RoundToInt(currentCountAsFloat);
 				this.thisText.text = currentCount.ToString("N0");
 				// The realtime wait keeps counting while timeScale is 0.
