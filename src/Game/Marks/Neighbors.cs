@@ -284,16 +284,16 @@ namespace RenriLia.Game.Marks
         }
 
         /// <summary>
-        /// The direction from the other mark to this one is inverted to get the side of this mark
+        /// The direction from this mark to the other one is inverted to get the side of this mark
         /// facing it. The two are companions only when that side's portal leads to exactly
         /// otherMark.
         /// </summary>
         public bool isPortalCompanion(SimpleMark otherMark)
         {
-            Direction directionFromOtherMarkToThis =
+            Direction directionFromThisToOtherMark =
                 DirectionMethods.Calculate(thisTransform.position, otherMark.thisTransform.position, 0f);
-            Direction directionFromThisToOtherMark = DirectionMethods.Inverse(directionFromOtherMarkToThis);
-            return ReferenceEquals(GetMarkFromPortal(directionFromThisToOtherMark), otherMark);
+            Direction directionFromOtherMarkToThis = DirectionMethods.Inverse(directionFromThisToOtherMark);
+            return ReferenceEquals(GetMarkFromPortal(directionFromOtherMarkToThis), otherMark);
 
         }
     }
