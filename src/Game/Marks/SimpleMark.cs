@@ -189,10 +189,10 @@ namespace RenriLia.Game.Marks
 		public SimpleMarkType subType {
 			get {
 				Collider2D
-					dummy;
+					subCollider;
 
-				if (HasSub(out dummy)) {
-					return dummy.GetComponent<SubMark>().type;
+				if (HasSub(out subCollider)) {
+					return subCollider.GetComponent<SubMark>().type;
 				}
 
 				return SimpleMarkType.None;
@@ -449,11 +449,11 @@ namespace RenriLia.Game.Marks
 			if ((movingCounter += 1) >= LengthFallingRegistration) {
 				movingCounter = 0;
 				isFalling = true;
-				Vector2 temp
+				Vector2 pointBelow
 					= new Vector2(thisTransform.position.x, thisTransform.position.y - rowSize);
 				//если фишка по прежнему или уже падает, и под ней нет ни одной точки, то считаем эту фишку последней, которая падает
 				Collider2D
-					col = Physics2D.OverlapPoint(temp, LayerMasks.markLayer);
+					col = Physics2D.OverlapPoint(pointBelow, LayerMasks.markLayer);
 				// No mark one row below means this is the lowest falling mark in its column.
 				// OnCollisionEnter2D uses that flag to measure the length of the fall.
 				if (!col) {
@@ -1296,21 +1296,21 @@ namespace RenriLia.Game.Marks
 
 			//ищем место, в котором гарантированно есть клетка
 			Vector3
-				temp = FindSpawnPoint();
+				spawnPosition = FindSpawnPoint();
 
 			//получаем первую точку, в которой будет располагаться фишка, а также устанавливаем фишке дефолтное положение
 
 			spriteRenderer.material
-				= MaterialManager.GetMaterialFromHeight(temp.y);
+				= MaterialManager.GetMaterialFromHeight(spawnPosition.y);
 
 			//передаем в последний аргумент true, если хочется, чтобы появление фишек на уровне всегда было беспорядочным
-			FindFreePlaceAbove(temp, out temp, false, false);
+			FindFreePlaceAbove(spawnPosition, out spawnPosition, false, false);
 
 			// The spawn point is shifted up past any marks stacked there, so the respawned mark
 			// lands above the column and falls in from there.
-			thisTransform.position = temp; //новая позиция
+			thisTransform.position = spawnPosition; //новая позиция
 
-			fallingStartHeight = temp.y;
+			fallingStartHeight = spawnPosition.y;
 
 			rgbody2d.WakeUp();
 		}
@@ -1329,9 +1329,9 @@ namespace RenriLia.Game.Marks
 
 					//если фишка создает область, то хочу, чтобы она НЕ записывалась в счет выполнения задачи. Поэтому пишем 0. Хотя кол-во очков за эту фишку нужно записать
 					int
-						temp = (subGeneratingMark) ? 0 : 1;
+						countForTask = (subGeneratingMark) ? 0 : 1;
 
-					scoreContainer.Add(type, temp, costInPoints);
+					scoreContainer.Add(type, countForTask, costInPoints);
 				} else {
 					scoreContainer.Add(autoType, 1, 0);
 				}
@@ -1345,15 +1345,15 @@ namespace RenriLia.Game.Marks
 
 			//тип фишки на точке последнего спавна этой фишки
 			Vector3
-				tempPos = Table.spawnPoints[lastSpawnIndex].transform.position;
+				spawnPosition = Table.spawnPoints[lastSpawnIndex].transform.position;
 
 			//порверка, будет ли вообще создана фишка в точке последнего спавна?
 			Vector2
-				tempPoint = new Vector2(tempPos.x, tempPos.y - rowSize);
+				pointBelowSpawn = new Vector2(spawnPosition.x, spawnPosition.y - rowSize);
 
 			// Spawn points are tried starting from the last one used. Each candidate is tested one
 			// row below itself, and lastSpawnIndex is skipped when the scan reaches it.
-			while (!RecursiveFindFreePlace(tempPoint, true, true)) {
+			while (!RecursiveFindFreePlace(pointBelowSpawn, true, true)) {
 				if ((++nowIndex) == lastSpawnIndex) {
 					++nowIndex;
 				}
@@ -1364,9 +1364,9 @@ namespace RenriLia.Game.Marks
 					break;
 				}
 
-				tempPos = Table.spawnPoints[nowIndex].transform.position;
+				spawnPosition = Table.spawnPoints[nowIndex].transform.position;
 
-				tempPoint = new Vector2(tempPos.x, tempPos.y - rowSize);
+				pointBelowSpawn = new Vector2(spawnPosition.x, spawnPosition.y - rowSize);
 			}
 
 			// The remembered index changes only when a point other than the last one was chosen.
@@ -1375,15 +1375,15 @@ namespace RenriLia.Game.Marks
 				lastSpawnIndex = nowIndex;
 			}
 
-			return tempPos;
+			return spawnPosition;
 		}
 
 		/// <param name="stopIfNotFirst">Искать место выше только если это первая фишка в столбце? (не искать место если фишка не первая в столбце)</param>
-		private bool FindFreePlaceAbove(Vector3 temp, out Vector3 result, bool stopIfNotFirst = false,
+		private bool FindFreePlaceAbove(Vector3 point, out Vector3 result, bool stopIfNotFirst = false,
 			bool findLast = false)
 		{
 			Collider2D
-				col = Physics2D.OverlapPoint(temp, LayerMasks.markLayer);
+				col = Physics2D.OverlapPoint(point, LayerMasks.markLayer);
 
 			// With stopIfNotFirst, an occupied start point returns false and a result of
 			// Vector3.zero. Callers must check the return value before using the result.
@@ -1394,29 +1394,29 @@ namespace RenriLia.Game.Marks
 
 			if (findLast) {
 				Collider2D
-					col2 = Physics2D.OverlapPoint(temp, LayerMasks.cellLayer);
+					cellCol = Physics2D.OverlapPoint(point, LayerMasks.cellLayer);
 
 				// findLast walks up through empty board cells and stops at the highest empty cell
 				// that is still on the board. When the step lands on a mark or off the board, the
 				// loop steps back down and leaves. Without findLast, the search simply rises past
 				// occupied points, with no check against the board's edge.
-				while (col == null && col2 != null) {
-					temp.y += rowSize;
-					col = Physics2D.OverlapPoint(temp, LayerMasks.markLayer);
-					col2 = Physics2D.OverlapPoint(temp, LayerMasks.cellLayer);
+				while (col == null && cellCol != null) {
+					point.y += rowSize;
+					col = Physics2D.OverlapPoint(point, LayerMasks.markLayer);
+					cellCol = Physics2D.OverlapPoint(point, LayerMasks.cellLayer);
 
-					if (col != null || col2 == null) {
-						temp.y -= rowSize;
+					if (col != null || cellCol == null) {
+						point.y -= rowSize;
 					}
 				}
 			} else {
 				while (col != null) {
-					temp.y += rowSize;
-					col = Physics2D.OverlapPoint(temp, LayerMasks.markLayer);
+					point.y += rowSize;
+					col = Physics2D.OverlapPoint(point, LayerMasks.markLayer);
 				}
 			}
 
-			result = temp;
+			result = point;
 
 			return true;
 		}
@@ -1424,20 +1424,20 @@ namespace RenriLia.Game.Marks
 		private void SetRandomType(bool useProbabilityModifiers, List<int> customTypeList)
 		{
 			List<int>
-				tempFilteredSimpleTypeList = ReferenceEquals(customTypeList, null) ? filteredSimpleTypeList : customTypeList;
+				typeList = ReferenceEquals(customTypeList, null) ? filteredSimpleTypeList : customTypeList;
 
 			SimpleMarkType
-				tempType = (SimpleMarkType)tempFilteredSimpleTypeList[UnityEngine.Random.Range(0, tempFilteredSimpleTypeList.Count)];
+				drawnType = (SimpleMarkType)typeList[UnityEngine.Random.Range(0, typeList.Count)];
 
 			// Rejection sampling: a candidate type survives with probability modifiers[type]/100,
 			// so a modifier of 100 always accepts, 50 keeps half the draws and 0 rejects every
 			// draw. If every type in the list has modifier 0 and modifiers are in use, this loop
 			// never ends.
-			while (useProbabilityModifiers && (UnityEngine.Random.Range(0, 100) >= probabilityModifiers[(int)tempType])) {
-				tempType = (SimpleMarkType)tempFilteredSimpleTypeList[UnityEngine.Random.Range(0, tempFilteredSimpleTypeList.Count)];
+			while (useProbabilityModifiers && (UnityEngine.Random.Range(0, 100) >= probabilityModifiers[(int)drawnType])) {
+				drawnType = (SimpleMarkType)typeList[UnityEngine.Random.Range(0, typeList.Count)];
 			}
 
-			type = tempType;
+			type = drawnType;
 		}
 
 		/// <summary>
@@ -1602,12 +1602,12 @@ namespace RenriLia.Game.Marks
 			++flyingBubblesCount.Value;
 
 			Vector3
-				temp = thisTransform.position + rowSize * Vector3.up;
+				pointAbove = thisTransform.position + rowSize * Vector3.up;
 
 			Vector3
 				endPosition;
 
-			bool hasPlaceAbove = FindFreePlaceAbove(temp, out endPosition, true, true);
+			bool hasPlaceAbove = FindFreePlaceAbove(pointAbove, out endPosition, true, true);
 
 			if (hasPlaceAbove && !DirectionMethods.PointHasSpawnPoint(endPosition)) {
 				selfSlidePoint.SetActive(false);
@@ -1776,11 +1776,11 @@ namespace RenriLia.Game.Marks
 			// refills the counter. It refills to 3, not to FodderLifesCount from the settings.
 			if (packageFulnessCounter == 0) {
 				int
-					tempNum = DataManager.instance.commonSettings.countPerFodder;
+					fodderItemsCount = DataManager.instance.commonSettings.countPerFodder;
 
 				packageFulnessCounter = 3;
 
-				scoreContainer.Add(type, tempNum, costInPoints * tempNum);
+				scoreContainer.Add(type, fodderItemsCount, costInPoints * fodderItemsCount);
 
 				DropParticles(PartSystemType.Fodder);
 
@@ -1920,19 +1920,19 @@ namespace RenriLia.Game.Marks
 					return true;
 				} else if (RecursiveSlide) {
 					Vector2
-						point2 = point + Vector2.down * slidePointShift;
+						slidePointProbe = point + Vector2.down * slidePointShift;
 
 					Collider2D
-						col2 = Physics2D.OverlapPoint(point2, LayerMasks.slidePointLayer);
+						slidePointCol = Physics2D.OverlapPoint(slidePointProbe, LayerMasks.slidePointLayer);
 
-					if (col2 != null) {
-						if (col2.CompareTag("SlidePoint_left")
+					if (slidePointCol != null) {
+						if (slidePointCol.CompareTag("SlidePoint_left")
 							&& RecursiveFindFreePlace(new Vector2(point.x - rowSize, point.y - rowSize), placeHold))
 						{
 							return true;
 						}
 
-						if (col2.CompareTag("SlidePoint_right")
+						if (slidePointCol.CompareTag("SlidePoint_right")
 							&& RecursiveFindFreePlace(new Vector2(point.x + rowSize, point.y - rowSize), placeHold))
 						{
 							return true;
@@ -1965,7 +1965,7 @@ namespace RenriLia.Game.Marks
 				bottomCol = Physics2D.OverlapPoint(bottomPoint, LayerMasks.markLayer);
 
 			Vector2
-				boxSize = new Vector2(.15f, .15f);
+				aimProbeSize = new Vector2(.15f, .15f);
 
 			if (bottomCol != null) {
 				SimpleMark bottomMark = bottomCol.GetComponent<SimpleMark>();
@@ -1977,7 +1977,7 @@ namespace RenriLia.Game.Marks
 
 				// Waits while the target cell is taken or the mark below is still moving fast. It
 				// gives up if this mark drifts off target or 2.5 s pass.
-				while (Physics2D.OverlapBox(aimPoint, boxSize, 0f, LayerMasks.markLayer) != null || bottomMark.IsSpeedGreaterThreshold) {
+				while (Physics2D.OverlapBox(aimPoint, aimProbeSize, 0f, LayerMasks.markLayer) != null || bottomMark.IsSpeedGreaterThreshold) {
 					if ((thisTransform.position.y - aimPoint.y) < rowSizeSmall) {
 						interruptCause = "Во время ожидания освобождения места фишка упала слишком низко";
 					} else if (Mathf.Abs(thisTransform.position.x - aimPoint.x) > rowSizeLarge) {
@@ -2002,7 +2002,7 @@ namespace RenriLia.Game.Marks
 					yield return null;
 				}
 
-				if (Physics2D.OverlapBox(aimPoint, boxSize, 0f, LayerMasks.markLayer) == null) {
+				if (Physics2D.OverlapBox(aimPoint, aimProbeSize, 0f, LayerMasks.markLayer) == null) {
 					float
 						distance = Mathf.Abs(Vector2.Distance(thisTransform.position, aimPoint));
 
@@ -2519,10 +2519,10 @@ namespace RenriLia.Game.Marks
 
 			//выделяем одну точку между фишками и определяем, есть ли в ней стена - это означает, что при перемещении двух фишек они столкнутся со стеной
 			Vector2
-				temp = GetHalfDistancePointFromDirection(direction);
+				halfwayPoint = GetHalfDistancePointFromDirection(direction);
 
 			// A wall sits halfway between the two cell centres, so only that midpoint is probed.
-			if (Physics2D.OverlapPoint(temp, LayerMasks.wallLayer)) {
+			if (Physics2D.OverlapPoint(halfwayPoint, LayerMasks.wallLayer)) {
 				return true;
 			}
 
@@ -2532,26 +2532,26 @@ namespace RenriLia.Game.Marks
 		private Vector2 GetHalfDistancePointFromDirection(Direction direction)
 		{
 			Vector2
-				temp;
+				halfwayPoint;
 
 			switch (direction) {
 				case Direction.Right:
-					temp = new Vector2(thisTransform.position.x + rowSizeHalf, thisTransform.position.y);
+					halfwayPoint = new Vector2(thisTransform.position.x + rowSizeHalf, thisTransform.position.y);
 					break;
 				case Direction.Left:
-					temp = new Vector2(thisTransform.position.x - rowSizeHalf, thisTransform.position.y);
+					halfwayPoint = new Vector2(thisTransform.position.x - rowSizeHalf, thisTransform.position.y);
 					break;
 				case Direction.Up:
-					temp = new Vector2(thisTransform.position.x, thisTransform.position.y + rowSizeHalf);
+					halfwayPoint = new Vector2(thisTransform.position.x, thisTransform.position.y + rowSizeHalf);
 					break;
 				case Direction.Down:
-					temp = new Vector2(thisTransform.position.x, thisTransform.position.y - rowSizeHalf);
+					halfwayPoint = new Vector2(thisTransform.position.x, thisTransform.position.y - rowSizeHalf);
 					break;
 				default:
 					throw new Exception("Неверное направление для поиска точки!");
 			}
 
-			return temp;
+			return halfwayPoint;
 		}
 
 		public bool SwapExcept(Direction exceptDirection = Direction.None, bool ControlCustom = false)
