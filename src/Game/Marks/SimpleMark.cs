@@ -2014,7 +2014,7 @@ namespace RenriLia.Game.Marks
 
 					// The slide is made only when the mark is 0.5 to 1.75 rows from the target, is
 					// not too low, and still has a mark beneath its start.
-					if (distance < rowSize * .5f) {
+					if (distance < rowSizeHalf) {
 						interruptCause = "При непосредственной проверке расстояние между фишкой и целью было слишком маленьким";
 					}
 
