@@ -306,14 +306,14 @@ namespace RenriLia.Game.Combinations
             {
                 SimpleMark mark = marks[i];
 
-                var sideMarksIsSame = mark.TwoSideNeighborsIsSame(Direction.Down);
-                var sideMarksIsSame2 = mark.TwoSideNeighborsIsSame(Direction.Left);
+                var sameAboveAndBelow = mark.TwoSideNeighborsIsSame(Direction.Down);
+                var sameLeftAndRight = mark.TwoSideNeighborsIsSame(Direction.Left);
 
                 // A mark with same-type neighbors both along one axis and along the other is the
                 // corner of an L, T or cross shape; only the first one found is kept.
-                if (sideMarksIsSame || mark.TwoNeighborsIsSame(Direction.Down) ||
+                if (sameAboveAndBelow || mark.TwoNeighborsIsSame(Direction.Down) ||
                     mark.TwoNeighborsIsSame(Direction.Up))
-                    if (sideMarksIsSame2 ||
+                    if (sameLeftAndRight ||
                         mark.TwoNeighborsIsSame(Direction.Right) || mark.TwoNeighborsIsSame(Direction.Left))
                     {
                         CornerMark = mark;
