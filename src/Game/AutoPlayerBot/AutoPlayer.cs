@@ -74,8 +74,8 @@ namespace RenriLia.Game.AutoPlayerBot
                     case 0:
                         var swapDirection = Direction.None;
                         // When set, only matches of the types the order bar asks for are searched.
-                        var commands = preferInOrderCombinations ? level.bar.GetOrderTypes() : null;
-                        var foundedPreCombination = level.GetPreCombination(ref swapDirection, true, commands);
+                        var orderTypes = preferInOrderCombinations ? level.bar.GetOrderTypes() : null;
+                        var foundedPreCombination = level.GetPreCombination(ref swapDirection, true, orderTypes);
                         if (foundedPreCombination != null)
                         {
                             yield return StartCoroutine(swipeControl.Processing(foundedPreCombination[2], null,
