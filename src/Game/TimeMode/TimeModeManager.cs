@@ -49,8 +49,8 @@ namespace RenriLia.Game.TimeMode {
         }
 
         void CheckForMinimum() {
-            var tmp = levelTimer.TotalSeconds;
-            if( tmp < minimalSecondsCount ) minimalSecondsCount = tmp;
+            var secondsLeft = levelTimer.TotalSeconds;
+            if( secondsLeft < minimalSecondsCount ) minimalSecondsCount = secondsLeft;
         }
 
         public void AddTimeAndRestartTimer( int valueInSeconds ) {
