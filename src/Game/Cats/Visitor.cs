@@ -81,21 +81,21 @@ namespace RenriLia.Game.Cats
         {
             // Renderers are found by child object name, so renaming "VisitorSprite", "MarkSprite"
             // or "Paws" in the prefab leaves these fields null.
-            SpriteRenderer[] componentsInChildren = this.gameObject.GetComponentsInChildren<SpriteRenderer>(true);
-            for (int i = 0; i < componentsInChildren.Length; i++)
+            SpriteRenderer[] childRenderers = this.gameObject.GetComponentsInChildren<SpriteRenderer>(true);
+            for (int i = 0; i < childRenderers.Length; i++)
             {
-                string name = componentsInChildren[i].gameObject.name;
+                string name = childRenderers[i].gameObject.name;
                 if (name == "VisitorSprite")
                 {
-                    this.spriteRenderer = componentsInChildren[i];
+                    this.spriteRenderer = childRenderers[i];
                 }
                 else if (name == "MarkSprite")
                 {
-                    this.bubbleTypeSpriteRenderer = componentsInChildren[i];
+                    this.bubbleTypeSpriteRenderer = childRenderers[i];
                 }
                 else if (name == "Paws")
                 {
-                    this.pawsSpriteRenderer = componentsInChildren[i];
+                    this.pawsSpriteRenderer = childRenderers[i];
                 }
             }
             this.order = order;
@@ -153,9 +153,9 @@ namespace RenriLia.Game.Cats
                 this.bubbleTypeSpriteRenderer.sprite = SpritesManager.OrderSpriteFromType(order.GetFirstType());
                 this.pawsSpriteRenderer.sprite = this.sprites.spritePaws;
             }
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.OrderCounterText);
-            gameObject.transform.SetParent(Visitor.canvasTransform, false);
-            this.orderCounterText = gameObject.GetComponent<UnityEngine.UI.Text>();
+            GameObject counterTextObject = UnityEngine.Object.Instantiate<GameObject>(this.OrderCounterText);
+            counterTextObject.transform.SetParent(Visitor.canvasTransform, false);
+            this.orderCounterText = counterTextObject.GetComponent<UnityEngine.UI.Text>();
             // Hides the text until WaitForInitAnimation turns it on again.
             this.PlaceOrderCounterText();
             this.orderCounterText.text = order.GetFirstValue().ToString();
@@ -189,21 +189,21 @@ namespace RenriLia.Game.Cats
         private void TakeRandomCatSprites()
         {
             VisitorSpritesPackage[] visitorSpritesPackages = SpritesManager.GetVisitorSpritesPackages();
-            int num;
+            int packageIndex;
 
             // Retries until it finds a sprite package no other cat uses yet; once every package is
             // taken it accepts a repeat. For example, with 4 packages and 4 used, the first random
             // pick is kept.
             do
             {
-                num = UnityEngine.Random.Range(0, visitorSpritesPackages.Length);
+                packageIndex = UnityEngine.Random.Range(0, visitorSpritesPackages.Length);
                 if (Visitor.usedCats.Count >= visitorSpritesPackages.Length)
                 {
                     break;
                 }
-            } while (Visitor.usedCats.Contains(num));
-            Visitor.usedCats.Add(num);
-            this.sprites = visitorSpritesPackages[num];
+            } while (Visitor.usedCats.Contains(packageIndex));
+            Visitor.usedCats.Add(packageIndex);
+            this.sprites = visitorSpritesPackages[packageIndex];
         }
 
         private void TakeBusinessCatSprites()
@@ -285,7 +285,7 @@ namespace RenriLia.Game.Cats
             {
                 // Fulfill's result counts as "fed at least once" only when this meal did not also
                 // complete the order.
-                bool flag = this.order.Fulfill(meal);
+                bool wasFulfilled = this.order.Fulfill(meal);
                 result = this.isFed();
                 if (!this.wasFedAtLeastOne)
                 {
@@ -297,7 +297,7 @@ namespace RenriLia.Game.Cats
                     }
                     else
                     {
-                        this.wasFedAtLeastOne = flag;
+                        this.wasFedAtLeastOne = wasFulfilled;
                     }
                 }
             }
@@ -418,10 +418,10 @@ namespace RenriLia.Game.Cats
         private void DecrementOrderCounter()
         {
             SoundSystem.instance.PlaySound(RenriLia.Sounds.Sound.Click);
-            int num;
+            int shownCount;
             // A non-numeric text parses as 0, which shows -1.
-            int.TryParse(this.orderCounterText.text, out num);
-            this.orderCounterText.text = (num - 1).ToString();
+            int.TryParse(this.orderCounterText.text, out shownCount);
+            this.orderCounterText.text = (shownCount - 1).ToString();
         }
 
         public virtual Vector3 GetPositionForFlyingFood()
