@@ -474,12 +474,12 @@ namespace RenriLia.Game.Cats
         private void UpdateBossProgressBar()
         {
             Assert.IsTrue(visitorsOnTable.Count == 1);
-            float value1 = visitorsOnTable[0].order.GetFirstValue();
-            float value2 = visitorsOnTable[0].order.startFirstCount;
+            float leftCount = visitorsOnTable[0].order.GetFirstValue();
+            float orderedCount = visitorsOnTable[0].order.startFirstCount;
             // Example: 10 ordered with 4 left shows a value of 0.6 and the text "6/10";
             // startFirstCount must be non-zero.
-            bossProgressBar.value = 1 - value1 / value2;
-            bossProgressBarText.text = $"{value2 - value1}/{value2}";
+            bossProgressBar.value = 1 - leftCount / orderedCount;
+            bossProgressBarText.text = $"{orderedCount - leftCount}/{orderedCount}";
         }
 
         /// <summary>
