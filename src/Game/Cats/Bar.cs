@@ -140,8 +140,6 @@ namespace RenriLia.Game.Cats
                 FoodOrderCountOnStart += order.startFirstCount;
             }
             
-            FoodOrderCountOnStart = FoodOrderCountOnStart;
-            
             //создание всех визитеров
             for (var i = 0; i < orders.Length; i++)
             {
