@@ -98,13 +98,13 @@ namespace RenriLia.Game.Cats
 			
 			// A boss order always takes from its first type, whatever type was served; once that
 			// is used up, the whole order is cleared.
-			SimpleMarkType firstType = isBoss ? this.firstType : type;
-			data[firstType] -= orderPair.Take(data[firstType]);
+			SimpleMarkType takenType = isBoss ? this.firstType : type;
+			data[takenType] -= orderPair.Take(data[takenType]);
 			
 			//удаляем выполненную пару
-			if (data[firstType] == 0)
+			if (data[takenType] == 0)
 			{
-				data.Remove(firstType);
+				data.Remove(takenType);
 
 				if (isBoss)
 				{
