@@ -102,10 +102,10 @@ namespace RenriLia.Game.LevelGeneration
 
             // Генерация ряда классическим циклом for, для использования параметра индекса.
             float indentation, areaWidthWithoutShift = areaWidth, xRowPositionForGenerate, xCurrentIndexPosition, yRowPositionForGenerate = firstRowY;
-            // portalsInHierarchyIndex counts only placed cells and indexes the pool and the
-            // portal, wall, platform and spawn lists; wallsInHierarchyIndex also counts skipped
-            // cells and indexes only exceptCellIndexes.
-            int portalsInHierarchyIndex = 0, wallsInHierarchyIndex = 0;
+            // cellIndex counts only placed cells and indexes the pool and the portal, wall,
+            // platform and spawn lists; slotIndex also counts skipped cells and indexes only
+            // exceptCellIndexes.
+            int cellIndex = 0, slotIndex = 0;
             for (int rowI = 0; rowI < rowsCount.Length; rowI++)
             {
                 // Формирование позиции первого ряда.
@@ -116,7 +116,7 @@ namespace RenriLia.Game.LevelGeneration
                 for (int cellI = 0; cellI < rowsCount[rowI]; cellI++)
                 {
                     // Проверка, если текущий  любой количество итераций, которые надо пропустить при построении уровня.
-                    for (; exceptCellIndexes.Contains(wallsInHierarchyIndex) && cellI != rowsCount[rowI]; cellI++, wallsInHierarchyIndex++)
+                    for (; exceptCellIndexes.Contains(slotIndex) && cellI != rowsCount[rowI]; cellI++, slotIndex++)
                         ;
 
                     // Проверка на пропуск ряда.
@@ -127,10 +127,10 @@ namespace RenriLia.Game.LevelGeneration
                     xCurrentIndexPosition = xRowPositionForGenerate + rowOffset * cellI;
 
                     // Обращение к пулу за доступной ячейкой и формирование ее положения.
-                    poolOfCells[portalsInHierarchyIndex].transform.position = new Vector3(xCurrentIndexPosition, yRowPositionForGenerate, 0);
+                    poolOfCells[cellIndex].transform.position = new Vector3(xCurrentIndexPosition, yRowPositionForGenerate, 0);
 
                     // Проверка на необходимость создания точки респауна.
-                    if (rowI == 0 || spawnPointCellIndexes.Contains(portalsInHierarchyIndex))
+                    if (rowI == 0 || spawnPointCellIndexes.Contains(cellIndex))
                     {
                         // Spawn points sit one rowSize above their cell, which Table checks on the
                         // spawn point layer beside a cell.
@@ -141,18 +141,18 @@ namespace RenriLia.Game.LevelGeneration
 
                     // Проверка на необходимость постройки порталов.
                     CreatePortals(portalPrefab, portalRightIndexes, portalLeftIndexes,
-                        portalsInHierarchyIndex, xCurrentIndexPosition, yRowPositionForGenerate, portalsCatalog);
+                        cellIndex, xCurrentIndexPosition, yRowPositionForGenerate, portalsCatalog);
 
                     // Проверка на необходимость построения платформ.
-                    CreatePlatforms(portalsInHierarchyIndex, xCurrentIndexPosition, yRowPositionForGenerate, platformPrefabs,
+                    CreatePlatforms(cellIndex, xCurrentIndexPosition, yRowPositionForGenerate, platformPrefabs,
                         platformsCatalog, platformIndexes, ref platforms);
 
                     // Проверка на необходимость построения стен.
-                    CreateWalls(wallPrefab, wallRightIndexes, portalsInHierarchyIndex, xCurrentIndexPosition, yRowPositionForGenerate, wallsCatalog, wallDownIndexes);
+                    CreateWalls(wallPrefab, wallRightIndexes, cellIndex, xCurrentIndexPosition, yRowPositionForGenerate, wallsCatalog, wallDownIndexes);
 
                     // Переход к следующему элементу.
-                    portalsInHierarchyIndex++;
-                    wallsInHierarchyIndex++;
+                    cellIndex++;
+                    slotIndex++;
                 }
 
                 // Spawn height is taken from the first row before Y moves down for the next row.
