@@ -222,17 +222,16 @@ namespace RenriLia.Game.LevelGeneration
             var rowSize = DataManager.instance.rowSize;
 
             // Формируем позиции смежных ячеек слева, справа и снизу.
-            Vector2 mouseLeftDown = new Vector2(cellPosition.x, cellPosition.y - rowSize);
+            Vector2 mouseDown = new Vector2(cellPosition.x, cellPosition.y - rowSize);
 
-            // Neighbours one step left and right on the same row; despite their names, the "Up"
-            // positions below are one row lower, not higher.
+            // Neighbours one step left and right on the same row.
             Vector2 mouseLeft = new Vector2(cellPosition.x - rowSize, cellPosition.y);
             Vector2 mouseRight = new Vector2(cellPosition.x + rowSize, cellPosition.y);
 
             // These two use cellPosition.y - rowSize, so they lie diagonally below the left and
             // right neighbours.
-            Vector2 mouseLeftUp = new Vector2(mouseLeft.x, cellPosition.y - rowSize);
-            Vector2 mouseRightUp = new Vector2(mouseRight.x, cellPosition.y - rowSize);
+            Vector2 mouseLeftDown = new Vector2(mouseLeft.x, cellPosition.y - rowSize);
+            Vector2 mouseRightDown = new Vector2(mouseRight.x, cellPosition.y - rowSize);
 
             // Two steps away on the same row; these are used, shifted down by slidePointShift, to
             // find a slide point already placed at that spot.
@@ -240,13 +239,13 @@ namespace RenriLia.Game.LevelGeneration
             Vector2 pointOnMouseRight = new Vector2(mouseRight.x + rowSize, cellPosition.y);
 
             // Получаем коллайдеры сверху справа и слева.
-            Collider2D cellRightUp = Physics2D.OverlapPoint(mouseRight, LayerMasks.cellLayer);
+            Collider2D cellRight = Physics2D.OverlapPoint(mouseRight, LayerMasks.cellLayer);
             // Null here means there is no cell beside the current one on that side.
-            Collider2D cellLeftUp = Physics2D.OverlapPoint(mouseLeft, LayerMasks.cellLayer);
+            Collider2D cellLeft = Physics2D.OverlapPoint(mouseLeft, LayerMasks.cellLayer);
 
             // Получение позиции возможных точек под углом.
-            Collider2D markRightUp = Physics2D.OverlapPoint(mouseRight, LayerMasks.markLayer);
-            Collider2D markLeftUp = Physics2D.OverlapPoint(mouseLeft, LayerMasks.markLayer);
+            Collider2D markRight = Physics2D.OverlapPoint(mouseRight, LayerMasks.markLayer);
+            Collider2D markLeft = Physics2D.OverlapPoint(mouseLeft, LayerMasks.markLayer);
 
             // Получаем позицию на ячейке, чтобы определить, не является ли ячейка пустой.
             Collider2D currentCell = Physics2D.OverlapPoint(cellPosition, LayerMasks.markLayer);
@@ -257,20 +256,20 @@ namespace RenriLia.Game.LevelGeneration
             Collider2D leftDownSlidePoint = Physics2D.OverlapPoint(pointOnMouseLeft + Vector2.down * slidePointShift, LayerMasks.slidePointLayer);
 
             // Проверка на отсутствие ячейки правее верхней.
-            Collider2D checkPoint = Physics2D.OverlapPoint(mouseRightUp, LayerMasks.cellLayer);
+            Collider2D checkPoint = Physics2D.OverlapPoint(mouseRightDown, LayerMasks.cellLayer);
             // Right is tried first, so a cell that qualifies both ways always gets Right; once the
             // lower-left cell exists, a failed right check returns None without trying Left.
             if (checkPoint != null)
             {
                 // Проверка на отсутствие ячейки по левому нижнему краю от потенциальной точки скольжения.
-                if (cellRightUp == null || !ignoreStatic && markRightUp != null && markRightUp.GetComponent<SimpleMark>().isStatic)
+                if (cellRight == null || !ignoreStatic && markRight != null && markRight.GetComponent<SimpleMark>().isStatic)
                 {
                     // Spawn points sit above the first row, so a spawn point beside the cell
                     // blocks sliding toward it.
                     if (Physics2D.OverlapPoint(mouseRight, LayerMasks.spawnPointsLayer) == null)
                     {
                         // Проверка на наличие ячейки снизу справа от потенциальной точки скольжения.
-                        if (Physics2D.OverlapPoint(mouseLeftDown, LayerMasks.cellLayer) != null)
+                        if (Physics2D.OverlapPoint(mouseDown, LayerMasks.cellLayer) != null)
                         {
                             // A left-facing slide point two cells to the right would face this
                             // one, so Right is refused to avoid two points sliding into each
@@ -293,17 +292,17 @@ namespace RenriLia.Game.LevelGeneration
             }
 
             // Проверка на отсутствие ячейки левее верхней.
-            checkPoint = Physics2D.OverlapPoint(mouseLeftUp, LayerMasks.cellLayer);
+            checkPoint = Physics2D.OverlapPoint(mouseLeftDown, LayerMasks.cellLayer);
             // Mirror of the right side check, reached only when the right side did not return.
             if (checkPoint != null)
             {
                 // Проверка на отсутствие ячейки по правому нижнему краю от потенциальной точки скольжения.
-                if (cellLeftUp == null || !ignoreStatic && markLeftUp != null && markLeftUp.GetComponent<SimpleMark>().isStatic)
+                if (cellLeft == null || !ignoreStatic && markLeft != null && markLeft.GetComponent<SimpleMark>().isStatic)
                 {
                     if (Physics2D.OverlapPoint(mouseLeft, LayerMasks.spawnPointsLayer) == null)
                     {
                         // Проверка на наличие ячейки снизу слева от потенциальной точки скольжения.
-                        if (Physics2D.OverlapPoint(mouseLeftDown, LayerMasks.cellLayer) != null)
+                        if (Physics2D.OverlapPoint(mouseDown, LayerMasks.cellLayer) != null)
                         {
                             // A right-facing slide point two cells to the left would face this
                             // one, so Left is refused.
