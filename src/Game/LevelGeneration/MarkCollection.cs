@@ -164,8 +164,7 @@ namespace RenriLia.Game.LevelGeneration
                     var markAfterBeaten = beatenMark.neighbors.Bottom;
                     if (!ReferenceEquals(markAfterBeaten, null))
                     {
-                        SimpleMark neighbourlyMark = markAfterBeaten;
-                        if (neighbourlyMark.isBreakable) { neighbourlyMark.isReadyToBreak = true; }
+                        if (markAfterBeaten.isBreakable) { markAfterBeaten.isReadyToBreak = true; }
                     }
                     beatenMark.isBeaten = false;
                 }
