@@ -249,12 +249,12 @@ namespace RenriLia.Game.LevelGeneration
 
         public List<SimpleMark> MarksWhichList(Predicate<SimpleMark> predicate)
         {
-            List<SimpleMark> list = new List<SimpleMark>();
+            List<SimpleMark> matchingMarks = new List<SimpleMark>();
             foreach(SimpleMark mark in this.MarksWhich(predicate))
             {
-                list.Add(mark);
+                matchingMarks.Add(mark);
             }
-            return list;
+            return matchingMarks;
         }
 
         public void CheckPostGenerateThings()
