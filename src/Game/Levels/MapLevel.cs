@@ -56,11 +56,11 @@ namespace RenriLia.Game.Levels
             foreach (var t in MapReferences.instance.buttonToControlNotOpened)
                 selfButton.onClick.AddListener(() => { t.ChangeStateIfShowState(); }); 
 
-            Text[] tempList = MapReferences.instance.playButton.transform.parent.GetComponentsInChildren<Text>(true);
-            for (int i = 0; i < tempList.Length; i++)
-                if (tempList[i].name == "TextLevel")
+            Text[] playPanelTexts = MapReferences.instance.playButton.transform.parent.GetComponentsInChildren<Text>(true);
+            for (int i = 0; i < playPanelTexts.Length; i++)
+                if (playPanelTexts[i].name == "TextLevel")
                 {
-                    textLevelText = tempList[i];
+                    textLevelText = playPanelTexts[i];
                     break;
                 }
             // CheckActive only ever sets isActive to true, never back to false.
