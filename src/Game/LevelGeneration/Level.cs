@@ -247,10 +247,10 @@ namespace RenriLia.Game.LevelGeneration
             {
                 DevToDev.LocationEventParams locationEventParams = new DevToDev.LocationEventParams();
 
-                var level = string.Format("Level_{0}", SerializeManager.levelIndex.ToString());
-                locationEventParams.SetSource(level);
+                var levelName = string.Format("Level_{0}", SerializeManager.levelIndex.ToString());
+                locationEventParams.SetSource(levelName);
 
-                DevToDev.Analytics.StartProgressionEvent(level, locationEventParams);
+                DevToDev.Analytics.StartProgressionEvent(levelName, locationEventParams);
             }
 
             // The start time is used for PlayedTime on victory or defeat.
@@ -977,8 +977,8 @@ namespace RenriLia.Game.LevelGeneration
 
             finishLevelParams.SetEarned(earnedData);
 
-            var level = string.Format("Level_{0}", SerializeManager.levelIndex.ToString());
-            DevToDev.Analytics.EndProgressionEvent(level, finishLevelParams);
+            var levelName = string.Format("Level_{0}", SerializeManager.levelIndex.ToString());
+            DevToDev.Analytics.EndProgressionEvent(levelName, finishLevelParams);
           }
             if (DebugControlled.settings.enableLogEvents)
             {
@@ -1062,8 +1062,8 @@ namespace RenriLia.Game.LevelGeneration
 
         finishLevelParams.SetEarned(earnedData);
 
-        var level = string.Format("Level_{0}", SerializeManager.levelIndex.ToString());
-        DevToDev.Analytics.EndProgressionEvent(level, finishLevelParams);
+        var levelName = string.Format("Level_{0}", SerializeManager.levelIndex.ToString());
+        DevToDev.Analytics.EndProgressionEvent(levelName, finishLevelParams);
       }
 
             if (DebugControlled.settings.enableLogEvents)
