@@ -93,8 +93,7 @@ namespace RenriLia.Game.LevelGeneration
             // Index -1 is read first and then overwritten by the current level, so every field set
             // in ReadLevelSettingsFromJSON ends up holding the current level's values.
             ReadLevelSettingsFromJSON(-1);
-            int currentLavel = SerializeManager.levelIndex;
-            ReadLevelSettingsFromJSON(currentLavel);
+            ReadLevelSettingsFromJSON(SerializeManager.levelIndex);
    
             // The builder needs the settings read above, so it must come after both reads.
             tableBuilder = new TableBuilder(levelSettings.areaWidth, levelSettings.firstRowY);
