@@ -217,9 +217,9 @@ namespace RenriLia.Game
             return CenterOnCell(ver);
         }
 
-        public static bool PointHasSpawnPoint(this Vector3 temp)
+        public static bool PointHasSpawnPoint(this Vector3 position)
         {
-            Collider2D col = Physics2D.OverlapPoint(temp, LayerMasks.spawnPointsLayer);
+            Collider2D col = Physics2D.OverlapPoint(position, LayerMasks.spawnPointsLayer);
             return (col != null);
         }
 
