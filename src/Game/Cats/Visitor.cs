@@ -128,8 +128,7 @@ namespace RenriLia.Game.Cats
             }
             // Must run after the renderers are found, because SetSortingOrder writes to
             // spriteRenderer without a null check.
-            int sortingOrder = this.GetSortingOrder();
-            this.SetSortingOrder(sortingOrder);
+            this.SetSortingOrder(this.GetSortingOrder());
             // Started before the counter text exists; the first check inside the coroutine runs at
             // least one frame later, by which time the text is created below.
             base.StartCoroutine(this.WaitForInitAnimation());
