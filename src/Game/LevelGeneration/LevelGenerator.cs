@@ -122,10 +122,8 @@ namespace RenriLia.Game.LevelGeneration
         /// </summary>
         static void CreateCatalogs()
         {
-            var inGameObjectsCatalog = new GameObject("InGameObjects");
-            InGameObjectsCatalog = inGameObjectsCatalog.transform;
-            var poolsCatalog = new GameObject("Pools");
-            PoolsCatalog = poolsCatalog.transform;
+            InGameObjectsCatalog = new GameObject("InGameObjects").transform;
+            PoolsCatalog = new GameObject("Pools").transform;
             PoolsCatalog.SetParent(InGameObjectsCatalog);
         }
         
