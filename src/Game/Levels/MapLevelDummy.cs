@@ -79,15 +79,15 @@ namespace RenriLia.Game.Levels
 			usingMechanics = 0;
 			// Tests bits 1, 2, 4 and upward, one per declared enum value. Five values test up to
 			// bit 16.
-			var counter = 1;
+			var mechanicFlag = 1;
 			for (int i = 0; i < Enum.GetValues(typeof(LevelMechanicType)).Length; i++)
 			{
-				if (levelSettings.ScanForMechanic((LevelMechanicType)counter))
+				if (levelSettings.ScanForMechanic((LevelMechanicType)mechanicFlag))
 				{
-					usingMechanics = usingMechanics | (LevelMechanicType) counter;
+					usingMechanics = usingMechanics | (LevelMechanicType) mechanicFlag;
 				}
 
-				counter = counter << 1;
+				mechanicFlag = mechanicFlag << 1;
 			}
 		}
 	}
