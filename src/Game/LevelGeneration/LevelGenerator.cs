@@ -93,8 +93,7 @@ namespace RenriLia.Game.LevelGeneration
             // Index -1 is read first and then overwritten by the current level, so every field set
             // in ReadLevelSettingsFromJSON ends up holding the current level's values.
             ReadLevelSettingsFromJSON(-1);
-            int currentLavel = SerializeManager.levelIndex;
-            ReadLevelSettingsFromJSON(currentLavel);
+            ReadLevelSettingsFromJSON(SerializeManager.levelIndex);
    
             // The builder needs the settings read above, so it must come after both reads.
             tableBuilder = new TableBuilder(levelSettings.areaWidth, levelSettings.firstRowY);
@@ -123,10 +122,8 @@ namespace RenriLia.Game.LevelGeneration
         /// </summary>
         static void CreateCatalogs()
         {
-            var inGameObjectsCatalog = new GameObject("InGameObjects");
-            InGameObjectsCatalog = inGameObjectsCatalog.transform;
-            var poolsCatalog = new GameObject("Pools");
-            PoolsCatalog = poolsCatalog.transform;
+            InGameObjectsCatalog = new GameObject("InGameObjects").transform;
+            PoolsCatalog = new GameObject("Pools").transform;
             PoolsCatalog.SetParent(InGameObjectsCatalog);
         }
         

@@ -164,8 +164,7 @@ namespace RenriLia.Game.LevelGeneration
                     var markAfterBeaten = beatenMark.neighbors.Bottom;
                     if (!ReferenceEquals(markAfterBeaten, null))
                     {
-                        SimpleMark neighbourlyMark = markAfterBeaten;
-                        if (neighbourlyMark.isBreakable) { neighbourlyMark.isReadyToBreak = true; }
+                        if (markAfterBeaten.isBreakable) { markAfterBeaten.isReadyToBreak = true; }
                     }
                     beatenMark.isBeaten = false;
                 }
@@ -250,12 +249,12 @@ namespace RenriLia.Game.LevelGeneration
 
         public List<SimpleMark> MarksWhichList(Predicate<SimpleMark> predicate)
         {
-            List<SimpleMark> list = new List<SimpleMark>();
+            List<SimpleMark> matchingMarks = new List<SimpleMark>();
             foreach(SimpleMark mark in this.MarksWhich(predicate))
             {
-                list.Add(mark);
+                matchingMarks.Add(mark);
             }
-            return list;
+            return matchingMarks;
         }
 
         public void CheckPostGenerateThings()
