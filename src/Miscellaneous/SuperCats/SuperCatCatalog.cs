@@ -108,9 +108,9 @@ namespace RenriLia.Miscellaneous.SuperCats {
 		/// </summary>
 		/// <param name="type">Тип кота-помощника</param>
 		private void AddNewCat (SuperCatType type) {
-			var language = new List<SuperCatCard> (superCats);
-			language.Add (new SuperCatCard (type));
-			superCats = language.ToArray ();
+			var cards = new List<SuperCatCard> (superCats);
+			cards.Add (new SuperCatCard (type));
+			superCats = cards.ToArray ();
 		}
 		/// <summary>
 		/// Добавляет карточку случая из уже полученных карточек котов-помощников
