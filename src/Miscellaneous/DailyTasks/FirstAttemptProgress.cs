@@ -30,16 +30,15 @@ namespace RenriLia.Miscellaneous.DailyTasks
 		public static FirstAttemptProgress ReadProgressFromJSON()
 		{
 			string path = Application.persistentDataPath + "/FirstAttemptDailyTaskProgress.json";
-			string something = null;
+			string json = null;
 			if (File.Exists(path))
 			{
-				something = File.ReadAllText(path);
+				json = File.ReadAllText(path);
 			}
 
-			if (something != null)
+			if (json != null)
 			{
-				FirstAttemptProgress jsonProgress = JsonUtility.FromJson<FirstAttemptProgress>(something);
-				return jsonProgress;
+				return JsonUtility.FromJson<FirstAttemptProgress>(json);
 			}
 			else
 			{
