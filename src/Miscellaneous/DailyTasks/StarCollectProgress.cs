@@ -50,16 +50,15 @@ namespace RenriLia.Miscellaneous.DailyTasks
 		public static StarCollectProgress ReadProgressFromJSON()
 		{
 			string path = Application.persistentDataPath + "/StarCollectDailyTaskProgress.json";
-			string something = null;
+			string json = null;
 			if (File.Exists(path))
 			{
-				something = File.ReadAllText(path);
+				json = File.ReadAllText(path);
 			}
 
-			if (something != null)
+			if (json != null)
 			{
-				StarCollectProgress jsonProgress = JsonUtility.FromJson<StarCollectProgress>(something);
-				return jsonProgress;
+				return JsonUtility.FromJson<StarCollectProgress>(json);
 			}
 			else
 			{
