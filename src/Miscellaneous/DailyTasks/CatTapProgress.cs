@@ -41,10 +41,10 @@ namespace RenriLia.Miscellaneous.DailyTasks
             // Contains is a linear scan and the array is copied per add; fine for few cats.
             if (!tappedCatsId.Contains(id))
             {
-                List<int> lst = new List<int>(tappedCatsId);
-                lst.Add(id);
+                List<int> catIds = new List<int>(tappedCatsId);
+                catIds.Add(id);
                 // Kept as an array because JsonUtility serializes arrays of int.
-                tappedCatsId = lst.ToArray();
+                tappedCatsId = catIds.ToArray();
                 return true;
             }
 
@@ -69,8 +69,7 @@ namespace RenriLia.Miscellaneous.DailyTasks
             if (json != null)
             {
                 // Fields absent from the saved JSON keep their defaults.
-                var created = JsonUtility.FromJson<CatTapProgress>(json);
-                return created;
+                return JsonUtility.FromJson<CatTapProgress>(json);
             }
             else
             {
