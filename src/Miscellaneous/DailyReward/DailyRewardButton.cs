@@ -117,7 +117,7 @@ namespace RenriLia.Miscellaneous.DailyReward
             // placeholder and change nothing.
             countText.text = countText.text.Replace("{N}", thisReward.count.ToString()); //вывод количества получаемых предметов
 
-            int id = DailyRewardSystem.instance.GetLastRewardID();
+            int lastRewardId = DailyRewardSystem.instance.GetLastRewardID();
             
             // Disabled first, so closed buttons and opened but already claimed buttons stay
             // non-interactive.
@@ -125,7 +125,7 @@ namespace RenriLia.Miscellaneous.DailyReward
 
             // Only the button just after the last claimed one can be open but unclaimed; for
             // example, with last ID 2, buttons 0 to 3 are open and button 4 is closed.
-            if (this.id > id + 1) //если награда закрыта
+            if (this.id > lastRewardId + 1) //если награда закрыта
             {
                 SetClosedView();
             }
