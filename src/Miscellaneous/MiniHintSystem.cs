@@ -38,7 +38,7 @@ namespace RenriLia.Miscellaneous
         }
 
 
-        public void ShowMiniHint(RectTransform obj, string locId)
+        public void ShowMiniHint(RectTransform target, string locId)
         {
             // While a hint is visible, further requests are ignored instead of moving it.
             if (miniHintObj.gameObject.activeInHierarchy)
@@ -46,7 +46,7 @@ namespace RenriLia.Miscellaneous
                 return;
             }
 
-            miniHintObj.position = obj.position;
+            miniHintObj.position = target.position;
             hintText.SetKey(locId);
             ClampPosition();
 
