@@ -37,13 +37,11 @@ namespace RenriLia.Miscellaneous.DailyTasks
 			SaveProgress();
 			base.GetRewards();
 			
-			DailyReward.DailyReward[] receivedRewards = new DailyReward.DailyReward[]
+			return new DailyReward.DailyReward[]
 			{
 				new DailyReward.DailyReward(awardFishCount, Game.RewardType.Goldfish, Game.BonusRewardType.None,
 					Game.SuperCatType.None)
 			};
-
-			return receivedRewards;
 		}
 
 		public override bool isCompleted ()
