@@ -30,9 +30,7 @@ namespace RenriLia.Data
             Container<bool> minimumTimeExpired = new Container<bool>(false);
             if (hintsSettings != null)
             {
-                var t = hintsSettings.minimumLoadingTimeInSeconds;
-
-                if (t > 0f)
+                if (hintsSettings.minimumLoadingTimeInSeconds > 0f)
                 {
                     StartCoroutine(WaitFlag(minimumTimeExpired, hintsSettings.minimumLoadingTimeInSeconds));
                 }
