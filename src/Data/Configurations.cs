@@ -27,8 +27,7 @@ namespace RenriLia.Data
             string json;
             if (levelIndex > 0) json = Resources.Load<TextAsset>($"Level_{levelIndex}").text;
             else json = Resources.Load<TextAsset>("Level_default").text;
-            LevelSettings levelSettings = JsonUtility.FromJson<LevelSettings>(json);
-            return levelSettings;
+            return JsonUtility.FromJson<LevelSettings>(json);
         }
         public static CommonSettings GetCommonSettings() 
         {
@@ -89,8 +88,7 @@ namespace RenriLia.Data
             }
             if (json != null)
             {
-                CatTapProgress taskProgress = JsonUtility.FromJson<CatTapProgress>(json);
-                return taskProgress;
+                return JsonUtility.FromJson<CatTapProgress>(json);
             }
             else
             {
@@ -112,8 +110,7 @@ namespace RenriLia.Data
             }
             if (json != null)
             {
-                FirstAttemptProgress taskProgress = JsonUtility.FromJson<FirstAttemptProgress>(json);               
-                return taskProgress;
+                return JsonUtility.FromJson<FirstAttemptProgress>(json);
             }
             else
             {
@@ -135,8 +132,7 @@ namespace RenriLia.Data
             }
             if (json != null)
             {
-                StarCollectProgress taskProgress = JsonUtility.FromJson<StarCollectProgress>(json);
-                return taskProgress;
+                return JsonUtility.FromJson<StarCollectProgress>(json);
             }
             else
             {
@@ -159,8 +155,7 @@ namespace RenriLia.Data
             }
             if (json != null)
             {
-                DailyRewardHistory dailyRewardHistory = JsonUtility.FromJson<DailyRewardHistory>(json);
-                return dailyRewardHistory;
+                return JsonUtility.FromJson<DailyRewardHistory>(json);
             }
             else
             {
