@@ -178,9 +178,9 @@ namespace RenriLia.Data
             }
             if (json != null)
             {
-                SuperCatCatalog dailyRewardHistory = JsonUtility.FromJson<SuperCatCatalog>(json);
-                if (dailyRewardHistory != null)
-                    return dailyRewardHistory;
+                SuperCatCatalog loadedCatalog = JsonUtility.FromJson<SuperCatCatalog>(json);
+                if (loadedCatalog != null)
+                    return loadedCatalog;
                 else
                 {
                     SuperCatCatalog superCatCatalog = new SuperCatCatalog();
