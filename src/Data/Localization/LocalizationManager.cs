@@ -101,8 +101,8 @@ namespace RenriLia.Data.Localization
 
         public int GetSystemLocalizationIndex()
         {
-            SystemLanguage currIndex = overrideLocalization ? overrideLocIndex : Application.systemLanguage;
-            return GetLocalizationIndexByLang(currIndex); 
+            SystemLanguage language = overrideLocalization ? overrideLocIndex : Application.systemLanguage;
+            return GetLocalizationIndexByLang(language); 
         }
 
         /// <summary>
