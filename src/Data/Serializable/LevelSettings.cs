@@ -114,8 +114,7 @@ namespace RenriLia.Data.Serializable
                 ordersList.Add(order);
             }
 
-            var orders = ordersList.ToArray();
-            return orders;
+            return ordersList.ToArray();
         }
         /// <summary>
         /// Declared after GetOrders but still serialized. A null array makes GetOrders and the Is*
