@@ -380,8 +380,8 @@ namespace RenriLia.Data.Serializable
 
         private bool HasPortals()
         {
-            List<int[]> wallsList = new List<int[]> {this.portalLeftIndexes, this.portalRightIndexes};
-            foreach (int[] intList in wallsList)
+            List<int[]> portalsList = new List<int[]> {this.portalLeftIndexes, this.portalRightIndexes};
+            foreach (int[] intList in portalsList)
             {
                 if (intList.Length > 0)
                 {
