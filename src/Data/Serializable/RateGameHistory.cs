@@ -20,8 +20,7 @@ namespace RenriLia.Data.Serializable
 
         public bool WasShownOn (int index)
         {
-            List<int> list = new List<int>(wasShownOn);
-            return list.Contains(index);
+            return new List<int>(wasShownOn).Contains(index);
         }
 
         /// <summary>
@@ -29,10 +28,10 @@ namespace RenriLia.Data.Serializable
         /// </summary>
         public void AddAndSave(int index)
         {
-            List<int> list = new List<int>(wasShownOn);
-            list.Add(index);
+            List<int> shownOnList = new List<int>(wasShownOn);
+            shownOnList.Add(index);
 
-            wasShownOn = list.ToArray();
+            wasShownOn = shownOnList.ToArray();
 
             SaveToJSON();
         }
