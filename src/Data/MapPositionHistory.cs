@@ -109,8 +109,8 @@ namespace RenriLia.Data
 
             if (PlayerPrefs.HasKey("LastMapScale"))
             {
-                float lastMapScale = PlayerPrefs.GetFloat("LastMapScale");
-                mapScalerTransform.localScale = new Vector2(lastMapScale, lastMapScale);
+                float savedScale = PlayerPrefs.GetFloat("LastMapScale");
+                mapScalerTransform.localScale = new Vector2(savedScale, savedScale);
             }
         }
     }
