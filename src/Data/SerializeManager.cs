@@ -101,7 +101,7 @@ namespace RenriLia.Data
             // so Awake reads the new file.
             int[] indexesLevels = Enumerable.Range(1, 270).ToArray();
             int[] indexesCities = Enumerable.Range(0, Enum.GetValues(typeof(City)).Length).ToArray();
-            ProgressFile file = new ProgressFile(indexesCities.ToArray(), indexesLevels);
+            ProgressFile file = new ProgressFile(indexesCities, indexesLevels);
 
             System.IO.File.WriteAllText(Application.persistentDataPath + "/ProgressFile.json",
                 JsonUtility.ToJson(file, true));
