@@ -114,8 +114,7 @@ namespace RenriLia.Data.Serializable
                 ordersList.Add(order);
             }
 
-            var orders = ordersList.ToArray();
-            return orders;
+            return ordersList.ToArray();
         }
         /// <summary>
         /// Declared after GetOrders but still serialized. A null array makes GetOrders and the Is*
@@ -381,8 +380,8 @@ namespace RenriLia.Data.Serializable
 
         private bool HasPortals()
         {
-            List<int[]> wallsList = new List<int[]> {this.portalLeftIndexes, this.portalRightIndexes};
-            foreach (int[] intList in wallsList)
+            List<int[]> portalsList = new List<int[]> {this.portalLeftIndexes, this.portalRightIndexes};
+            foreach (int[] intList in portalsList)
             {
                 if (intList.Length > 0)
                 {
