@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.IO;
-using System.Linq;
 using RenriLia.Data.Serializable;
 using RenriLia.Miscellaneous.DailyReward;
 using UnityEngine;
